@@ -1,0 +1,47 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+public class Level10Cabinet : MonoBehaviour
+{
+    public GameObject prefab1, boomObj;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Polling begins as soon as the cabinet exists, so it opens half a second after gameStatus
+        // first reads 1 on a check.
+        StartCoroutine(CheckStatus());
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    void StartCabinetSpawn() // To trigger in update
+    {
+        boomObj.GetComponent<ExplosiveScript>().myExplosion();
+
+        // Releases prefab1 half a unit to the cabinet's left.
+        Vector3 pos = transform.position + new Vector3(-0.5f, 0, 0);
+
+        Instantiate(prefab1, pos, Quaternion.identity);
+    }
+
+    IEnumerator CheckStatus()
+    {
+        yield return new WaitForSeconds(.5f);
+
+        if (GameControl.control.gameStatus == 1)
+        {
+            StartCabinetSpawn();
+        }
+        else
+        {
+            StartCoroutine(CheckStatus());
+        }
+    }
+}
