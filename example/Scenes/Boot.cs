@@ -1,0 +1,52 @@
+using UnityEngine;
+using UnityStandIn;
+
+public static partial class Scenes
+{
+    /// <summary>The title: the two persistent managers, ScreenManager (with its black cover and the
+    /// level list) and GameControl (with its music, interface and intro sources and their clips).</summary>
+    [Scene("TitleScreen", 0)]
+    static void TitleScreen()
+    {
+        GameObject sm = Obj("ScreenManager");
+        GameObject cover = Obj("BlackScreenCover", sm);
+        Add<SpriteRenderer>(cover, r => r.color = new Color(0f, 0f, 0f, 0f));
+        FadeSprite fade = Add<FadeSprite>(cover);
+        Add<ScreenManager>(sm, s =>
+        {
+            Set(s, "m_blackScreenCover", fade);
+            s.sceneAsset = new TextAsset(DataFile("SceneList.xml"));
+        });
+
+        GameObject gc = Obj("GameControl");
+        Add<AudioSource>(gc, a => a.loop = true);
+        Add<AudioSource>(gc, a => a.clip = Clip("button_click", 0.2f));
+        Add<AudioSource>(gc);
+        Add<GameControl>(gc, g =>
+        {
+            g.bgm = new[] { Clip("bgm_menu", 60f), Clip("bgm_level", 60f), Clip("bgm_levelselect", 60f),
+                Clip("bgm_level02", 60f), Clip("bgm_level07", 60f), Clip("bgm_level05", 60f) };
+            g.bgmIntro = new[] { Clip("bgm_intro0", 4f), Clip("bgm_intro1", 4f) };
+            g.aclipScreenshot = Clip("shutter", 0.5f);
+            g.playerShotType = new int[3];
+            g.playerHitType = new int[3];
+        });
+
+        Add<SpriteRenderer>(Obj("TitleArt"), r => r.sprite = Sprite("title"));
+    }
+
+    /// <summary>Shown between screens, with a quote.</summary>
+    [Scene("LoadingScreen", 2)]
+    static void LoadingScreen()
+    {
+        GameObject canvas = Obj("LoadingCanvas");
+        Add<Quotes>(Label("Quote", canvas).gameObject);
+    }
+
+    [Scene("MenuScreen", 1)]
+    static void MenuScreen()
+    {
+        GameObject canvas = Obj("MenuCanvas");
+        Label("MenuTitle", canvas, "Main Menu");
+    }
+}

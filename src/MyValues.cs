@@ -1,0 +1,6 @@
+/// <summary>
+/// Shared values; imported by GameControl and GameInfo.
+/// </summary>
+namespace MyValues
+{
+}
