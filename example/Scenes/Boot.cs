@@ -3,8 +3,9 @@ using UnityStandIn;
 
 public static partial class Scenes
 {
-    /// <summary>The title: the two persistent managers, ScreenManager (with its black cover and the
-    /// level list) and GameControl (with its music, interface and intro sources and their clips).</summary>
+    /// <summary>The title, with the persistent managers: ScreenManager (with its black cover and the
+    /// level list), GameControl (with its music, interface and intro sources and their clips),
+    /// with OnlineClass (offline unless the host points it at a server) and UnityAds beside it.</summary>
     [Scene("TitleScreen", 0)]
     static void TitleScreen()
     {
@@ -32,6 +33,8 @@ public static partial class Scenes
             g.playerHitType = new int[3];
         });
 
+        Add<OnlineClass>(gc);
+        Add<UnityAds>(gc);
         Add<SpriteRenderer>(Obj("TitleArt"), r => r.sprite = Sprite("title"));
     }
 

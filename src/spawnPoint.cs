@@ -1,0 +1,4 @@
+public interface spawnPoint
+{
+    void spawnTarget();
+}
