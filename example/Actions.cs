@@ -9,10 +9,13 @@ using UnityStandIn;
 /// <summary>
 /// The actions of an actions file, one a line (# starts a comment), each on the active object of
 /// that name: wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, type NAME TEXT,
-/// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, show.
+/// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, show, and online EVENTFILE (the game's
+/// server stand-in, started on a free port with that event, and OnlineClass pointed at it).
 /// </summary>
 public static class Actions
 {
+    public static GameServer server;
+
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
     /// <summary>Runs frames until the menu is up and its fade is over.</summary>
@@ -79,6 +82,12 @@ public static class Actions
                 break;
             case "state": Active(w[1]).GetComponent<Animator>().Play(w[2]); break;
             case "show": Show(output); break;
+            case "online":
+                server?.Dispose();
+                server = new GameServer(GameServer.FreePort(), w[1], output);
+                OnlineClass.control.serverUrl = server.url;
+                OnlineClass.control.useOfflineData = false;
+                break;
             default: throw new Exception("unknown action " + w[0]);
         }
     }

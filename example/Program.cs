@@ -13,12 +13,19 @@ public static class Program
     {
         Console.WriteLine("data folder: " + Application.persistentDataPath);
         Scenes.Boot();
+        string[] lines = args.Length == 0 ? null : File.ReadAllLines(args[0]);
+        // A first line "online EVENTFILE" takes effect before the menu reads the event.
+        if (lines != null && lines.Length > 0 && lines[0].StartsWith("online "))
+        {
+            Actions.Do(lines[0], Console.Out);
+            lines[0] = "";
+        }
         Actions.WaitForMenu();
-        if (args.Length == 0)
+        if (lines == null)
         {
             Actions.Show(Console.Out);
             return 0;
         }
-        return Actions.Play(File.ReadAllLines(args[0]), Console.Out) ? 0 : 1;
+        return Actions.Play(lines, Console.Out) ? 0 : 1;
     }
 }

@@ -85,14 +85,14 @@ public class LevelControlMenu : MonoBehaviour
             Time.timeScale = 1.0f;
             GameControl.control.buttonLock = true;
             GameControl.control.buttonClick();
-            GameControl.control.eventIndex = eventIndex;
-            GameControl.control.eventFlag = true;
 
             // A successful check sends the player to the event; a failed one unlocks the buttons
             // and shows the message.
             eventOpen = validateEventAccess();
             if (eventOpen)
             {
+                GameControl.control.eventIndex = eventIndex;
+                GameControl.control.eventFlag = true;
                 ScreenManager.control.toIndexLevel(eventIndex);
             } else
             {
@@ -163,7 +163,7 @@ public class LevelControlMenu : MonoBehaviour
                     tRemainingTimeMessage = "You can try the Weekly Challenge again in " + (tRemainingTime.Hours+1) + " hours. ";
                 } else
                 {
-                    tRemainingTimeMessage = "You can try the Weekly Challenge again in " + tRemainingTime.Minutes + " miniutes. ";
+                    tRemainingTimeMessage = "You can try the Weekly Challenge again in " + tRemainingTime.Minutes + " minutes. ";
                 }
                 textMessage.text = tRemainingTimeMessage;
             }

@@ -356,12 +356,13 @@ public class ScoreTotal4Event : MonoBehaviour
     {
         GameControl.control.buttonClick();
         messageCanvas.SetActive(true);
-        GameControl.control.eventIndex = eventIndex;
+        eventIndex = GameControl.control.EventSessionData[0].eventLevel;
 
-        GameControl.control.eventFlag = true;
         eventOpen = validateEventAccess();
         if (eventOpen)
         {
+            GameControl.control.eventIndex = eventIndex;
+            GameControl.control.eventFlag = true;
             ScreenManager.control.toIndexLevel(eventIndex, true);
         }
         else

@@ -51,5 +51,6 @@ public static partial class Scenes
     {
         GameObject canvas = Obj("MenuCanvas");
         Label("MenuTitle", canvas, "Main Menu");
+        EventMenu(canvas);
     }
 }
