@@ -122,7 +122,8 @@ public class Menu_CodeInput : MonoBehaviour
 
     public void resetSaveData() {
         GameControl.control.CurrentSessionData.Clear();
-        SaveFile tSaveFile = SaveFile.Load(true);
+        SaveFile tSaveFile = SaveFile.Load(true, true);
+        GameControl.control.CurrentSessionData.AddRange(tSaveFile.SaveDataList);
         GameControl.control.chefAprons = new bool[tSaveFile.chefAprons.Length];
         for (int i = 0; i < tSaveFile.chefAprons.Length; i++)
         {

@@ -66,8 +66,9 @@ public class SaveFile
 
     /// <summary>
     /// Never returns null. With no file (a new player) or with reset, a fresh save is made and
-    /// written. second = true, passed only by GameControl.Awake after ScreenManager.Awake has read
-    /// the level list, puts one entry per level in the level list's order, adding those missing.
+    /// written. second = true, passed by GameControl.Awake and Menu_CodeInput.resetSaveData once
+    /// ScreenManager.Awake has read the level list, puts one entry per level in the level list's
+    /// order, adding those missing.
     /// </summary>
     public static SaveFile Load(bool reset, bool second = false)
     {

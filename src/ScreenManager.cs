@@ -161,8 +161,8 @@ public class ScreenManager : MonoBehaviour
             GameControl.control.resetScore();
         }
 
-        // The scene is looked up but never loaded, so this call only resets the score.
-        Scene currentScene = SceneManager.GetSceneByName(levelSceneName);
+        // The name is looked up in the session records and that level loads as toIndexLevel does.
+        toIndexLevel(GameControl.control.getSceneIndex(levelSceneName), false);
 
     }
 

@@ -42,11 +42,4 @@ public static partial class Scenes
         GameObject canvas = Obj("LoadingCanvas");
         Add<Quotes>(Label("Quote", canvas).gameObject);
     }
-
-    [Scene("MenuScreen", 1)]
-    static void MenuScreen()
-    {
-        GameObject canvas = Obj("MenuCanvas");
-        Label("MenuTitle", canvas, "Main Menu");
-    }
 }

@@ -310,6 +310,7 @@ namespace UnityEngine
             foreach (Component c in src.components)
             {
                 Component n = c is Transform && !(c is RectTransform) ? go.transform : go.AddComponent(c.GetType());
+                if (c is Behaviour b) ((Behaviour)n).enabled = b.enabled;
                 if (c is Transform t)
                 {
                     n.transform.localPosition = t.localPosition;
