@@ -147,11 +147,11 @@ public class MenuTests : GameTest
         BootToMenu();
         PlayerPrefs.SetFloat("volumeMaster", 0.5f);
         Run("press Button_Settings", "press Button_Codes", "wait 0.1");
-        Submit("salad");
+        Submit("lettuce");
         Assert.Equal("NOPE", Shown("CodeMessage"));
         Submit("  ");
         Assert.Equal("", Shown("CodeMessage"));
-        Submit("salad");
+        Submit("lettuce");
         Submit("Enter Code");
         Assert.Equal("", Shown("CodeMessage"));
 
