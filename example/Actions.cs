@@ -2,14 +2,13 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandIn;
 
 /// <summary>
-/// The actions of an actions file, one a line (# at the start or after a space starts a comment), each on the active object of
-/// that name (NAME#N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, type NAME TEXT,
+/// The actions of an actions file, one a line (# starts a comment), each on the active object of
+/// that name (NAME@N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, type NAME TEXT,
 /// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, show.
 /// </summary>
 public static class Actions
@@ -28,7 +27,7 @@ public static class Actions
         bool ok = true;
         for (int n = 0; n < lines.Length; n++)
         {
-            string line = Regex.Replace(lines[n], @"(^|\s)#.*", "").Trim();
+            string line = lines[n].Split('#')[0].Trim();
             if (line.Length == 0) continue;
             try { Do(line, output); }
             catch (Exception e)
@@ -84,10 +83,10 @@ public static class Actions
         }
     }
 
-    /// <summary>The active object of that name; NAME#N is the N-th (from 1) of several.</summary>
+    /// <summary>The active object of that name; NAME@N is the N-th (from 1) of several.</summary>
     static GameObject Active(string name)
     {
-        string[] n = name.Split('#');
+        string[] n = name.Split('@');
         return Host.Objects.Where(g => g.activeInHierarchy && g.name == n[0]).ElementAtOrDefault(n.Length > 1 ? int.Parse(n[1]) - 1 : 0)
             ?? throw new Exception("no active object named " + name);
     }

@@ -43,7 +43,7 @@ public class MenuTests : GameTest
         Run("press Button_Play", "wait 5");
         Assert.Equal(14, Host.Objects.Count(g => g.name == "LevelButton(Clone)"));
         Assert.Equal("13", Part<TMPro.TMP_Text>(LevelButton(13), 0, 0, 0).text);
-        Run("press LevelButton(Clone)#3", "wait 1");
+        Run("press LevelButton(Clone)@3", "wait 1");
         Assert.Equal("LoadingScreen", Host.ActiveSceneName);
         Assert.Equal(2, GameControl.control.currentLevel);
         Assert.Equal("Breaking things in the kitchen is both possible and rewarded!", Shown("Quote"));
