@@ -303,9 +303,7 @@ public class GameControl : MonoBehaviour
         }
         else if (scoreInput == "targetsign")
         {
-            // The key "targetsign" scores the target01 value of 2000 as a KO, not the targetsign
-            // value of 1000.
-            currentScore = target01; tempScoreIncrease = target01; tempType = 0;
+            currentScore = targetsign; tempScoreIncrease = targetsign; tempType = 0;
         }
         else if (scoreInput == "target01")
         {
@@ -466,8 +464,8 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Per-run values are overwritten, and attack counts and time add up across runs. The hit
-    /// records are overwritten, and record_Rating rises only when Rating was set before this call.
+    /// Per-run values are overwritten, and attack and hit counts and time add up across runs.
+    /// record_Rating rises only when Rating was set before this call.
     /// </summary>
     public void updateSessionData (int SessionDataIndex)
     {
@@ -496,9 +494,9 @@ public class GameControl : MonoBehaviour
         CurrentSessionData[SessionDataIndex].Attacks02 = playerShotType[2];
         CurrentSessionData[SessionDataIndex].record_Attacks02 += playerShotType[2];
         CurrentSessionData[SessionDataIndex].HitsKO = playerHitType[0];
-        CurrentSessionData[SessionDataIndex].record_HitsKO = playerHitType[0] + playerHitType[2];
+        CurrentSessionData[SessionDataIndex].record_HitsKO += playerHitType[0] + playerHitType[2];
         CurrentSessionData[SessionDataIndex].HitsOther = playerHitType[1];
-        CurrentSessionData[SessionDataIndex].record_HitsOther = playerHitType[1];
+        CurrentSessionData[SessionDataIndex].record_HitsOther += playerHitType[1];
     }
 
     public void takeScreenshot (string filename = "SaladHuntScreenshot.png")
