@@ -94,7 +94,7 @@ public static class Actions
         if (gc == null) return;
         AudioSource music = gc.bgmSource;
         output.WriteLine("music: " + (music.isPlaying ? music.clip?.name : "none"));
-        foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy))
+        foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy && g.GetComponentInParent<Canvas>()?.enabled != false))
         {
             string text = g.GetComponent<Text>() is Text t && t.enabled ? t.text
                 : g.GetComponent<TMPro.TMP_Text>() is TMPro.TMP_Text m && m.enabled ? m.text : null;

@@ -158,8 +158,10 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
 
+        /// <summary>A name with '/' is a path down the hierarchy ("Parent/Child"), as in Unity.</summary>
         public static GameObject Find(string name) =>
-            Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && ("/" + g.Path).EndsWith("/" + name));
+        internal string Path => transform.parent == null ? name : transform.parent.gameObject.Path + "/" + name;
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
