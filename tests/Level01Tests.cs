@@ -32,7 +32,7 @@ public class Level01Tests : GameTest
         Assert.Equal(new[] { 1, 2 }, WeaponSwitch.Instance.weapon);
         HitSigns(12);
         Host.Run(3.5f); // the last signs go down, and a second later Tom runs
-        Assert.Equal("Run", GameObject.Find("TomRun1/TomMain").GetComponent<Animator>().state);
+        Assert.Equal("Run", GameObject.Find("TomRun1").GetComponentInChildren<Animator>().state);
         Assert.True(GameObject.Find("TomRun2").transform.position.z < 20f);
         Host.Run(6f);
         string shown = Run("show");

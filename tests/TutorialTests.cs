@@ -16,7 +16,7 @@ public class TutorialTests : GameTest
         Assert.Contains("Score: 1000", Run("hit Sign", "enter SignBase1 Sign", "wait 2.1", "show"));
         Assert.Equal("sign_land", GameObject.Find("SignBase1").GetComponent<AudioSource>().lastOneShot.name);
         Assert.Equal(3, GameObject.Find("Tutorial").GetComponent<TutorialScript>().waitingForActionTotal);
-        return Run("hit SignBase2/Sign", "hit SignBase3/Sign", "hit SignBase4/Sign", "wait 2.1", "show");
+        return Run("hit Sign@2", "hit Sign@3", "hit Sign@4", "wait 2.1", "show");
     }
 
     [Fact]
@@ -37,7 +37,7 @@ public class TutorialTests : GameTest
         Assert.Equal((0f, false), (Time.timeScale, GameControl.control.bgmSource.isPlaying));
         Assert.Equal(GameControl.control.aclipScreenshot, GameControl.control.guiSource.lastOneShot);
         Assert.NotNull(GameObject.Find("PauseCanvas"));
-        Assert.Equal(1280, GameObject.Find("ScreenshotCanvas/Screenshot").GetComponent<RawImage>().texture.width);
+        Assert.Equal(1280, GameObject.Find("Screenshot").GetComponent<RawImage>().texture.width);
         Assert.Contains("ShareMessage: Tweet: DONE", Run("press ButtonTweet", "show"));
         Assert.StartsWith("#", NPBinding.Twitter.sharedMessage);
         NPBinding.Sharing.twitterAvailable = false;
