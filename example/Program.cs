@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityStandIn;
 
 /// <summary>
-/// Starts the game as the player would: the title screen, then the menu. With a file, plays its
-/// actions one a line afterwards (see Actions).
+/// Starts the game as the player would: the title screen, then the menu. Then plays the actions of
+/// FILE one a line (see Actions), or without one the main path (actions/main.txt).
 /// </summary>
 public static class Program
 {
@@ -14,11 +14,7 @@ public static class Program
         Console.WriteLine("data folder: " + Application.persistentDataPath);
         Scenes.Boot();
         Actions.WaitForMenu();
-        if (args.Length == 0)
-        {
-            Actions.Show(Console.Out);
-            return 0;
-        }
-        return Actions.Play(File.ReadAllLines(args[0]), Console.Out) ? 0 : 1;
+        string file = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "actions", "main.txt");
+        return Actions.Play(File.ReadAllLines(file), Console.Out) ? 0 : 1;
     }
 }

@@ -17,12 +17,25 @@ public class SceneManagerButton : MonoBehaviour
     /// </summary>
     public void toNextLevel()
     {
+        toTargetLevel(1);
+    }
+
+    /// <summary>
+    /// Plays the current level again (the results' Restart).
+    /// </summary>
+    public void toRestartLevel()
+    {
+        toTargetLevel(0);
+    }
+
+    void toTargetLevel(int levelChange)
+    {
         if (!GameControl.control.buttonLock)
         {
             Time.timeScale = 1.0f;
             GameControl.control.buttonLock = true;
             GameControl.control.buttonClick();
-            ScreenManager.control.toTargetLevel(1);
+            ScreenManager.control.toTargetLevel(levelChange);
         }
     }
 

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityStandIn;
@@ -5,12 +7,13 @@ using Xunit;
 
 public class Level01Tests : GameTest
 {
-    /// <summary>Boots and loads Level 1 as its button in the level select does.</summary>
+    /// <summary>Boots and chooses Level 1 in the level select, as a player who has done the
+    /// tutorial does.</summary>
     void LoadLevel01()
     {
         BootToMenu();
-        ScreenManager.control.toIndexLevel(1);
-        Host.Run(6f);
+        GameControl.control.CurrentSessionData[1].Unlocked = true;
+        Run("press Button_Play", "wait 5", "press LevelButton(Clone)@2", "wait 5");
         Assert.Equal("Level01", Host.ActiveSceneName);
     }
 
@@ -25,20 +28,15 @@ public class Level01Tests : GameTest
     }
 
     [Fact]
-    public void PlayedThroughItRatesSavesUnlocksAndGoesOn()
+    public void TheMainPathPlaysLevel1ToItsResultsSavesUnlocksAndGoesOn()
     {
-        LoadLevel01();
-        Run("press ButtonSkip", "wait 6.5");
-        Assert.Equal(new[] { 1, 2 }, WeaponSwitch.Instance.weapon);
-        HitSigns(12);
-        Host.Run(3.5f); // the last signs go down, and a second later Tom runs
-        Assert.Equal("Run", GameObject.Find("TomRun1").GetComponentInChildren<Animator>().state);
-        Assert.True(GameObject.Find("TomRun2").transform.position.z < 20f);
-        Host.Run(6f);
-        string shown = Run("show");
+        BootToMenu();
+        string shown = Run(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "actions", "main.txt")));
         Assert.Contains("ResultTitle: PERFECT!", shown);
         Assert.Contains("ResultScore: " + GameControl.control.playerScore, shown);
         Assert.Contains("Basket3", shown);
+        Assert.Equal(0, Level01Control.control.loadOut);
+        Assert.Equal("Run", GameObject.Find("TomRun1").GetComponentInChildren<Animator>().state);
         // Level 1 asks for the finish twice (its own end and GameControl's); the results count once.
         SaveFile save = SaveFile.Load(false);
         SaveData saved = save.SaveDataList[1];

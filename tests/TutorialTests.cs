@@ -6,13 +6,13 @@ using Xunit;
 
 public class TutorialTests : GameTest
 {
-    /// <summary>From the menu to the intro (entry 0 of the level list), on to the tutorial, and
-    /// through its steps: one sign, then three.</summary>
+    /// <summary>From the level select to the intro (entry 0 of the level list), on to the tutorial,
+    /// and through its steps: one sign, then three.</summary>
     string PlayTutorial()
     {
         BootToMenu();
-        ScreenManager.control.toIndexLevel(0);
-        Assert.Contains("TutorialText: Hit the sign!", Run("wait 6", "press ButtonTutorial", "wait 8.1", "show"));
+        Run("press Button_Play", "wait 5", "press LevelButton(Clone)@1", "wait 5");
+        Assert.Contains("TutorialText: Hit the sign!", Run("press ButtonTutorial", "wait 7", "show"));
         Assert.Contains("Score: 1000", Run("hit Sign", "enter SignBase1 Sign", "wait 2.1", "show"));
         Assert.Equal("sign_land", GameObject.Find("SignBase1").GetComponent<AudioSource>().lastOneShot.name);
         Assert.Equal(3, GameObject.Find("Tutorial").GetComponent<TutorialScript>().waitingForActionTotal);

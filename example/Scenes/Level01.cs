@@ -21,12 +21,13 @@ public static partial class Scenes
         GameObject finish = scene.finishCanvas;
         Add<AudioSource>(finish);
         Add<Animator>(finish);
+        SceneManagerButton change = Find("SceneManagerButton").GetComponent<SceneManagerButton>();
         var r = new Results
         {
             title = Add<Text>(Obj("ResultTitle", finish), t => t.enabled = false),
             score = Add<Text>(Obj("ResultScore", finish)),
-            restart = Caption(Button("ButtonRestart", finish, () => ScreenManager.control.toTargetLevel(0)), "Restart"),
-            next = Caption(Button("ButtonContinue", finish, Find("SceneManagerButton").GetComponent<SceneManagerButton>().toNextLevel), "Continue"),
+            restart = Caption(Button("ButtonRestart", finish, change.toRestartLevel), "Restart"),
+            next = Caption(Button("ButtonContinue", finish, change.toNextLevel), "Continue"),
         };
         r.restart.SetActive(false);
         r.next.SetActive(false);
