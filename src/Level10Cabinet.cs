@@ -11,7 +11,7 @@ public class Level10Cabinet : MonoBehaviour
     void Start()
     {
         // Polling begins as soon as the cabinet exists, so it opens half a second after gameStatus
-        // first reads 1 on a check.
+        // first reads 5 (the walk under way) on a check.
         StartCoroutine(CheckStatus());
     }
 
@@ -35,7 +35,7 @@ public class Level10Cabinet : MonoBehaviour
     {
         yield return new WaitForSeconds(.5f);
 
-        if (GameControl.control.gameStatus == 1)
+        if (GameControl.control.gameStatus == 5)
         {
             StartCabinetSpawn();
         }

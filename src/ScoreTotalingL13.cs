@@ -47,6 +47,7 @@ public class ScoreTotalingL13 : MonoBehaviour {
 	public float popSpeed = 0.1f;
 
 	int SessionDataIndex;
+	bool hasNext;
 	public int tempRating;
 	public bool newHighscore;
 
@@ -74,9 +75,9 @@ public class ScoreTotalingL13 : MonoBehaviour {
 			}
 
 			// The next stage is unlocked here before any rating is known, so the Rating check
-			// further down never changes the outcome. Needs an entry after this one or the index
-			// is out of range.
-			GameControl.control.CurrentSessionData [SessionDataIndex + 1].Unlocked = true;
+			// further down never changes the outcome. The last level of the list has no next stage.
+			hasNext = SessionDataIndex + 1 < GameControl.control.CurrentSessionData.Count;
+			if (hasNext) GameControl.control.CurrentSessionData [SessionDataIndex + 1].Unlocked = true;
 
 			countAS = GetComponent<AudioSource> ();
 			countAS.PlayOneShot (startSound);
@@ -107,7 +108,7 @@ public class ScoreTotalingL13 : MonoBehaviour {
 			GameControl.control.CurrentSessionData [SessionDataIndex].levelFinishes += 1;
 			GameControl.control.CurrentSessionData [SessionDataIndex].TotalTimePlayed += GameControl.control.elapsedTime;
 
-			if (GameControl.control.CurrentSessionData [SessionDataIndex].Rating > 0) {
+			if (hasNext && GameControl.control.CurrentSessionData [SessionDataIndex].Rating > 0) {
 				GameControl.control.CurrentSessionData [SessionDataIndex + 1].Unlocked = true;
 			}
 
@@ -121,10 +122,10 @@ public class ScoreTotalingL13 : MonoBehaviour {
 				storageIndex = data.getSceneIndex (sceneName);
 				if (storageIndex >= 0) {
 					data.SaveDataList [storageIndex] = GameControl.control.CurrentSessionData [SessionDataIndex];
-					data.SaveDataList [storageIndex + 1] = GameControl.control.CurrentSessionData [SessionDataIndex + 1];
+					if (hasNext) data.SaveDataList [storageIndex + 1] = GameControl.control.CurrentSessionData [SessionDataIndex + 1];
 				} else {
 					data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex]);
-					data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex + 1]);
+					if (hasNext) data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex + 1]);
 				}
 			} else {
 				data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex]);
@@ -236,7 +237,7 @@ public class ScoreTotalingL13 : MonoBehaviour {
 				// A rating of at least one star shows continue; otherwise only the restart path is
 				// offered.
 				if (GameControl.control.CurrentSessionData [SessionDataIndex].Rating > 0) {
-					GameControl.control.CurrentSessionData [SessionDataIndex+1].Unlocked = true;
+					if (hasNext) GameControl.control.CurrentSessionData [SessionDataIndex+1].Unlocked = true;
 					buttonSet_Normal.SetActive (true);
 					buttonSet_Alt.SetActive (false);
 					continueButton.SetActive (true);
