@@ -5,7 +5,7 @@ using UnityStandIn;
 
 /// <summary>The results on a level's finish canvas: title (shown once the count ends), score, the
 /// baskets (one per star), and Restart and Continue (hidden until the count ends).</summary>
-public class Results
+public class LevelResults
 {
     public Text title, score;
     public GameObject restart, next;
@@ -16,13 +16,13 @@ public static partial class Scenes
 {
     /// <summary>The results objects on the finish canvas, with the sounds the tallies play: Restart
     /// plays this level again, Continue goes on to the next one.</summary>
-    static Results Results(LevelScene scene)
+    static LevelResults ResultsCanvas(LevelScene scene)
     {
         GameObject finish = scene.finishCanvas;
         Add<AudioSource>(finish);
         Add<Animator>(finish);
         SceneManagerButton change = Find("SceneManagerButton").GetComponent<SceneManagerButton>();
-        var r = new Results
+        var r = new LevelResults
         {
             title = Add<Text>(Obj("ResultTitle", finish), t => t.enabled = false),
             score = Add<Text>(Obj("ResultScore", finish)),
@@ -143,7 +143,7 @@ public static partial class Scenes
         window.setInitial = initial;
         window.setReward = reward;
 
-        Results results = Results(scene);
+        LevelResults results = ResultsCanvas(scene);
         GameObject hitboard = Obj("Hitboard", scene.finishCanvas);
         GameObject mark = Host.Prefab("Victorymark");
         Add<Animator>(mark);

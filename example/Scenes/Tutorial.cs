@@ -43,7 +43,7 @@ public static partial class Scenes
             Step("Well done!"),
         };
 
-        Results results = Results(scene);
+        LevelResults results = ResultsCanvas(scene);
         GameObject screenshot = Find("ButtonScreenshot");
         screenshot.SetActive(false);
         Add<ScoreTotalingLT>(scene.finishCanvas, s =>
