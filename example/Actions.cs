@@ -9,8 +9,9 @@ using UnityStandIn;
 /// <summary>
 /// The actions of an actions file, one a line (# starts a comment), each on the active object of
 /// that name (NAME@N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, type NAME TEXT,
-/// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, show, and online EVENTFILE (the game's
-/// server stand-in, started on a free port with that event, and OnlineClass pointed at it).
+/// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, collide NAME OTHER, show, and
+/// online EVENTFILE (the game's server stand-in, started on a free port with that event, and
+/// OnlineClass pointed at it).
 /// </summary>
 public static class Actions
 {
@@ -66,6 +67,7 @@ public static class Actions
                 Host.Step();
                 break;
             case "enter": Host.Trigger(Active(w[1]), Active(w[2])); Host.Step(); break;
+            case "collide": Host.Collide(Active(w[1]), Active(w[2]), Active(w[1]).transform.position); Host.Step(); break;
             case "type":
                 Active(w[1]).GetComponent<TMPro.TMP_InputField>().text = line.Substring(line.IndexOf(w[1]) + w[1].Length).Trim();
                 break;
@@ -109,7 +111,7 @@ public static class Actions
         if (gc == null) return;
         AudioSource music = gc.bgmSource;
         output.WriteLine("music: " + (music.isPlaying ? music.clip?.name : "none") + "  volume: " + AudioListener.volume.ToString(CultureInfo.InvariantCulture));
-        foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy))
+        foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy && g.GetComponentInParent<Canvas>()?.enabled != false))
         {
             string text = g.GetComponent<Text>() is Text t && t.enabled ? t.text
                 : g.GetComponent<TMPro.TMP_Text>() is TMPro.TMP_Text m && m.enabled ? m.text : null;

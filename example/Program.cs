@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityStandIn;
 
 /// <summary>
-/// Starts the game as the player would: the title screen, then the menu. With a file, plays its
-/// actions one a line afterwards (see Actions).
+/// Starts the game as the player would: the title screen, then the menu. Then plays the actions of
+/// FILE one a line (see Actions), or without one the main path (actions/main.txt).
 /// </summary>
 public static class Program
 {
@@ -13,19 +13,15 @@ public static class Program
     {
         Console.WriteLine("data folder: " + Application.persistentDataPath);
         Scenes.Boot();
-        string[] lines = args.Length == 0 ? null : File.ReadAllLines(args[0]);
+        string file = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "actions", "main.txt");
+        string[] lines = File.ReadAllLines(file);
         // A first line "online EVENTFILE" takes effect before the menu reads the event.
-        if (lines != null && lines.Length > 0 && lines[0].StartsWith("online "))
+        if (lines.Length > 0 && lines[0].StartsWith("online "))
         {
             Actions.Do(lines[0], Console.Out);
             lines[0] = "";
         }
         Actions.WaitForMenu();
-        if (lines == null)
-        {
-            Actions.Show(Console.Out);
-            return 0;
-        }
         return Actions.Play(lines, Console.Out) ? 0 : 1;
     }
 }
