@@ -110,6 +110,7 @@ public class Level04Control : MonoBehaviour
         }
         else {
              _lvl = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+            GameControl.control.currentLevelName = _lvl;
 
         }
         

@@ -110,6 +110,7 @@ public class Level08Control : MonoBehaviour
             // With a known index, the scene name comes from levelList rather than the active
             // scene, so both must agree for the save lookups below.
             levelName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+            GameControl.control.currentLevelName = levelName;
         }
       
 

@@ -171,7 +171,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
         // Choose the next point in the array as the destination,
         // cycling to the start if necessary.
         destPoint = (destPoint + 1) % points.Length;
-        lifeTimer = 5.0f + Time.time;
+        lifeTimerSet = 5.0f + Time.time;
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -199,7 +199,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
             // hit knocks it out.
             if (hitCounter < 1)
             {
-                lifeTimer = Time.time + 10.0f; //reset lifeTimer so does not disappear
+                lifeTimerSet = Time.time + 10.0f; //reset lifeTimer so does not disappear
                 hitCounter++;
                 // Only the first contact is used to place and orient the particle burst.
                 ContactPoint contact = collision.contacts[0];
@@ -215,7 +215,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
             }
             else
             {
-                lifeTimer = Time.time + 10.0f;
+                lifeTimerSet = Time.time + 10.0f;
                 hitCounter++;
                 am_i_hit = true;
                 aSource.clip = soundCry[Random.Range(0, soundCry.Length)];

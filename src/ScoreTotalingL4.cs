@@ -62,7 +62,7 @@ public class ScoreTotalingL4 : MonoBehaviour
 
             int sceneSaveDataIndex = 0;
 
-            SessionData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
+            SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
 
             string SessionID = currentSession.levelSceneName;
 
@@ -197,7 +197,7 @@ public class ScoreTotalingL4 : MonoBehaviour
         countAS.Stop();
         countAS.PlayOneShot(countSoundSingle);
 
-        int amount = GameControl.control.increaseScore("tomato_normal");
+        int amount = GameControl.control.increaseScore("tomato_normal", false);
         countup_single(amount);
 
         i++;

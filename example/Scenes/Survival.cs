@@ -1,0 +1,146 @@
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using UnityStandIn;
+
+public static partial class Scenes
+{
+    /// <summary>Level 4: Pomohs walk from the spawn points 0, 1, 2 and 4 and drop from the sky at 3,
+    /// 5 and 6 (sky drops are "SkyPomoh(Clone)"; they walk once they land on the "Floor").</summary>
+    [Scene("Level04", 11)]
+    static void Level04()
+    {
+        LevelScene scene = Level();
+        GameObject pomoh = Pomoh<MoveToAlt4>("Pomoh"), skyPomoh = Pomoh<MoveToAlt4>("SkyPomoh");
+        Survival(scene, Add<Level04Control>(Obj("Level04Control")), new[]
+        {
+            Spawner<SpawnPoint>(0, pomoh), Spawner<SpawnPoint>(1, pomoh), Spawner<SpawnPoint>(2, pomoh),
+            SkyLauncher(3, skyPomoh), Spawner<SpawnPoint>(1, pomoh), SkyLauncher(5, skyPomoh), SkyLauncher(6, skyPomoh),
+        });
+        SurvivalResults<ScoreTotalingL4, ScoreTotal4Event>(scene);
+    }
+
+    /// <summary>What Level04Control and Level08Control have wired: the HUD with the lives left and
+    /// the health icons, the intro canvas, the pause menu's buttons, the spawn points, the floor and
+    /// the routes "WPR0".."WPR7" (two waypoints each) the Pomohs walk.</summary>
+    static void Survival(LevelScene scene, MonoBehaviour control, GameObject[] spawnPoints)
+    {
+        Add<Animator>(scene.levelCanvas);
+        var health = new Image[5];
+        for (int i = 0; i < health.Length; i++) health[i] = Add<Image>(Obj("Health" + i, scene.levelCanvas), h => h.enabled = false);
+        GameObject intro = Obj("IntroCanvas");
+        Set(control, "mainCanvas", scene.levelCanvas);
+        Set(control, "introCanvas", Add<Canvas>(intro));
+        Set(control, "introText", Add<Text>(Obj("IntroText", intro)));
+        Set(control, "textTargetMissed_TMP", Label("MissText", scene.levelCanvas));
+        Set(control, "healthPomoh", health);
+        Set(control, "spawnPoints", spawnPoints);
+        Set(control, "endPowerUpFX", Clip("powerup_end"));
+        foreach (string button in new[] { "pauseRestartButton", "pauseRestartButtonEvent", "pauseHomeButton", "pauseNextButton", "pausePrevioustButton" })
+            Set(control, button, Obj(button, scene.pauseCanvas));
+        Set(control, "pauseDisplay", Label("PauseDisplay", scene.pauseCanvas));
+
+        Obj("Floor").tag = "Floor";
+        for (int r = 0; r < 8; r++)
+        {
+            GameObject route = Obj("WPR" + r);
+            Obj("WP1", route).transform.position = new Vector3(r * 5 - 20, 0, 15);
+            Obj("WP2", route).transform.position = new Vector3(r * 5 - 20, 0, 0);
+        }
+    }
+
+    /// <summary>A Pomoh prefab: it walks at 10 units a second over its routes 0 to 5.</summary>
+    static GameObject Pomoh<T>(string name) where T : MoveToAlt4
+    {
+        GameObject pomoh = Host.Prefab(name);
+        pomoh.AddComponent<NavMeshAgent>();
+        pomoh.AddComponent<Rigidbody>();
+        pomoh.AddComponent<Animator>();
+        pomoh.AddComponent<CapsuleCollider>();
+        pomoh.AddComponent<T>().wpr2 = 5;
+        return pomoh;
+    }
+
+    /// <summary>A spawn point (SpawnPoint, SpawnPoint8a or SpawnPoint8b) 30 units out.</summary>
+    static GameObject Spawner<T>(int spID, GameObject prefab) where T : MonoBehaviour, spawnPoint
+    {
+        GameObject point = Obj("SpawnPoint");
+        point.transform.position = new Vector3(spID * 5 - 10, 0, 30);
+        T spawner = Add<T>(point);
+        Set(spawner, "prefabObject", prefab);
+        Set(spawner, "spID", spID);
+        return point;
+    }
+
+    static GameObject SkyLauncher(int index, GameObject prefab)
+    {
+        GameObject launcher = Obj("SkyLauncher" + index);
+        launcher.transform.position = new Vector3(0, 30, 20);
+        Add<AudioSource>(launcher);
+        Add<AudioSource>(launcher);
+        Add<Sky_Launcher>(launcher, s =>
+        {
+            s.prefabObject = prefab;
+            s.prefabParticleFx = Host.Prefab("FallFX");
+            s.soundFx = new[] { Clip("whistle") };
+        });
+        return launcher;
+    }
+
+    /// <summary>A button's listener: the public method of that name on the script.</summary>
+    static UnityAction Call(MonoBehaviour script, string method) =>
+        (UnityAction)script.GetType().GetMethod(method).CreateDelegate(typeof(UnityAction), script);
+
+    /// <summary>The finish canvas of a survival level: the results (TResults: ScoreTotalingL4 or
+    /// ScoreTotalingL8) with their texts, stars and buttons, and the event results (TEvent:
+    /// ScoreTotal4Event or ScoreTotal8Event) that the results switch to after an event run.</summary>
+    static void SurvivalResults<TResults, TEvent>(LevelScene scene) where TResults : MonoBehaviour where TEvent : MonoBehaviour
+    {
+        GameObject finish = scene.finishCanvas;
+        Add<AudioSource>(finish);
+        Add<Animator>(finish);
+        TResults results = Add<TResults>(finish);
+        GameObject normal = Obj("NormalFinish", finish);
+        Set(results, "normalFinishCanvas", normal);
+        foreach (string text in new[] { "HitText", "HitText2", "ScoreText", "BonusText", "Bonus2Text", "TimeText" })
+            if (results.GetType().GetField(text) != null) Set(results, text, Add<Text>(Obj("Result" + text, normal)));
+        Set(results, "TitleText", Add<Text>(Obj("ResultTitleText", normal), t => t.enabled = false));
+        Set(results, "Hitboard", Add<RectTransform>(Obj("Hitboard", normal)).gameObject);
+        Set(results, "StarEvent", new[] { Obj("Star1", normal, false), Obj("Star2", normal, false), Obj("Star3", normal, false) });
+        GameObject buttons = Obj("ButtonSetNormal", normal, false), alt = Obj("ButtonSetAlt", normal, false);
+        Set(results, "buttonSet_Normal", buttons);
+        Set(results, "buttonSet_Alt", alt);
+        Set(results, "continueButton", Button("ButtonContinue", buttons, () => SceneManagerButton.control.toNextLevel()).gameObject);
+        Button restart = Button("ButtonRestart", normal, () => ScreenManager.control.levelbutton(0));
+        restart.gameObject.SetActive(false);
+        Set(results, "restartButton", restart.gameObject);
+        Button("ButtonVideo", alt, Call(results, "ShowRewardedVideo"));
+        Set(results, "powerupFinishCanvas", Obj("PowerupFinish", finish, false));
+        Set(results, "startSound", Clip("finish"));
+        Set(results, "countSoundLoop", Clip("count_loop"));
+        Set(results, "countSoundSingle", Clip("count"));
+
+        GameObject eventFinish = Obj("EventFinish", finish, false);
+        Set(results, "eventFinishCanvas", eventFinish);
+        Add<AudioSource>(eventFinish);
+        TEvent ev = Add<TEvent>(eventFinish);
+        foreach (string set in new[] { "finishSet1", "finishSet2", "playerHighScoreLabel", "playerHighScoreText" })
+            Set(ev, set, Obj(set, eventFinish));
+        foreach (string text in new[] { "playerScore", "playerHighScore", "playerHits", "playerAttacks", "playerTime", "playerRank" })
+            Set(ev, text, Add<Text>(Obj(text, eventFinish)));
+        Set(ev, "eventHighscores", Label("EventHighscores", eventFinish));
+        Set(ev, "eventAvgscore", Label("EventAvgscore", eventFinish));
+        GameObject message = Obj("MessageCanvas", eventFinish, false);
+        Set(ev, "messageCanvas", message);
+        Set(ev, "messageText", Label("MessageText", message));
+        var sets = new GameObject[3];
+        for (int i = 0; i < 3; i++) Set(ev, "messageSet" + (i + 1), sets[i] = Obj("MessageSet" + (i + 1), message, false));
+        Set(ev, "aClipCountSingle", Clip("count"));
+        Set(ev, "aClipCountLoop", Clip("count_loop"));
+        Button("ButtonRetry", eventFinish, Call(ev, "buttonRetry"));
+        Button("ButtonCloseMessage", message, Call(ev, "buttonCloseMessage"));
+        Button("ButtonEventVideo", sets[1], Call(ev, "ShowRewardedVideo"));
+        Button("ButtonEventHome", eventFinish, () => ScreenManager.control.toMenu());
+    }
+}
