@@ -8,7 +8,7 @@ using UnityStandIn;
 
 /// <summary>
 /// The actions of an actions file, one a line (# starts a comment), each on the active object of
-/// that name (NAME@N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, type NAME TEXT,
+/// that name (NAME@N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, collide NAME OTHER, type NAME TEXT,
 /// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, show.
 /// </summary>
 public static class Actions
@@ -63,6 +63,7 @@ public static class Actions
                 Host.Step();
                 break;
             case "enter": Host.Trigger(Active(w[1]), Active(w[2])); Host.Step(); break;
+            case "collide": Host.Collide(Active(w[1]), Active(w[2]), Active(w[1]).transform.position); Host.Step(); break;
             case "type":
                 Active(w[1]).GetComponent<TMPro.TMP_InputField>().text = line.Substring(line.IndexOf(w[1]) + w[1].Length).Trim();
                 break;
