@@ -285,7 +285,7 @@ public static partial class Scenes
         Set(t, "buttonSet_Normal", buttons);
         Set(t, "buttonSet_Alt", Obj("ButtonSetAlt", normal, false));
         Set(t, "continueButton", Button("ButtonContinue", buttons, next).gameObject);
-        Set(t, "restartButton", Button("ButtonRestart", normal, () => ScreenManager.control.toTargetLevel(0)).gameObject);
+        Set(t, "restartButton", Button("ButtonRestart", normal, () => SceneManagerButton.control.toRestartLevel()).gameObject);
         foreach (string text in new[] { "HitText", "HitText2", "TitleText", "ScoreText", "BonusText", "TimeText", "Bonus2Text" })
             Set(t, text, Add<Text>(Obj("Results" + text, normal), x => x.enabled = text != "TitleText"));
         Set(t, "StarEvent", new[] { Obj("Star1", normal, false), Obj("Star2", normal, false), Obj("Star3", normal, false) });
