@@ -49,14 +49,15 @@ namespace UnityEngine
         public Vector2 deltaPosition { get; set; }
     }
 
-    /// <summary>One pointer (the mouse and one finger) that the host moves.</summary>
+    /// <summary>One pointer (the mouse and one finger) that the host moves. As on a device, the finger has
+    /// no delta in the frame it lands and still counts in the frame it lifts.</summary>
     public static class Input
     {
         static Vector3 position, delta;
         static bool held, pressed, released;
         public static Vector3 mousePosition => position;
-        public static int touchCount => held ? 1 : 0;
-        public static Touch[] touches => held ? new[] { new Touch { deltaPosition = delta } } : new Touch[0];
+        public static int touchCount => held || released ? 1 : 0;
+        public static Touch[] touches => held || released ? new[] { new Touch { deltaPosition = delta } } : new Touch[0];
         public static float GetAxis(string axisName) =>
             axisName == "Mouse X" ? delta.x * 0.1f : axisName == "Mouse Y" ? delta.y * 0.1f : 0f;
         public static bool GetMouseButtonDown(int button) => button == 0 && pressed;
@@ -64,7 +65,7 @@ namespace UnityEngine
 
         internal static void Set(Vector3 p, bool down)
         {
-            delta = p - position;
+            delta = down && !held ? Vector3.zero : p - position;
             position = p;
             pressed = down && !held;
             released = !down && held;
