@@ -107,6 +107,7 @@ public class Level06Control : MonoBehaviour {
 	}
 
 	public void resetLevel () {
+		GameControl.control.resetScore ();
 		SceneManager.LoadScene ("Level06");
 	}
 

@@ -30,7 +30,7 @@ public static partial class Scenes
             g.bgmIntro = new[] { Clip("bgm_intro0", 4f), Clip("bgm_intro1", 4f) };
             g.aclipScreenshot = Clip("shutter", 0.5f);
             g.playerShotType = new int[3];
-            g.playerHitType = new int[3];
+            g.playerHitType = new int[4];
         });
 
         Add<OnlineClass>(gc);
