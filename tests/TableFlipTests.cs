@@ -16,9 +16,12 @@ public class TableFlipTests : GameTest
         Assert.True(done());
     }
 
+    /// <summary>From the menu, through the level select.</summary>
     TouchTrack Enter(int level)
     {
-        ScreenManager.control.toIndexLevel(level);
+        BootToMenu();
+        GameControl.control.CurrentSessionData[level].Unlocked = true;
+        Run("press Button_Play", "wait 5", "press LevelButton(Clone)@" + (level + 1));
         Until(() => Host.ActiveSceneName == ScreenManager.control.levelList[level].levelSceneName);
         return Live<TouchTrack>();
     }
@@ -35,7 +38,6 @@ public class TableFlipTests : GameTest
     [Fact]
     public void Level06IntroFlickFlipResultsAndMenu()
     {
-        BootToMenu();
         TouchTrack track = Enter(6);
         Animator intro = track.introCanvasAnimator;
         Host.Run(2f);
@@ -82,7 +84,6 @@ public class TableFlipTests : GameTest
     [Fact]
     public void Level11CauliflowerComesOnIsKnockedBouncesAndRollsOff()
     {
-        BootToMenu();
         TouchTrack track = Enter(11);
         GameObject rolli = track.RolliCauli;
         Assert.False(rolli.activeSelf);
@@ -109,7 +110,6 @@ public class TableFlipTests : GameTest
     [Fact]
     public void OnlyAnUpwardFlickNearTheMiddleOnceSwipingIsOnFlipsTheTable()
     {
-        BootToMenu();
         TouchTrack track = Enter(6);
         Host.Run(3f);
         Run(FlickUp);                                   // the intro still runs
@@ -129,7 +129,6 @@ public class TableFlipTests : GameTest
     [Fact]
     public void TheGoalsAndTheCakeScoreOnceEach()
     {
-        BootToMenu();
         Enter(6);
         Run("hit Cake", "hit Cake", "enter Goal Tom", "enter Goal Tom", "enter Goal Cauli", "enter Goal Cauli");
         Assert.Equal(11000, GameControl.control.playerScore);
@@ -140,7 +139,6 @@ public class TableFlipTests : GameTest
     {
         var rate = NPBinding.Utility.RateMyApp;
         int asked = rate.timesAsked;
-        BootToMenu();
         FlipAndFinish(Enter(6));
         Run("press ButtonRestart");
         Assert.Equal(0, GameControl.control.playerScore);
@@ -148,14 +146,12 @@ public class TableFlipTests : GameTest
         Assert.Equal(1000, GameControl.control.playerScore);
         Assert.Equal("GOOD JOB!", Title);
 
-        Run("press ButtonContinue", "wait 0.6");
+        // A second tap while the prompt is up goes on at once; the prompt's own move is then locked out.
+        Run("press ButtonContinue", "press ButtonContinue");
         Assert.Equal(asked + 1, rate.timesAsked);
+        Assert.Equal(1, PlayerPrefs.GetInt("rateMyApp"));
         Assert.Equal(7, GameControl.control.currentLevel);
-
-        Until(() => !GameControl.control.buttonLock);
-        FlipAndFinish(Enter(6));
-        Run("press ButtonContinue");
-        Assert.Equal(asked + 1, rate.timesAsked);
+        Run("wait 0.6");
         Assert.Equal(7, GameControl.control.currentLevel);
     }
 }
