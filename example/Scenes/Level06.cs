@@ -21,12 +21,12 @@ public static partial class Scenes
     {
         TouchTrack track = TableFlip();
         track.bonusLevel = 11;
-        GameObject rolli = track.RolliCauli = Walker("RolliCauli", 2f, new Vector3(3f, 0.5f, 2f), new Vector3(-3f, 0.5f, 2f));
+        GameObject rolli = track.RolliCauli = Walker("RolliCauli", 2f, out Transform[] points, new Vector3(3f, 0.5f, 2f), new Vector3(-3f, 0.5f, 2f));
         rolli.tag = "RolliCauli";
         Add<Animator>(rolli);
         Add<RolliCauli_Bonus>(rolli, r =>
         {
-            r.points = Points(rolli);
+            r.points = points;
             r.points2 = Obj("RolliExit").transform;
             r.points2.position = new Vector3(6f, 0.5f, 2f);
             r.bounceTagList.Add("Table");
@@ -93,9 +93,9 @@ public static partial class Scenes
             g.splashFx = Host.Prefab("Splash");
         });
 
-        GameObject pomoh = track.Pomoh = Walker("Pomoh", 1f, new Vector3(-3f, 0f, 3f), new Vector3(3f, 0f, 3f));
+        GameObject pomoh = track.Pomoh = Walker("Pomoh", 1f, out Transform[] points, new Vector3(-3f, 0f, 3f), new Vector3(3f, 0f, 3f));
         Add<CapsuleCollider>(pomoh, c => c.enabled = false);
-        Add<MoveToAlt6>(pomoh, m => { m.points = Points(pomoh); m.soundHit = Clip("pomoh_hit", 0.5f); });
+        Add<MoveToAlt6>(pomoh, m => { m.points = points; m.soundHit = Clip("pomoh_hit", 0.5f); });
 
         GameObject fin = scene.finishCanvas;
         Add<AudioSource>(fin);
@@ -126,27 +126,23 @@ public static partial class Scenes
         return track;
     }
 
-    /// <summary>A walker of the table levels: agent, controller, kinematic body and a sound source,
-    /// inactive until the intro brings it on, with its points as children of a holder.</summary>
-    static GameObject Walker(string name, float speed, params Vector3[] points)
+    /// <summary>A walker of the table levels (agent, controller, kinematic body, sound source), inactive
+    /// until the intro brings it on, standing at the first of its points.</summary>
+    static GameObject Walker(string name, float speed, out Transform[] points, params Vector3[] at)
     {
         GameObject walker = Obj(name, null, false);
-        walker.transform.position = points[0];
+        walker.transform.position = at[0];
         Add<NavMeshAgent>(walker, a => a.speed = speed);
         Add<CharacterController>(walker);
         Add<Rigidbody>(walker, r => r.isKinematic = true);
         Add<AudioSource>(walker);
-        GameObject holder = Obj(name + "Points");
-        foreach (Vector3 p in points) Obj(name + "Point", holder).transform.position = p;
+        points = new Transform[at.Length];
+        for (int i = 0; i < at.Length; i++)
+        {
+            points[i] = Obj(name + "Point" + i).transform;
+            points[i].position = at[i];
+        }
         return walker;
-    }
-
-    static Transform[] Points(GameObject walker)
-    {
-        Transform holder = Find(walker.name + "Points").transform;
-        var points = new Transform[holder.childCount];
-        for (int i = 0; i < points.Length; i++) points[i] = holder.GetChild(i);
-        return points;
     }
 
     static void Food(GameObject pad, string name, string tag)
