@@ -97,7 +97,7 @@ public class TableFlipTests : GameTest
         Assert.False(track.Pomoh.GetComponent<Rigidbody>().isKinematic);
         Rigidbody body = rolli.GetComponent<Rigidbody>();
         float knocked = body.force.y;
-        Run("hit RolliCauli");
+        Run("collide RolliCauli Floor");
         Assert.Equal(400f, body.force.y - knocked);
         Until(() => rolli.GetComponent<RolliCauli_Bonus>().rolliState == 1);
         Until(() => rolli == null);

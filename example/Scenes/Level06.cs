@@ -29,8 +29,8 @@ public static partial class Scenes
             r.points = points;
             r.points2 = Obj("RolliExit").transform;
             r.points2.position = new Vector3(6f, 0.5f, 2f);
+            r.bounceTagList.Add("Floor");
             r.bounceTagList.Add("Table");
-            r.bounceTagList.Add("LauncherObject");
             r.soundRolling = Clip("rolling", 1f);
             r.soundBounce = Clip("bounce", 0.3f);
             r.soundHit = Clip("cauli_hit", 0.5f);
@@ -39,7 +39,7 @@ public static partial class Scenes
 
     /// <summary>What both table levels hold: the common level objects with an animated HUD,
     /// Level06Control, the intro canvas, the table (TouchTrack above it, the cloth, the touch and edge
-    /// colliders), the surface the finger follows, the launch pad with the Tom, the cake, the goal,
+    /// colliders), the floor, the surface the finger follows, the launch pad with the Tom, the cake, the goal,
     /// the Pomoh (inactive until the intro brings it on) and the results (ScoreTotalingL6 with
     /// Continue, Restart and Menu).</summary>
     static TouchTrack TableFlip()
@@ -65,6 +65,7 @@ public static partial class Scenes
         Add<TouchCollider>(Obj("TableTop", table));
         Add<TriggerContact>(Obj("TableEdge", table));
         track.tableCloth = Obj("TableCloth", table);
+        Obj("Floor").tag = "Floor";
         GameObject plane = Obj("TouchPlane");
         plane.transform.position = new Vector3(0f, 0f, 8f);
         plane.transform.localScale = new Vector3(20f, 20f, 1f);
