@@ -8,8 +8,8 @@ using UnityStandIn;
 
 /// <summary>
 /// The actions of an actions file, one a line (# starts a comment), each on the active object of
-/// that name (NAME@N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, collide NAME OTHER, type NAME TEXT,
-/// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, show.
+/// that name (NAME@N: the N-th of that name): wait S, press NAME, tap NAME, hit NAME, enter NAME OTHER, type NAME TEXT,
+/// slide NAME VALUE, swipe X1 Y1 X2 Y2, state NAME STATE, collide NAME OTHER, show.
 /// </summary>
 public static class Actions
 {
@@ -101,7 +101,7 @@ public static class Actions
         if (gc == null) return;
         AudioSource music = gc.bgmSource;
         output.WriteLine("music: " + (music.isPlaying ? music.clip?.name : "none") + "  volume: " + AudioListener.volume.ToString(CultureInfo.InvariantCulture));
-        foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy))
+        foreach (GameObject g in Host.Objects.Where(g => g.activeInHierarchy && g.GetComponentInParent<Canvas>()?.enabled != false))
         {
             string text = g.GetComponent<Text>() is Text t && t.enabled ? t.text
                 : g.GetComponent<TMPro.TMP_Text>() is TMPro.TMP_Text m && m.enabled ? m.text : null;

@@ -45,9 +45,9 @@ public class SurvivalTests : GameTest
         Assert.Equal("3", Shown("MissText"));
         Assert.True(GameObject.Find("Health1").GetComponent<Image>().enabled);
         string results = Run("wait 18", "show");
-        Assert.Contains("ResultHitText: 1\n", results);
-        Assert.Contains("ResultScoreText: 1000\n", results);
-        Assert.Contains("ResultTitleText: Try Again!", results);
+        Assert.Contains("ResultsHitText: 1\n", results);
+        Assert.Contains("ResultsScoreText: 1000\n", results);
+        Assert.Contains("ResultsTitleText: Try Again!", results);
         Assert.Contains("score: 1000 ", results);
         Assert.Contains("saved Level04: rating 0, unlocked True, attempts 1, finishes 1, best KO 1000", results);
     }

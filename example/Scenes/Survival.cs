@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
@@ -12,13 +13,13 @@ public static partial class Scenes
     static void Level04()
     {
         LevelScene scene = Level();
-        GameObject pomoh = Pomoh<MoveToAlt4>("Pomoh"), skyPomoh = Pomoh<MoveToAlt4>("SkyPomoh");
+        GameObject pomoh = PomohPrefab<MoveToAlt4>("Pomoh"), skyPomoh = PomohPrefab<MoveToAlt4>("SkyPomoh");
         Survival(scene, Add<Level04Control>(Obj("Level04Control")), new[]
         {
             Spawner<SpawnPoint>(0, pomoh), Spawner<SpawnPoint>(1, pomoh), Spawner<SpawnPoint>(2, pomoh),
             SkyLauncher(3, skyPomoh), Spawner<SpawnPoint>(1, pomoh), SkyLauncher(5, skyPomoh), SkyLauncher(6, skyPomoh),
         });
-        SurvivalResults<ScoreTotalingL4, ScoreTotal4Event>(scene);
+        SurvivalResults<ScoreTotal4Event>(scene, typeof(ScoreTotalingL4));
     }
 
     /// <summary>What Level04Control and Level08Control have wired: the HUD with the lives left and
@@ -51,7 +52,7 @@ public static partial class Scenes
     }
 
     /// <summary>A Pomoh prefab: it walks at 10 units a second over its routes 0 to 5.</summary>
-    static GameObject Pomoh<T>(string name) where T : MoveToAlt4
+    static GameObject PomohPrefab<T>(string name) where T : MoveToAlt4
     {
         GameObject pomoh = Host.Prefab(name);
         pomoh.AddComponent<NavMeshAgent>();
@@ -92,37 +93,24 @@ public static partial class Scenes
     static UnityAction Call(MonoBehaviour script, string method) =>
         (UnityAction)script.GetType().GetMethod(method).CreateDelegate(typeof(UnityAction), script);
 
-    /// <summary>The finish canvas of a survival level: the results (TResults: ScoreTotalingL4 or
-    /// ScoreTotalingL8) with their texts, stars and buttons, and the event results (TEvent:
-    /// ScoreTotal4Event or ScoreTotal8Event) that the results switch to after an event run.</summary>
-    static void SurvivalResults<TResults, TEvent>(LevelScene scene) where TResults : MonoBehaviour where TEvent : MonoBehaviour
-    {
-        GameObject finish = scene.finishCanvas;
-        Add<AudioSource>(finish);
-        Add<Animator>(finish);
-        TResults results = Add<TResults>(finish);
-        GameObject normal = Obj("NormalFinish", finish);
-        Set(results, "normalFinishCanvas", normal);
-        foreach (string text in new[] { "HitText", "HitText2", "ScoreText", "BonusText", "Bonus2Text", "TimeText" })
-            if (results.GetType().GetField(text) != null) Set(results, text, Add<Text>(Obj("Result" + text, normal)));
-        Set(results, "TitleText", Add<Text>(Obj("ResultTitleText", normal), t => t.enabled = false));
-        Set(results, "Hitboard", Add<RectTransform>(Obj("Hitboard", normal)).gameObject);
-        Set(results, "StarEvent", new[] { Obj("Star1", normal, false), Obj("Star2", normal, false), Obj("Star3", normal, false) });
-        GameObject buttons = Obj("ButtonSetNormal", normal, false), alt = Obj("ButtonSetAlt", normal, false);
-        Set(results, "buttonSet_Normal", buttons);
-        Set(results, "buttonSet_Alt", alt);
-        Set(results, "continueButton", Button("ButtonContinue", buttons, () => SceneManagerButton.control.toNextLevel()).gameObject);
-        Button restart = Button("ButtonRestart", normal, () => ScreenManager.control.levelbutton(0));
-        restart.gameObject.SetActive(false);
-        Set(results, "restartButton", restart.gameObject);
-        Button("ButtonVideo", alt, Call(results, "ShowRewardedVideo"));
-        Set(results, "powerupFinishCanvas", Obj("PowerupFinish", finish, false));
-        Set(results, "startSound", Clip("finish"));
-        Set(results, "countSoundLoop", Clip("count_loop"));
-        Set(results, "countSoundSingle", Clip("count"));
+    /// <summary>The object a script has wired in that field.</summary>
+    static GameObject Wired(object script, string field) => (GameObject)script.GetType().GetField(field).GetValue(script);
 
-        GameObject eventFinish = Obj("EventFinish", finish, false);
-        Set(results, "eventFinishCanvas", eventFinish);
+    /// <summary>The finish canvas of a survival level: the results (totaling: ScoreTotalingL4 or
+    /// ScoreTotalingL8) with the hit board, the rewarded video and the power-up it opens, and the
+    /// event results (TEvent: ScoreTotal4Event or ScoreTotal8Event) that the results switch to
+    /// after an event run.</summary>
+    static void SurvivalResults<TEvent>(LevelScene scene, Type totaling) where TEvent : MonoBehaviour
+    {
+        Results(scene, totaling, () => SceneManagerButton.control.toNextLevel());
+        var results = (MonoBehaviour)scene.finishCanvas.GetComponent(totaling);
+        GameObject normal = Wired(results, "normalFinishCanvas");
+        Set(results, "Hitboard", Add<RectTransform>(Obj("Hitboard", normal)).gameObject);
+        Set(results, "powerupFinishCanvas", Obj("PowerupFinish", scene.finishCanvas, false));
+        Button("ButtonVideo", Wired(results, "buttonSet_Alt"), Call(results, "ShowRewardedVideo"));
+        Set(results, "countSoundLoop", Clip("count_loop"));
+
+        GameObject eventFinish = Wired(results, "eventFinishCanvas");
         Add<AudioSource>(eventFinish);
         TEvent ev = Add<TEvent>(eventFinish);
         foreach (string set in new[] { "finishSet1", "finishSet2", "playerHighScoreLabel", "playerHighScoreText" })
