@@ -388,13 +388,13 @@ public class GameControl : MonoBehaviour
         }
         bgmIntroSource.Stop();
 
-        // Only Level02 and Level07 change the clip; any other level replays whatever bgmSource
+        // Only Level02 and Level05 change the clip; any other level replays whatever bgmSource
         // held before.
         if (currentLevelName == "Level02")
         {
             bgmSource.clip = bgm[3];
         }
-        else if (currentLevelName == "Level07")
+        else if (currentLevelName == "Level05")
         {
             bgmSource.clip = bgm[4];
         }

@@ -245,10 +245,10 @@ public class Level05Control : MonoBehaviour {
         //Check intro animation        
         if (levelGamestate == 0) {
             // The intro is taken as done when its Animator enters the IntroDone state. After that,
-            // levelGamestate 1 stops this check from running again.
+            // levelGamestate 3 stops this check from running again and starts the waves.
             if (introAnim.GetCurrentAnimatorStateInfo(0).IsName("IntroDone")) {
                 StartCoroutine(loadHUD(0.0f));
-                levelGamestate = 1;
+                levelGamestate = 3;
                 GameControl.control.startTime = Time.time;
                 GameControl.control.gameStatus = 5;
                 Invoke("wSwitch", 0f);
@@ -556,6 +556,8 @@ public class Level05Control : MonoBehaviour {
     IEnumerator explodingDoors() {
         yield return new WaitForSeconds(0f);
         boomObj.GetComponent<ExplosiveScript>().myExplosion();
+        yield return new WaitForSeconds(0.6f);
+        tomObj.GetComponent<MoveToAlt>().activateTrigger();
     }
 
 } //end of level05Control

@@ -101,8 +101,6 @@ public class PepperPup_Lvl5 : MonoBehaviour
 			lifeTimer = lifeTimerSet - Time.time;
 			if (lifeTimer <= 0)
 			{
-				// Started again on every frame until destroyme sets runonce after its 0.1 second
-				// wait.
 				StartCoroutine(destroyme(0f));
 			}
 			else if (agent.isActiveAndEnabled && agent.remainingDistance < 1f)
@@ -539,10 +537,8 @@ public class PepperPup_Lvl5 : MonoBehaviour
 
 	IEnumerator destroyme(float time)
 	{
-		// The short wait comes before runonce is set, so repeated calls within it each release the
-		// lane again.
-		yield return new WaitForSeconds(0.1f);
 		runonce = true;
+		yield return new WaitForSeconds(0.1f);
 		if (inReservedLane)
         {
 			Level05Control.control.reservedLanes[0].laneInUse--;

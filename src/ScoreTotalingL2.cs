@@ -48,7 +48,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        SessionData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
+        SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
 
         string SessionID = currentSession.levelSceneName;
 
@@ -75,7 +75,7 @@ public class ScoreTotalingL2 : MonoBehaviour
             int seconds = Mathf.RoundToInt(GameControl.control.elapsedTime);
             int time_points = 6000;
             int perfect_time = 27;
-            int time_deduct = 30 * 10;
+            int time_deduct = 15 * 10;
 
             if (seconds <= perfect_time)
             {
@@ -88,9 +88,8 @@ public class ScoreTotalingL2 : MonoBehaviour
                 timeBonus = 0;
             else
             {
-                // Linear falloff of 300 points per second past 27 s, e.g. 40 s gives 6000 - 13 *
-                // 300 = 2100; at 67 s it reaches -6000, so the cutoff above zeroes anything past
-                // 40 seconds over par.
+                // Linear falloff of 150 points per second past 27 s, e.g. 40 s gives 6000 - 13 *
+                // 150 = 4050; at 67 s it reaches 0, where the cutoff above takes over.
                 timeBonus = time_points - ((seconds - perfect_time) * time_deduct);
                 GameControl.control.increaseScoreBonus(timeBonus);
             }
@@ -178,9 +177,8 @@ public class ScoreTotalingL2 : MonoBehaviour
         targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
         targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
 
-        // Each mark adds one normal hit's points to the real score and the displayed score at the
-        // same time.
-        int amount = GameControl.control.increaseScore("tomato_normal");
+        // Each mark adds one normal hit's points to the displayed score; the real score has them.
+        int amount = GameControl.control.increaseScore("tomato_normal", false);
         countup_single(amount);
 
         i++;

@@ -46,7 +46,7 @@ public class ScoreTotalingL5 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        SessionData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
+        SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
 
         string SessionID = currentSession.levelSceneName;
 
@@ -70,7 +70,7 @@ public class ScoreTotalingL5 : MonoBehaviour
         typeCount = new int[GameControl.control.playerHitType.Length];
         for (int i = 0; i < GameControl.control.playerHitType.Length; i++)
         {
-            if (GameControl.control.playerHitType[i] != 1)
+            if (i != 1)
                 typeCount[i] = GameControl.control.playerHitType[i];
         }
 
@@ -159,12 +159,12 @@ public class ScoreTotalingL5 : MonoBehaviour
         int amount = 0;
         if (markType == 0)
         {
-            amount = GameControl.control.increaseScore("tomato_normal");
+            amount = GameControl.control.increaseScore("tomato_normal", false);
         }
         else
         {
             // Any mark other than type 0 is scored as both pepper values added together.
-            amount = GameControl.control.increaseScore("pepper_normal") + GameControl.control.increaseScore("pepper_angry");
+            amount = GameControl.control.increaseScore("pepper_normal", false) + GameControl.control.increaseScore("pepper_angry", false);
         }
 
         countup_single(amount);

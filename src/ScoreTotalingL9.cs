@@ -69,7 +69,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
             // Elapsed time is rounded to whole seconds before the tiers below.
             int elapsedTime = Mathf.RoundToInt(GameControl.control.elapsedTime);
             int defaultTimeBonus = 6000;
-            int intervalTime = 40;
+            int intervalTime = 38;
             int intervalPenalty = 200;
 
             if (elapsedTime <= 38) {
@@ -78,8 +78,8 @@ public class ScoreTotalingL9 : MonoBehaviour {
             } else if (elapsedTime > 68) {
                 timeBonus = 0;
             } else {
-                // Drops 200 per second past 40 s, e.g. 50 s gives 6000 - 10 * 200 = 4000 and 68 s
-                // gives 400. Past 68 s the bonus is 0 and nothing is added.
+                // Drops 200 per second past 38 s, e.g. 48 s gives 6000 - 10 * 200 = 4000 and 68 s
+                // gives 0. Past 68 s the bonus is 0 and nothing is added.
                 timeBonus = defaultTimeBonus - (elapsedTime - intervalTime) * intervalPenalty;
                 GameControl.control.increaseScoreBonus(timeBonus);
             }
@@ -91,7 +91,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         // Index 1 is never copied, so it stays 0 and popVictoryMark never draws a mark of that
         // type.
         for (int n = 0; n < GameControl.control.playerHitType.Length; n++) {
-            if (GameControl.control.playerHitType[n] != 1) {
+            if (n != 1) {
                 typeCount[n] = GameControl.control.playerHitType[n];
             }
         }
@@ -214,6 +214,8 @@ public class ScoreTotalingL9 : MonoBehaviour {
                 stopCount = true;
                 countAS.Stop();
                 countAS.PlayOneShot(countSoundSingle);
+
+                TitleText.enabled = true;
 
                 // Continue is offered only for a rating of 1 or more; restart is always shown.
                 if (GameControl.control.CurrentSessionData[SessionDataIndex].Rating > 0) {
