@@ -83,11 +83,14 @@ public static class Actions
         }
     }
 
-    /// <summary>The active object of that name; NAME@N is the N-th (from 1) of several.</summary>
+    /// <summary>The active object of that name; NAME@N is the N-th (from 1) of several. Where none has
+    /// the name, the one whose name begins with it (a name with spaces, as "Pomoh(3)(6.0, 0.0, 4.0)").</summary>
     static GameObject Active(string name)
     {
         string[] n = name.Split('@');
-        return Host.Objects.Where(g => g.activeInHierarchy && g.name == n[0]).ElementAtOrDefault(n.Length > 1 ? int.Parse(n[1]) - 1 : 0)
+        int i = n.Length > 1 ? int.Parse(n[1]) - 1 : 0;
+        return Host.Objects.Where(g => g.activeInHierarchy && g.name == n[0]).ElementAtOrDefault(i)
+            ?? Host.Objects.Where(g => g.activeInHierarchy && g.name.StartsWith(n[0])).ElementAtOrDefault(i)
             ?? throw new Exception("no active object named " + name);
     }
 

@@ -75,12 +75,13 @@ public class RollingPot : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Only an unhit pot is removed on arrival, so a knocked-over pot stays until its shrink
-        // coroutine finishes.
+        // Only an unhit pot is removed on arrival, freeing its target slot as a knocked-out rider
+        // does; a knocked-over pot stays until its shrink coroutine finishes.
         if (pomohHit == false && potHit == false)
         {
             if (potAgent.remainingDistance < 1f)
             {
+                GameControl.control.availableTargets--;
                 Destroy(gameObject);
             }
         }

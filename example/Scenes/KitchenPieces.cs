@@ -35,6 +35,9 @@ public static partial class Scenes
         return p.transform;
     }
 
+    /// <summary>The way the Toms run once they are out: back and forth across the kitchen.</summary>
+    static Transform[] KitchenRun() => new[] { Point("Kitchen1", -3f, 9f), Point("Kitchen2", 3f, 9f) };
+
     /// <summary>The common level objects, with the camera on its rig and an Animator on the HUD
     /// (the level plays "Show" on it).</summary>
     static LevelScene KitchenLevel()
@@ -54,7 +57,7 @@ public static partial class Scenes
 
     /// <summary>The salad bowl on its stand with the salad in it: a tap rattles it and pops runTimes
     /// Toms (the last pop sets gameStatus 1); once active, a hit bursts it.</summary>
-    static SaladBowl_Explosion Bowl(LevelScene s, GameObject tom, int runTimes)
+    static SaladBowl_Explosion Bowl(LevelScene s, int runTimes)
     {
         GameObject salad = Obj("SaladBowlParent");
         GameObject bowl = Obj("SaladBowl", salad);
@@ -75,7 +78,7 @@ public static partial class Scenes
         {
             b.mainCanvas = s.levelCanvas;
             b.bowlParent = salad;
-            b.prefabModel1 = tom;
+            b.prefabModel1 = Tom<TomBaseScript>(Host.Prefab("Tom")).gameObject;
             b.runTimes = runTimes;
             b.additionalPop = false;
             b.objectlauncher = launcher.transform;
@@ -104,6 +107,15 @@ public static partial class Scenes
             e.effectedObjects.Add(panel);
             e.exFx = Clip("door_boom");
         });
+    }
+
+    /// <summary>The Tom behind a door, standing until the level sends it running.</summary>
+    static GameObject DoorTom(ExplosiveScript door, string name, Transform[] run)
+    {
+        GameObject tom = Obj(name);
+        tom.transform.position = door.transform.position + new Vector3(0f, 0f, 1f);
+        Tom<MoveToAlt>(tom, run);
+        return tom;
     }
 
     /// <summary>The results on the finish canvas: a ScoreTotaling of type T with its texts (the

@@ -11,7 +11,7 @@ public static partial class Scenes
     {
         LevelScene s = KitchenLevel();
         GameObject[] intro = Intro();
-        Bowl(s, Tom<TomBaseScript>(Host.Prefab("Tom")).gameObject, 1);
+        Bowl(s, 1);
         var lanes = new Level02Control.navLaneList[3];
         for (int i = 0; i < lanes.Length; i++)
             lanes[i] = new Level02Control.navLaneList
@@ -20,9 +20,7 @@ public static partial class Scenes
                 wp2 = Point("Lane" + i + "East", 6f, 4f + 3f * i).gameObject
             };
         ExplosiveScript door = Door("Door", -8f, 12f);
-        GameObject tom = Obj("DoorTom");
-        tom.transform.position = new Vector3(-8f, 0f, 13f);
-        Tom<MoveToAlt>(tom, Point("Kitchen1", -3f, 9f), Point("Kitchen2", 3f, 9f));
+        GameObject tom = DoorTom(door, "DoorTom", KitchenRun());
         Add<Level02Control>(Obj("Level02Control"), c =>
         {
             c.maskObj = intro[0];

@@ -21,9 +21,7 @@ public static partial class Scenes
             lanes[i] = new Level05Control.navLaneList { waypoints = new[] { -6f, -3f, 0f, 3f, 6f }.Select(x => Point(lane + "_" + x, x, 4f + 3f * i).gameObject).ToArray() };
         }
         ExplosiveScript door = Door("Door", -8f, 12f);
-        GameObject tom = Obj("DoorTom");
-        tom.transform.position = new Vector3(-8f, 0f, 13f);
-        Tom<MoveToAlt>(tom, Point("Kitchen1", -3f, 9f), Point("Kitchen2", 3f, 9f));
+        GameObject tom = DoorTom(door, "DoorTom", KitchenRun());
         Add<Level05Control>(Obj("Level05Control"), c =>
         {
             c.maskObj = intro[0];
@@ -33,14 +31,14 @@ public static partial class Scenes
             c.TargetContainer = container;
             c.targetType = new[]
             {
-                new Level05Control.targetTypesList { targetPrefab = PepperPup(), targetName = "PepperPup", targetCount = 6 },
-                new Level05Control.targetTypesList { targetPrefab = Walker<MoveToAlt5>("Pomoh"), targetName = "Pomoh", targetCount = 7 }
+                new Level05Control.targetTypesList { targetPrefab = PepperPup(), targetName = "PepperPup", targetCount = 8 },
+                new Level05Control.targetTypesList { targetPrefab = Walker<MoveToAlt5>("Pomoh"), targetName = "Pomoh", targetCount = 8 }
             };
             c.waveList = new[]
             {
-                new Level05Control.waveData { count = 2, count2 = 2, speed = 2 },
-                new Level05Control.waveData { count = 2, count2 = 2, speed = 2 },
-                new Level05Control.waveData { count = 2, count2 = 3, speed = 3 }
+                new Level05Control.waveData { count = 3, count2 = 2, speed = 2 },
+                new Level05Control.waveData { count = 2, count2 = 3, speed = 2 },
+                new Level05Control.waveData { count = 3, count2 = 3, speed = 3 }
             };
             c.navLanes = new[] { lanes[0], lanes[1] };
             c.reservedLanes = new[] { lanes[2] };
