@@ -321,9 +321,9 @@ public class Level07Control : MonoBehaviour
         }
 
         // The upper bound of the int overload of Random.Range is exclusive, hence the +1. If fewer
-        // targets remain than the minimum, the minimum still wins. Example: with 1 left and a
-        // minimum of 2, Range(2, 2) returns 2.
-        int toActivate = UnityEngine.Random.Range(tParameter[currentStage].minSimultaneousTargets, activateMax + 1);
+        // targets remain than the minimum, the cap wins. Example: with 1 left and a minimum of 2,
+        // Range(1, 2) returns 1.
+        int toActivate = UnityEngine.Random.Range(Mathf.Min(tParameter[currentStage].minSimultaneousTargets, activateMax), activateMax + 1);
 
         // toActivate must not exceed the number of targets in the set, because createTargetList
         // retries until it finds an unused index and would never return.

@@ -69,7 +69,7 @@ public class MoveToAlt4 : MonoBehaviour
     /// <summary>
     /// The walk starts at the speed of the current stage.
     /// </summary>
-    void land()
+    protected void land()
     {
         rb.isKinematic = true;
         agent.enabled = true;
@@ -90,6 +90,7 @@ public class MoveToAlt4 : MonoBehaviour
             GameControl.control.playerHits++;
             GameControl.control.playerHitType[0]++;
             GameControl.control.increaseScore("tomato_normal", true);
+            wasHit();
 
             agent.enabled = false;
             rb.isKinematic = false;
@@ -110,6 +111,13 @@ public class MoveToAlt4 : MonoBehaviour
     protected virtual float stageSpeed()
     {
         return agentSpeed + agentSpeed * Level04Control.control.currentStageLevel * Level04Control.control.stageLevelMultiplier + Level04Control.control.pomohSpeedOffset;
+    }
+
+    /// <summary>
+    /// After the hit has scored; the Pomohs of other levels report it here.
+    /// </summary>
+    protected virtual void wasHit()
+    {
     }
 
     protected virtual void reachedGoal()
