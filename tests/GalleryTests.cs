@@ -43,15 +43,15 @@ public class GalleryTests : GameTest
     [Fact]
     public void Level7PlayedWellFromTheLevelSelectEndsInPerfectResults()
     {
-        // 10 + 8 signs, 6 Pomohs, 11 swing targets
-        PlayedWell("level07.txt", 7, 35, 11);
+        // 8 + 5 signs, 6 Pomohs, 11 swing targets
+        PlayedWell("level07.txt", 7, 30, 11);
     }
 
     [Fact]
     public void Level12PlayedWellEndsWhenItsLastPomohIsHitBeforeItsTime()
     {
-        // 10 signs, 19 swing and sliding targets, the 5 jumping Pomohs
-        string[] shows = PlayedWell("level12.txt", 12, 34, 19).Split("== Level12");
+        // 6 signs, 19 swing and sliding targets, the 5 jumping Pomohs
+        string[] shows = PlayedWell("level12.txt", 12, 30, 19).Split("== Level12");
         Assert.Equal(0, Level12Control.control.pomohTotal);
         Assert.Contains("status: 3", shows[shows.Length - 2]);    // shown right after the last hit
     }
@@ -81,7 +81,7 @@ public class GalleryTests : GameTest
         Assert.Equal(1, GameControl.control.playerHitType[0]);
         Assert.Equal(GameControl.control.increaseScore("targetsign", false), GameControl.control.playerScore);
         Host.Run(3f);
-        Assert.Equal("9", c.targetCounter_TMP.text);
+        Assert.Equal(c.tParameter[0].totalTargets - 1 + "", c.targetCounter_TMP.text);
         Assert.Equal("InactiveTarget", sign.tag);
     }
 

@@ -25,9 +25,9 @@ public static partial class Scenes
             c.targetTypes = new[] { new Level07Control.targetTypesList { targetName = "targetsign", targetSprite = Sprite("sign") } };
             c.tParameter = new[]
             {
-                new Level07Control.tParameters { totalTargets = 10, minSimultaneousTargets = 2, maxSimultaneousTargets = 4, maxTargetStayup = 4f },
-                new Level07Control.tParameters { totalTargets = 8, minWaitTime = 0.5f, maxWaitTime = 1.5f, maxSimultaneousTargets = 3, maxTargetStayup = 4f },
-                new Level07Control.tParameters { totalTargets = 8 },
+                new Level07Control.tParameters { totalTargets = 8, minSimultaneousTargets = 2, maxSimultaneousTargets = 4, maxTargetStayup = 4f },
+                new Level07Control.tParameters { totalTargets = 5, minWaitTime = 0.5f, maxWaitTime = 1.5f, maxSimultaneousTargets = 3, maxTargetStayup = 4f },
+                new Level07Control.tParameters { totalTargets = 5 },
             };
             GameObject pomoh = Pomoh(Host.Prefab("Pomoh"));
             pomoh.GetComponent<MoveToAlt7>().wpr2 = 2;

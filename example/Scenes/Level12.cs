@@ -28,7 +28,7 @@ public static partial class Scenes
                 SignSet("0_", 6, new Vector3(-10, 0, 20), s => Add<TargetScript12>(s, t => { t.soundFX = Clip("sign_hit"); t.levelControl = control; })),
             };
             c.targetTypes = new[] { new Level12Control.targetTypesList { targetName = "targetsign", targetSprite = Sprite("sign") } };
-            c.tParameter = new[] { new Level12Control.tParameters { totalTargets = 10, minWaitTime = 0.5f, maxWaitTime = 1.5f, maxSimultaneousTargets = 3, maxTargetStayup = 4f } };
+            c.tParameter = new[] { new Level12Control.tParameters { totalTargets = 6, minWaitTime = 0.5f, maxWaitTime = 1.5f, maxSimultaneousTargets = 3, maxTargetStayup = 4f } };
             c.spawnTargets = Spots("SwingSpot", 13, new Vector3(20, 8, -20));
             c.stage1Activate = new[] { Obj("Stage1Props", null, false) };
             c.stage2Activate = new[] { Obj("Stage2Props", null, false) };
