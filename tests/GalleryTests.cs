@@ -33,7 +33,7 @@ public class GalleryTests : GameTest
         string shown = Run(ActionsFile(file));
         Assert.Equal(hits, GameControl.control.playerHitType[0]);
         Assert.Equal(1000 * swingTargets, GameControl.control.chaosScore);
-        Assert.Contains("TitleText: PERFECT!", shown);
+        Assert.Contains("ResultTitle: PERFECT!", shown);
         Assert.Equal(3, Saved(level).Rating);
         Assert.True(Saved(level + 1).Unlocked);
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("ERROR"));
@@ -139,6 +139,6 @@ public class GalleryTests : GameTest
         Assert.Equal(5, GameControl.control.gameStatus);
         Run("hit JumpingPomoh4", "wait 1.1");
         Assert.Equal(3, GameControl.control.gameStatus);
-        Assert.NotNull(GameObject.Find("TitleText"));
+        Assert.NotNull(GameObject.Find("ResultTitle"));
     }
 }

@@ -162,34 +162,30 @@ public static partial class Scenes
         return rig;
     }
 
-    /// <summary>The results on the finish canvas, counted up by ScoreTotalingL7 (which reads no
-    /// level's control): hits, bonus, score, time, title, the three baskets, Continue and Restart.</summary>
+    /// <summary>The results on the finish canvas (as Level 1's, with the hits, bonus and time),
+    /// counted up by ScoreTotalingL7, which reads no level's control.</summary>
     static void ResultsL7(LevelScene scene)
     {
+        LevelResults results = ResultsCanvas(scene);
         GameObject f = scene.finishCanvas;
-        Add<AudioSource>(f);
-        Add<Animator>(f);
         Add<ScoreTotalingL7>(f, s =>
         {
-            s.HitText = Add<Text>(Obj("HitText", f));
-            s.BonusText = Add<Text>(Obj("BonusText", f));
-            s.ScoreText = Add<Text>(Obj("ResultScoreText", f));
-            s.TimeText = Add<Text>(Obj("TimeText", f));
-            s.TitleText = Add<Text>(Obj("TitleText", f), t => t.enabled = false);
+            s.TitleText = results.title;
+            s.ScoreText = results.score;
+            s.restartButton = results.restart;
+            s.continueButton = results.next;
+            s.StarEvent = results.baskets;
+            s.HitText = Add<Text>(Obj("ResultHits", f));
+            s.BonusText = Add<Text>(Obj("ResultBonus", f));
+            s.TimeText = Add<Text>(Obj("ResultTime", f));
             s.Hitboard = Obj("Hitboard", f);
             Add<RectTransform>(s.Hitboard);
             s.Victorymark = Host.Prefab("Victorymark");
-            Add<SpriteRenderer>(s.Victorymark);
-            s.StarEvent = new[] { Obj("Basket1", f, false), Obj("Basket2", f, false), Obj("Basket3", f, false) };
             s.startSound = Clip("results");
             s.countSoundLoop = Clip("count_loop");
             s.countSoundSingle = Clip("count");
             s.countSpeed = 0.05f;
             s.countStep = 0.01f;
-            s.continueButton = Button("ButtonContinue", f, () => SceneManagerButton.control.toNextLevel()).gameObject;
-            s.restartButton = Button("ButtonRestart", f, () => ScreenManager.control.toTargetLevel(0)).gameObject;
-            s.continueButton.SetActive(false);
-            s.restartButton.SetActive(false);
         });
     }
 }
