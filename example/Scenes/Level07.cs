@@ -29,7 +29,7 @@ public static partial class Scenes
                 new Level07Control.tParameters { totalTargets = 5, minWaitTime = 0.5f, maxWaitTime = 1.5f, maxSimultaneousTargets = 3, maxTargetStayup = 4f },
                 new Level07Control.tParameters { totalTargets = 5 },
             };
-            GameObject pomoh = Pomoh(Host.Prefab("Pomoh"));
+            GameObject pomoh = Pomoh7(Host.Prefab("Pomoh"));
             pomoh.GetComponent<MoveToAlt7>().wpr2 = 2;
             c.spawnPoints = new GameObject[5];
             for (int i = 0; i < 5; i++)
@@ -72,8 +72,9 @@ public static partial class Scenes
     }
 
     /// <summary>A set of pop-up signs: each slot raises and lowers with its Animator and holds the
-    /// sign NAME (e.g. "Sign0_3"), tagged InactiveTarget and kinematic until raised, whose children
-    /// 0, 1 and 2 are its post, its face sprite and its light, as the level controls read them.</summary>
+    /// sign NAME (e.g. "Sign0_3"), tagged InactiveTarget and kinematic until raised, frozen (a hit
+    /// blasts it, as Level 1's), whose children 0, 1 and 2 are its post, its face sprite and its
+    /// light, as the level controls read them.</summary>
     static GameObject SignSet(string set, int count, Vector3 first, Action<GameObject> script)
     {
         GameObject parent = Obj("Signs" + set);
@@ -85,7 +86,7 @@ public static partial class Scenes
             Add<AudioSource>(slot);
             GameObject sign = Obj("Sign" + set + i, slot);
             sign.tag = "InactiveTarget";
-            Add<Rigidbody>(sign, r => r.isKinematic = true);
+            Add<Rigidbody>(sign, r => { r.isKinematic = true; r.constraints = RigidbodyConstraints.FreezeAll; });
             Add<BoxCollider>(sign);
             Obj("Post", sign);
             Add<SpriteRenderer>(Obj("Face", sign));
@@ -120,7 +121,7 @@ public static partial class Scenes
     }
 
     /// <summary>A Pomoh walker (MoveToAlt7): its agent, body and animation; it walks its route at 4.</summary>
-    static GameObject Pomoh(GameObject go)
+    static GameObject Pomoh7(GameObject go)
     {
         Add<NavMeshAgent>(go);
         Add<Rigidbody>(go, r => r.isKinematic = true);

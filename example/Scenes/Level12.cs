@@ -12,7 +12,7 @@ public static partial class Scenes
         GameObject jumping = Obj("JumpingPomohs", null, false);
         for (int i = 0; i < 5; i++)
         {
-            GameObject pomoh = Pomoh(Obj("JumpingPomoh" + i, jumping));
+            GameObject pomoh = Pomoh7(Obj("JumpingPomoh" + i, jumping));
             pomoh.transform.position = new Vector3(-40, 6, 10 + 5 * i);
             MoveToAlt7 m = pomoh.GetComponent<MoveToAlt7>();
             m.isLaunched = true;
