@@ -36,7 +36,7 @@ public class KitchenLevelTests : GameTest
     public void ALevelPlayedFromTheTitleEndsWithItsResultsRatedAndSaved(string file, int level, float score, string logged)
     {
         BootToMenu();
-        Assert.Contains("TitleText: PERFECT!", Run(ActionsFile(file)));
+        Assert.Contains("ResultTitle: PERFECT!", Run(ActionsFile(file)));
         Assert.Equal(score, GameControl.control.playerScore);
         Assert.Equal(3, SaveFile.Load(false).SaveDataList[level].Rating);
         if (logged != null) Assert.Contains(logged, Host.Log);
@@ -93,7 +93,7 @@ public class KitchenLevelTests : GameTest
         gc.playerScore = 3000;
         CanvasDirectory.control.switchToFinish();
         Host.Run(3f);
-        Assert.Equal("3000", GameObject.Find("ScoreText").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal("3000", GameObject.Find("ResultScore").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal(3000, gc.playerScore);
     }
 

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -50,7 +49,7 @@ public static partial class Scenes
 
     /// <summary>The intro's animated objects: the iris mask, the intro (the actions take it to
     /// "IntroDone") and the waving Pomoh.</summary>
-    static GameObject[] Intro()
+    static GameObject[] IntroAnimators()
     {
         return new[] { Add<Animator>(Find("Mask")).gameObject, Add<Animator>(Obj("Intro")).gameObject, Add<Animator>(Obj("IntroPomoh")).gameObject };
     }
@@ -90,23 +89,12 @@ public static partial class Scenes
         });
     }
 
-    /// <summary>A door (or cabinet) that blows open: its frame holds the ExplosiveScript, which frees
-    /// the panel; the panel's Animator stands at "Closed".</summary>
+    /// <summary>A door (or cabinet) that blows open, its panel's Animator standing at "Closed".</summary>
     static ExplosiveScript Door(string name, float x, float z)
     {
-        GameObject frame = Obj(name);
-        frame.transform.position = new Vector3(x, 0f, z);
-        Add<AudioSource>(frame);
-        GameObject panel = Obj(name + "Panel", frame);
-        Add<Animator>(panel, a => a.Play("Closed"));
-        Add<BoxCollider>(panel);
-        Add<Rigidbody>(panel, r => r.isKinematic = true);
-        return Add<ExplosiveScript>(frame, e =>
-        {
-            e.exSource = frame.transform;
-            e.effectedObjects.Add(panel);
-            e.exFx = Clip("door_boom");
-        });
+        GameObject door = Boom(name, new Vector3(x, 0f, z), name + "Panel");
+        Add<Animator>(door.transform.GetChild(0).gameObject, a => a.Play("Closed"));
+        return door.GetComponent<ExplosiveScript>();
     }
 
     /// <summary>The Tom behind a door, standing until the level sends it running.</summary>
@@ -118,36 +106,35 @@ public static partial class Scenes
         return tom;
     }
 
-    /// <summary>The results on the finish canvas: a ScoreTotaling of type T with its texts (the
-    /// title hidden until the count ends), time bonus text when asked, buttons, hit board, mark
-    /// prefabs and star effects.</summary>
-    static T Results<T>(LevelScene s, bool timeBonus) where T : MonoBehaviour
+    /// <summary>The results on the finish canvas, as Level 1's (title, score, baskets, Restart and
+    /// Continue), counted up by a ScoreTotaling of type T with its hit board, bonus, time and, when
+    /// asked, time bonus.</summary>
+    static T KitchenResults<T>(LevelScene s, bool timeBonus) where T : MonoBehaviour
     {
+        LevelResults results = ResultsCanvas(s);
         GameObject f = s.finishCanvas;
-        Add<AudioSource>(f);
-        Add<Animator>(f);
         T t = Add<T>(f);
-        foreach (string text in new[] { "TitleText", "ScoreText", "BonusText", "TimeText" }.Concat(timeBonus ? new[] { "TimeBonusText" } : new string[0]))
-            Set(t, text, Add<Text>(Obj(text, f), x => x.enabled = text != "TitleText"));
-        GameObject restart = Button("ButtonRestart", f, () => ScreenManager.control.toTargetLevel(0)).gameObject;
-        GameObject next = Button("ButtonContinue", f, () => SceneManagerButton.control.toNextLevel()).gameObject;
-        restart.SetActive(false);
-        next.SetActive(false);
-        Set(t, "restartButton", restart);
-        Set(t, "continueButton", next);
+        Set(t, "TitleText", results.title);
+        Set(t, "ScoreText", results.score);
+        Set(t, "restartButton", results.restart);
+        Set(t, "continueButton", results.next);
+        Set(t, "StarEvent", results.baskets);
+        foreach (string text in timeBonus ? new[] { "BonusText", "TimeText", "TimeBonusText" } : new[] { "BonusText", "TimeText" })
+            Set(t, text, Add<Text>(Obj("Result" + text.Replace("Text", ""), f)));
         Set(t, "Hitboard", Add<RectTransform>(Obj("Hitboard", f)).gameObject);
         GameObject mark = Host.Prefab("Victorymark");
         Set(t, "Victorymark", typeof(T).GetField("Victorymark").FieldType.IsArray ? new[] { mark, mark, mark } : mark);
-        Set(t, "StarEvent", new[] { Obj("Star1", f, false), Obj("Star2", f, false), Obj("Star3", f, false) });
         Set(t, "startSound", Clip("results"));
         Set(t, "countSoundLoop", Clip("count_loop"));
         Set(t, "countSoundSingle", Clip("count"));
+        Set(t, "countSpeed", 0.05f);
+        Set(t, "countStep", 0.01f);
         return t;
     }
 
     /// <summary>A lane walker prefab (MoveToAlt3 or MoveToAlt5): the level sets its lane, points and
     /// speed when it sends one.</summary>
-    static GameObject Walker<T>(string name) where T : MoveToAlt3
+    static GameObject LaneWalker<T>(string name) where T : MoveToAlt3
     {
         GameObject w = Host.Prefab(name);
         Add<Animator>(w);

@@ -10,7 +10,7 @@ public static partial class Scenes
     static void Level02()
     {
         LevelScene s = KitchenLevel();
-        GameObject[] intro = Intro();
+        GameObject[] intro = IntroAnimators();
         Bowl(s, 1);
         var lanes = new Level02Control.navLaneList[3];
         for (int i = 0; i < lanes.Length; i++)
@@ -27,7 +27,7 @@ public static partial class Scenes
             c.introObj = intro[1];
             c.pomohObj = intro[2];
             c.mainCanvas = s.levelCanvas;
-            c.targetType = new[] { new Level02Control.targetTypesList { targetPrefab = Walker<MoveToAlt3>("Pomoh"), targetName = "Pomoh", targetCount = 10 } };
+            c.targetType = new[] { new Level02Control.targetTypesList { targetPrefab = LaneWalker<MoveToAlt3>("Pomoh"), targetName = "Pomoh", targetCount = 10 } };
             c.waveList = new[]
             {
                 new Level02Control.waveData { count = 3, speed = 2 },
@@ -39,6 +39,6 @@ public static partial class Scenes
             c.boomObj = door.gameObject;
             c.tomObj = tom;
         });
-        Results<ScoreTotalingL2>(s, true);
+        KitchenResults<ScoreTotalingL2>(s, true);
     }
 }

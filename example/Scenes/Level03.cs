@@ -28,6 +28,6 @@ public static partial class Scenes
             };
         }
         Add<Level03Control>(Obj("Level03Control"), c => c.boomEvents = events);
-        Results<ScoreTotalingL9>(s, false);
+        KitchenResults<ScoreTotalingL9>(s, false);
     }
 }

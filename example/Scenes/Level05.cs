@@ -12,7 +12,7 @@ public static partial class Scenes
     static void Level05()
     {
         LevelScene s = KitchenLevel();
-        GameObject[] intro = Intro();
+        GameObject[] intro = IntroAnimators();
         GameObject container = Obj("TargetContainer");
         var lanes = new Level05Control.navLaneList[3];
         for (int i = 0; i < lanes.Length; i++)
@@ -32,7 +32,7 @@ public static partial class Scenes
             c.targetType = new[]
             {
                 new Level05Control.targetTypesList { targetPrefab = PepperPup(), targetName = "PepperPup", targetCount = 8 },
-                new Level05Control.targetTypesList { targetPrefab = Walker<MoveToAlt5>("Pomoh"), targetName = "Pomoh", targetCount = 8 }
+                new Level05Control.targetTypesList { targetPrefab = LaneWalker<MoveToAlt5>("Pomoh"), targetName = "Pomoh", targetCount = 8 }
             };
             c.waveList = new[]
             {
@@ -46,7 +46,7 @@ public static partial class Scenes
             c.boomObj = door.gameObject;
             c.tomObj = tom;
         });
-        Results<ScoreTotalingL5>(s, false);
+        KitchenResults<ScoreTotalingL5>(s, false);
     }
 
     /// <summary>A pepper pup: the first hit makes it angry (it jumps lanes and runs faster), the

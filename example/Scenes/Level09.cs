@@ -36,7 +36,7 @@ public static partial class Scenes
             c.dropCount = 3;
         });
         Add<Level09Control>(Obj("Level09Control"), c => c.boomEvents = events);
-        Results<ScoreTotalingL9>(s, true);
+        KitchenResults<ScoreTotalingL9>(s, true);
     }
 
     /// <summary>The rolling pot: a Pomoh riding a pot and one climbing it, rolling toward the far side
