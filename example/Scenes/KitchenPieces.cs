@@ -123,7 +123,7 @@ public static partial class Scenes
             Set(t, text, Add<Text>(Obj("Result" + text.Replace("Text", ""), f)));
         Set(t, "Hitboard", Add<RectTransform>(Obj("Hitboard", f)).gameObject);
         GameObject mark = Host.Prefab("Victorymark");
-        Set(t, "Victorymark", typeof(T).GetField("Victorymark").FieldType.IsArray ? new[] { mark, mark, mark } : mark);
+        Set(t, "Victorymark", typeof(T).GetField("Victorymark").FieldType.IsArray ? new[] { mark, mark, mark, mark } : mark);
         Set(t, "startSound", Clip("results"));
         Set(t, "countSoundLoop", Clip("count_loop"));
         Set(t, "countSoundSingle", Clip("count"));
