@@ -26,7 +26,7 @@ public static partial class Scenes
         Add<GameControl>(gc, g =>
         {
             g.bgm = new[] { Clip("bgm_menu", 60f), Clip("bgm_level", 60f), Clip("bgm_levelselect", 60f),
-                Clip("bgm_level02", 60f), Clip("bgm_level07", 60f), Clip("bgm_level05", 60f) };
+                Clip("bgm_track3", 60f), Clip("bgm_track4", 60f), Clip("bgm_track5", 60f) };
             g.bgmIntro = new[] { Clip("bgm_intro0", 4f), Clip("bgm_intro1", 4f) };
             g.aclipScreenshot = Clip("shutter", 0.5f);
             g.playerShotType = new int[3];
