@@ -52,26 +52,28 @@ public class SurvivalTests : GameTest
         Assert.Contains("saved Level04: rating 0, unlocked True, attempts 1, finishes 1, best KO 1000", results);
     }
 
-    [Fact]
-    public void Level4EventModeTakesTheEventsLivesStagesAndStarsSavesTheAttemptAndEndsOnTheEventResults()
+    [Theory]
+    [InlineData(4)]
+    [InlineData(8)]
+    public void EventModeTakesTheEventsLivesStagesAndStarsSavesTheAttemptAndEndsOnTheEventResults(int index)
     {
-        PlayEvent(4, 2, 3f);
-        Level04Control level = Level04Control.control;
-        Assert.True(level.eventFlag);
+        PlayEvent(index, 2, 3f);
+        dynamic level = index == 4 ? Level04Control.control : Level08Control.control;
+        Assert.True((bool)level.eventFlag);
         Assert.Equal(-1, GameControl.control.eventIndex);
         Assert.Equal("2", Shown("MissText"));
         Assert.Equal(new[] { 4000, 6000, 8000 }, new[] { GameControl.control.EventSessionData[0].star1, GameControl.control.EventSessionData[0].star2, GameControl.control.EventSessionData[0].star3 });
         SaveFile save = SaveFile.Load(false);
         Assert.Equal(1, save.eventAttempts);
-        Assert.Equal(0, save.SaveDataList[4].levelAttempts);
-        Assert.False(save.SaveDataList[4].Unlocked);
+        Assert.Equal(0, save.SaveDataList[index].levelAttempts);
+        Assert.False(save.SaveDataList[index].Unlocked);
         Assert.Equal("Weekly Challenge: Pomoh Rush", Find("PauseDisplay").GetComponent<TMPro.TMP_Text>().text);
 
         Host.Run(3.1f);
-        Assert.Equal(1, level.currentStageLevel);
+        Assert.Equal(1, (int)level.currentStageLevel);
         Assert.Equal(1.02f, GameControl.control.bgmSource.pitch, 3);
         Host.Run(6f);
-        Assert.Equal(2, level.targetReachedTheGoal);
+        Assert.Equal(2, (int)level.targetReachedTheGoal);
         Assert.Equal(3, GameControl.control.gameStatus);
         Host.Run(1.5f);
         Assert.True(Find("EventFinish").activeInHierarchy);
@@ -113,5 +115,22 @@ public class SurvivalTests : GameTest
         Assert.Equal(dropped, drop.transform.position);
         Run("collide SkyPomoh(Clone) Floor", "wait 1");
         Assert.NotEqual(dropped, drop.transform.position);
+    }
+
+    [Fact]
+    public void Level8PupsAndPomohsRunUntilFiveMissesAndTheResultsAddTheBonus()
+    {
+        Play(8);
+        Assert.Equal("Level08", GameControl.control.currentLevelName);
+        Run("wait 2.3", "hit PepperPup(Clone)");
+        PepperPup_Lvl8 pup = GameObject.Find("PepperPup(Clone)").GetComponent<PepperPup_Lvl8>();
+        Assert.Equal(Time.time + 10f, pup.lifeTimerSet, 1);
+        Assert.Equal(800, GameControl.control.playerScore);
+        Run("wait 3.5", "hit PepperPup(Clone)", "hit Pomoh(Clone)");
+        Assert.Equal(3000, GameControl.control.playerScore);
+        string results = Run("wait 30", "show");
+        Assert.Contains("ResultsHitText: 1\n  ResultsHitText2: 1\n  ResultsTitleText: Try Again!\n  ResultsScoreText: 18000", results);
+        Assert.Contains("ResultsBonus2Text: 15000", results);
+        Assert.Contains("saved Level08: rating 0, unlocked True, attempts 1, finishes 1, best KO 3000, best chaos 15000", results);
     }
 }

@@ -31,7 +31,7 @@ public static partial class Scenes
             c.TargetContainer = container;
             c.targetType = new[]
             {
-                new Level05Control.targetTypesList { targetPrefab = PepperPup(), targetName = "PepperPup", targetCount = 8 },
+                new Level05Control.targetTypesList { targetPrefab = PepperPup(typeof(PepperPup_Lvl5)), targetName = "PepperPup", targetCount = 8 },
                 new Level05Control.targetTypesList { targetPrefab = LaneWalker<MoveToAlt5>("Pomoh"), targetName = "Pomoh", targetCount = 8 }
             };
             c.waveList = new[]
@@ -49,9 +49,9 @@ public static partial class Scenes
         KitchenResults<ScoreTotalingL5>(s, false);
     }
 
-    /// <summary>A pepper pup: the first hit makes it angry (it jumps lanes and runs faster), the
-    /// second knocks it out.</summary>
-    static GameObject PepperPup()
+    /// <summary>A pepper pup (script: PepperPup_Lvl5 or PepperPup_Lvl8): the first hit makes it angry
+    /// (it jumps lanes and runs faster), the second knocks it out.</summary>
+    static GameObject PepperPup(System.Type script)
     {
         GameObject pup = Host.Prefab("PepperPup");
         pup.tag = "PepperPup";
@@ -65,19 +65,17 @@ public static partial class Scenes
         GameObject angry = Obj("AngryIdeogram", pup, false);
         Add<SpriteRenderer>(angry);
         Add<SpriteIdeogram>(angry);
-        Add<PepperPup_Lvl5>(pup, p =>
-        {
-            p.ppMesh = mesh;
-            p.skinA = new Material();
-            p.skinB = new Material();
-            p.soundHit = new[] { Clip("pup_hit") };
-            p.soundBark = new[] { Clip("pup_bark") };
-            p.soundCry = new[] { Clip("pup_cry") };
-            p.onHitIdeogram = angry;
-            p.hitParticleFX1 = Obj("KOSmoke", pup, false);
-            p.hitParticleFX2 = Host.Prefab("HitBurst");
-            p.trailSmokeFX = Obj("TrailSmoke", pup);
-        });
+        Component p = pup.AddComponent(script);
+        Set(p, "ppMesh", mesh);
+        Set(p, "skinA", new Material());
+        Set(p, "skinB", new Material());
+        Set(p, "soundHit", new[] { Clip("pup_hit") });
+        Set(p, "soundBark", new[] { Clip("pup_bark") });
+        Set(p, "soundCry", new[] { Clip("pup_cry") });
+        Set(p, "onHitIdeogram", angry);
+        Set(p, "hitParticleFX1", Obj("KOSmoke", pup, false));
+        Set(p, "hitParticleFX2", Host.Prefab("HitBurst"));
+        Set(p, "trailSmokeFX", Obj("TrailSmoke", pup));
         return pup;
     }
 }

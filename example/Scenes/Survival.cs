@@ -22,6 +22,28 @@ public static partial class Scenes
         SurvivalResults<ScoreTotal4Event>(scene, typeof(ScoreTotalingL4));
     }
 
+    /// <summary>Level 8: Pomohs walk from the spawn points 0, 2 and 4 (SpawnPoint8a) and drop from
+    /// the sky at 3 and 6; pepper pups (at 10 units a second) run down one of the lanes
+    /// "WPA".."WPE" (seven waypoints each) from 1 and 5 (SpawnPoint8b).</summary>
+    [Scene("Level08", 15)]
+    static void Level08()
+    {
+        LevelScene scene = Level();
+        GameObject pomoh = PomohPrefab<MoveToAlt8>("Pomoh"), skyPomoh = PomohPrefab<MoveToAlt8>("SkyPomoh"), pup = PepperPup(typeof(PepperPup_Lvl8));
+        PepperPup_Lvl8 pepper = pup.GetComponent<PepperPup_Lvl8>();
+        pepper.agentSpeed = 10f;
+        pepper.soundLand = new[] { Clip("pup_land") };
+        Survival(scene, Add<Level08Control>(Obj("Level08Control")), new[]
+        {
+            Spawner<SpawnPoint8a>(0, pomoh), Spawner<SpawnPoint8b>(1, pup), Spawner<SpawnPoint8a>(3, pomoh),
+            SkyLauncher(3, skyPomoh), Spawner<SpawnPoint8a>(2, pomoh), Spawner<SpawnPoint8b>(5, pup), SkyLauncher(6, skyPomoh),
+        });
+        for (int lane = 0; lane < 5; lane++)
+            for (int i = 1; i <= 7; i++)
+                Obj("WP" + "ABCDE"[lane] + i).transform.position = new Vector3(lane * 5 - 10, 0, 35 - 5 * i);
+        SurvivalResults<ScoreTotal8Event>(scene, typeof(ScoreTotalingL8));
+    }
+
     /// <summary>What Level04Control and Level08Control have wired: the HUD with the lives left and
     /// the health icons, the intro canvas, the pause menu's buttons, the spawn points, the floor and
     /// the routes "WPR0".."WPR7" (two waypoints each) the Pomohs walk.</summary>
