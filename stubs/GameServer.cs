@@ -57,8 +57,17 @@ public sealed class GameServer : IDisposable
             string fields = context.Request.HttpMethod == "POST" ? body : context.Request.Url.Query.TrimStart('?');
             requests.Add(call + " " + fields);
             log?.WriteLine("server: " + call + " " + fields);
-            string answer = Answer(call, HttpUtility.ParseQueryString(fields));
-            if (answer == null) context.Response.StatusCode = 404;
+            string answer;
+            try
+            {
+                answer = Answer(call, HttpUtility.ParseQueryString(fields));
+                if (answer == null) context.Response.StatusCode = 404;
+            }
+            catch (Exception e)
+            {
+                answer = e.Message;
+                context.Response.StatusCode = 500;
+            }
             byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "not found");
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();

@@ -13,7 +13,7 @@ public class EventTests : GameTest
     /// <summary>An event file for the server: the shipped event with this id and date window.</summary>
     string EventFile(int id, DateTime start, DateTime end)
     {
-        string path = Path.Combine(Path.GetTempPath(), "event-" + Guid.NewGuid().ToString("N") + ".xml");
+        string path = Path.Combine(Directory.CreateDirectory(dataPath).FullName, "server-event" + id + ".xml");
         File.WriteAllText(path, Scenes.DataFile("EventList.xml")
             .Replace("<eventId>1<", "<eventId>" + id + "<")
             .Replace("20260101000000", Stamp(start)).Replace("20301231235959", Stamp(end)));
@@ -21,14 +21,18 @@ public class EventTests : GameTest
     }
 
     /// <summary>Boots with the server stand-in serving this event, and runs until the menu is up.</summary>
-    void BootOnline(int id, DateTime start, DateTime end)
+    void BootOnline(int id, DateTime start, DateTime end) => BootOnline(EventFile(id, start, end));
+    void BootOnline(string eventFile)
     {
         Scenes.Boot();
-        Run("online " + EventFile(id, start, end));
+        Run("online " + eventFile);
         Actions.WaitForMenu();
     }
 
+    static string Shipped(string name) => Path.Combine(AppContext.BaseDirectory, "actions", name);
+
     static GameControl Game => GameControl.control;
+    static SaveFile Saved => SaveFile.Load(false);
     static bool Active(string name) => GameObject.Find(name) != null;
     static string Text(string name) => GameObject.Find(name).GetComponent<TMPro.TMP_Text>().text;
 
@@ -127,5 +131,77 @@ public class EventTests : GameTest
         Run("press ButtonEventPlay");
         Assert.Equal(4, Game.eventIndex);
         Assert.True(Game.eventFlag);
+    }
+
+    [Fact]
+    public void OfflineTheEventButtonShowsAfterTheMenuLoadsAndATapEntersTheEventLevel()
+    {
+        BootToMenu();
+        Assert.False(Active("ButtonEvent"));
+        Run("wait 0.3", "press ButtonEvent", "wait 8");
+        Assert.Equal("Level04", Host.ActiveSceneName);
+        Assert.True(Level04Control.control.eventFlag);
+        Assert.Equal(1, Saved.eventAttempts);
+    }
+
+    [Fact]
+    public void OfflineTheEventResultsCountUpKeepTheScoreOnTheDeviceAndTheVideoRestartsTheEvent()
+    {
+        BootToMenu();
+        string shown = Run(File.ReadAllLines(Shipped("event-offline.txt")));
+        foreach (string text in new[] { "playerScore: 3000", "playerHits: 3", "playerTime: 00:29", "playerRank: Tier 1", "EventHighscores: 0 / 0 / 0 / 0 / 0 /" })
+            Assert.Contains(text, shown);
+        Assert.Equal(3000, HighscoreFile.Load().HighscoreDataList[0].score);
+        Assert.Equal(3000, Saved.eventHighscore);
+        Assert.Equal("Level04", Host.ActiveSceneName);
+        Assert.True(Level04Control.control.eventFlag);
+        Assert.Equal(2, Saved.eventAttempts);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("ERROR"));
+    }
+
+    [Fact]
+    public void OnlineTheMenuReadsTheEventAndTheScoresALevelPostsItsSessionAndAnEventRunItsScore()
+    {
+        BootOnline(Shipped("event-online.xml"));
+        string shown = Run(File.ReadAllLines(Shipped("event-online.txt"))[1..]);
+        Assert.Contains("GET /event ", Actions.server.requests);
+        Assert.Contains(Actions.server.requests, r => r.StartsWith("POST /eventscore ") && r.EndsWith("&eventId=2&score=3000"));
+        Assert.Single(Actions.server.requests, r => r.StartsWith("POST /eventscore "));
+        Assert.Contains(Actions.server.requests, r => r.StartsWith("POST /session ") && r.Contains("&levelSceneName=Level04&rating=0&KOScore=1000&"));
+        // The menu's last visit read the posted score back, and the server's tiers with it.
+        Assert.Equal(new[] { 3000 }, Game.eventHighscores);
+        Assert.Equal(3000, Game.eventTiers[8]);
+        Assert.Contains("EventMessage: You can try the Weekly Challenge again in 8 hours. \n", shown);
+        Assert.Equal(2, Saved.eventAttempts);
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("ERROR"));
+    }
+
+    [Fact]
+    public void TheResultsRetryEntersTheEventLevelOnceTheCooldownIsOverAndLeavesNoEventPendingWhenRefused()
+    {
+        BootToMenu();
+        Run("wait 0.3", "press ButtonEvent", "wait 40");
+        Game.eventAttempts = 2;
+        Run("press ButtonRetry");
+        Assert.True(Active("MessageSet1"));
+        Assert.Equal(-1, Game.eventIndex);
+        Game.eventLastAttempt = long.Parse(Stamp(DateTime.Now.AddHours(-9)));
+        Run("press ButtonRetry", "wait 8");
+        Assert.Equal("Level04", Host.ActiveSceneName);
+        Assert.True(Level04Control.control.eventFlag);
+    }
+
+    [Fact]
+    public void Level8sEventResultsListTheHighScoreOnEveryRunAndRetryEntersLevel8OnceTheCooldownIsOver()
+    {
+        BootOnline(Shipped("event-level8.xml"));
+        string shown = Run(File.ReadAllLines(Shipped("event-level8.txt"))[1..]);
+        Assert.Contains("EventHighscores: 3000 / 3000 / 0 / 0 / 0 /", shown);
+        Assert.Single(Actions.server.requests, r => r.StartsWith("POST /eventscore ") && r.EndsWith("&eventId=3&score=3000"));
+        Assert.True(Active("MessageSet1"));
+        Game.eventLastAttempt = long.Parse(Stamp(DateTime.Now.AddHours(-9)));
+        Run("press ButtonRetry", "wait 8");
+        Assert.Equal("Level08", Host.ActiveSceneName);
+        Assert.True(Level08Control.control.eventFlag);
     }
 }
