@@ -148,7 +148,7 @@ public class EventTests : GameTest
     public void OfflineTheEventResultsCountUpKeepTheScoreOnTheDeviceAndTheVideoRestartsTheEvent()
     {
         BootToMenu();
-        string shown = Run(File.ReadAllLines(Shipped("event-offline.txt")));
+        string shown = Run(ActionsFile("event-offline.txt"));
         foreach (string text in new[] { "playerScore: 3000", "playerHits: 3", "playerTime: 00:29", "playerRank: Tier 1", "EventHighscores: 0 / 0 / 0 / 0 / 0 /" })
             Assert.Contains(text, shown);
         Assert.Equal(3000, HighscoreFile.Load().HighscoreDataList[0].score);
@@ -163,7 +163,7 @@ public class EventTests : GameTest
     public void OnlineTheMenuReadsTheEventAndTheScoresALevelPostsItsSessionAndAnEventRunItsScore()
     {
         BootOnline(Shipped("event-online.xml"));
-        string shown = Run(File.ReadAllLines(Shipped("event-online.txt"))[1..]);
+        string shown = Run(ActionsFile("event-online.txt")[1..]);
         Assert.Contains("GET /event ", Actions.server.requests);
         Assert.Contains(Actions.server.requests, r => r.StartsWith("POST /eventscore ") && r.EndsWith("&eventId=2&score=3000"));
         Assert.Single(Actions.server.requests, r => r.StartsWith("POST /eventscore "));
@@ -195,7 +195,7 @@ public class EventTests : GameTest
     public void Level8sEventResultsListTheHighScoreOnEveryRunAndRetryEntersLevel8OnceTheCooldownIsOver()
     {
         BootOnline(Shipped("event-level8.xml"));
-        string shown = Run(File.ReadAllLines(Shipped("event-level8.txt"))[1..]);
+        string shown = Run(ActionsFile("event-level8.txt")[1..]);
         Assert.Contains("EventHighscores: 3000 / 3000 / 0 / 0 / 0 /", shown);
         Assert.Single(Actions.server.requests, r => r.StartsWith("POST /eventscore ") && r.EndsWith("&eventId=3&score=3000"));
         Assert.True(Active("MessageSet1"));

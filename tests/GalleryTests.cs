@@ -8,13 +8,6 @@ using Xunit;
 /// <summary>Levels 7 and 12, the sign galleries with swing targets and Pomohs.</summary>
 public class GalleryTests : GameTest
 {
-    static string[] ActionsFile(string name)
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "example", "actions"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-        return File.ReadAllLines(Path.Combine(dir, "example", "actions", name));
-    }
-
     /// <summary>Loads the level as a level button does and runs `seconds` of it (the intro ends at about 7 s).</summary>
     void Enter(int level, float seconds)
     {

@@ -23,6 +23,9 @@ public abstract class GameTest : IDisposable
         Actions.WaitForMenu();
     }
 
+    /// <summary>An actions file of example/actions, copied beside the example.</summary>
+    protected static string[] ActionsFile(string name) => File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "actions", name));
+
     protected string Run(params string[] actions)
     {
         var output = new StringWriter();

@@ -10,13 +10,6 @@ using Xunit;
 /// their waves, lanes, door Toms and results rest on.</summary>
 public class KitchenLevelTests : GameTest
 {
-    static string[] ActionsFile(string name)
-    {
-        string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "example", "actions"))) dir = Path.GetDirectoryName(dir);
-        return File.ReadAllLines(Path.Combine(dir, "example", "actions", name));
-    }
-
     /// <summary>Boots, loads the level from the menu and runs until it has started.</summary>
     void Load(int level)
     {

@@ -31,7 +31,7 @@ public class Level01Tests : GameTest
     public void TheMainPathPlaysLevel1ToItsResultsSavesUnlocksAndGoesOn()
     {
         BootToMenu();
-        string shown = Run(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "actions", "main.txt")));
+        string shown = Run(ActionsFile("main.txt"));
         Assert.Contains("ResultTitle: PERFECT!", shown);
         Assert.Contains("ResultScore: " + GameControl.control.playerScore, shown);
         Assert.Contains("Basket3", shown);
