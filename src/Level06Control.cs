@@ -107,12 +107,11 @@ public class Level06Control : MonoBehaviour {
 	}
 
 	public void resetLevel () {
-		GameControl.control.resetScore ();
-		SceneManager.LoadScene ("Level06");
+		SceneManagerButton.control.toRestartLevel ();
 	}
 
 	public void gotomainmenu(){
-		SceneManager.LoadScene ("MenuScreen");
+		ScreenManager.control.toMenu ();
 	}
 
 	public void buttonContinue () {

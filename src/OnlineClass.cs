@@ -98,8 +98,8 @@ public class OnlineClass : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets eventTiers[0..8] from eventHighscores (best first): tier 1 needs the score at the top
-    /// tenth of the list, tier 2 the top two tenths, and so on. Without scores every tier is 0.
+    /// Sets eventTiers[0..8] from eventHighscores (best first), as the server does: tier k needs the
+    /// score at the k-th tenth of the list, rounded up. Without scores every tier is 0.
     /// </summary>
     public void CalculateTiers()
     {
@@ -107,8 +107,7 @@ public class OnlineClass : MonoBehaviour
         int[] tiers = GameControl.control.eventTiers;
         for (int i = 0; i < tiers.Length; i++)
         {
-            int index = Mathf.Max(0, Mathf.Min(scores.Count - 1, (i + 1) * scores.Count / 10 - 1));
-            tiers[i] = scores.Count == 0 ? 0 : scores[index];
+            tiers[i] = scores.Count == 0 ? 0 : scores[((i + 1) * scores.Count - 1) / 10];
         }
     }
 

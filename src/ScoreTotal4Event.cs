@@ -310,7 +310,7 @@ public class ScoreTotal4Event : MonoBehaviour
                 }
                 else
                 {
-                    myMessageText = "You can try the Daily Challenge again in " + coolDonwRemainingAttempts.Minutes + " miniutes. ";
+                    myMessageText = "You can try the Daily Challenge again in " + coolDonwRemainingAttempts.Minutes + " minutes. ";
                 }
 
                 messageText.text = myMessageText;

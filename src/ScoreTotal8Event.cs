@@ -7,8 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Same event result screen as ScoreTotal4Event. The difference is that UpdateHighscore always adds
-/// the current high score to the list, even when it was not beaten.
+/// Same event result screen as ScoreTotal4Event.
 /// </summary>
 public class ScoreTotal8Event : MonoBehaviour
 {
@@ -189,16 +188,14 @@ public class ScoreTotal8Event : MonoBehaviour
             GameControl.control.eventHighscore = Mathf.FloorToInt(GameControl.control.playerScore);
         }
 
+        // The list only gains an entry on a new high score. Sort then Reverse gives descending order.
         if (newHighscore)
         {
             OnlineClass.control.WWWSendEventForm();
+            GameControl.control.eventHighscores.Add(GameControl.control.eventHighscore);
+            GameControl.control.eventHighscores.Sort();
+            GameControl.control.eventHighscores.Reverse();
         }
-
-        // Adds the entry on every call, so repeated results with the same high score appear more
-        // than once. Sort then Reverse gives descending order.
-        GameControl.control.eventHighscores.Add(GameControl.control.eventHighscore);
-        GameControl.control.eventHighscores.Sort();
-        GameControl.control.eventHighscores.Reverse();
 
         if (OnlineClass.control.useOfflineData)
         {
@@ -295,7 +292,7 @@ public class ScoreTotal8Event : MonoBehaviour
                 }
                 else
                 {
-                    myMessageText = "You can try the Daily Challenge again in " + coolDonwRemainingAttempts.Minutes + " miniutes. ";
+                    myMessageText = "You can try the Daily Challenge again in " + coolDonwRemainingAttempts.Minutes + " minutes. ";
                 }
 
                 messageText.text = myMessageText;

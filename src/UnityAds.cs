@@ -2,8 +2,9 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 
 /// <summary>
-/// Shows Unity ads. unityAdStatus is set when an ad ends: 1 when it was watched to the end, 2 when
-/// it was skipped, 3 when it failed. The callers reset it to 0 and wait for 1 or more.
+/// Shows Unity ads. unityAdStatus is set when an ad ends: 1 when it was watched to the end, -1 when
+/// it was skipped, -2 when it failed. The callers reset it to 0 and wait for 1 or more, so only a
+/// finished ad grants the reward.
 /// </summary>
 public class UnityAds : MonoBehaviour
 {
@@ -52,10 +53,10 @@ public class UnityAds : MonoBehaviour
                 unityAdStatus = 1;
                 break;
             case ShowResult.Skipped:
-                unityAdStatus = 2;
+                unityAdStatus = -1;
                 break;
             default:
-                unityAdStatus = 3;
+                unityAdStatus = -2;
                 break;
         }
     }

@@ -1,8 +1,8 @@
 // Stand-in for the game's server, the one OnlineClass talks to: plain HTTP on 127.0.0.1 at the port
-// it is given. GET event serves the event file it is given; POST session and POST eventscore keep
-// what is posted, in memory; GET highscores?eventId=N answers two lines: that event's scores (the
-// last posted per device), best first, then the nine tier scores, tier 1 first, a tier at each
-// tenth of the list.
+// it is given. GET event serves the event file it is given; POST session is logged and kept nowhere;
+// POST eventscore keeps the score posted, in memory; GET highscores?eventId=N answers two lines: that
+// event's scores (the last posted per device), best first, then the nine tier scores, tier 1 first,
+// a tier at each tenth of the list.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

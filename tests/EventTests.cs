@@ -68,7 +68,7 @@ public class EventTests : GameTest
         file.Save();
         OnlineClass.control.StartCoroutine(OnlineClass.control.WWWGetEventHighscores());
         Assert.Equal(new[] { 3000, 1200, 500 }, Game.eventHighscores);
-        Assert.Equal(new[] { 3000, 3000, 3000, 3000, 3000, 3000, 1200, 1200, 1200 }, Game.eventTiers);
+        Assert.Equal(new[] { 3000, 3000, 3000, 1200, 1200, 1200, 500, 500, 500 }, Game.eventTiers);
 
         SaveFile save = SaveFile.Load(false);
         save.eventAttempts = 2;
@@ -192,11 +192,11 @@ public class EventTests : GameTest
     }
 
     [Fact]
-    public void Level8sEventResultsListTheHighScoreOnEveryRunAndRetryEntersLevel8OnceTheCooldownIsOver()
+    public void Level8sEventResultsListTheHighScoreOnceOverTwoRunsAndRetryEntersLevel8OnceTheCooldownIsOver()
     {
         BootOnline(Shipped("event-level8.xml"));
         string shown = Run(ActionsFile("event-level8.txt")[1..]);
-        Assert.Contains("EventHighscores: 3000 / 3000 / 0 / 0 / 0 /", shown);
+        Assert.Contains("EventHighscores: 3000 / 0 / 0 / 0 / 0 /", shown);
         Assert.Single(Actions.server.requests, r => r.StartsWith("POST /eventscore ") && r.EndsWith("&eventId=3&score=3000"));
         Assert.True(Active("MessageSet1"));
         Game.eventLastAttempt = long.Parse(Stamp(DateTime.Now.AddHours(-9)));

@@ -77,12 +77,12 @@ public class TableFlipTests : GameTest
         Assert.Equal(3, save.SaveDataList[6].Rating);
         Assert.True(save.SaveDataList[7].Unlocked);
 
-        Run("press ButtonMenu");
-        Assert.Equal("MenuScreen", Host.ActiveSceneName);
+        Run("press ButtonMenu", "wait 6");
+        Assert.Equal(("MenuScreen", "bgm_menu"), (Host.ActiveSceneName, GameControl.control.bgmSource.clip.name));
     }
 
     [Fact]
-    public void Level11CauliflowerComesOnIsKnockedBouncesAndRollsOff()
+    public void Level11CauliflowerComesOnIsKnockedBouncesAndRollsOffAndRestartBringsLevel11Back()
     {
         TouchTrack track = Enter(11);
         GameObject rolli = track.RolliCauli;
@@ -105,6 +105,8 @@ public class TableFlipTests : GameTest
         Until(() => Live<ScoreTotalingL6>()?.stopCount == true);
         Assert.Equal("GOOD JOB!", Title);
         Assert.Equal(1, SaveFile.Load(false).SaveDataList[11].Rating);
+        Run("press ButtonRestart", "wait 6");
+        Assert.Equal(("Level11", 2), (Host.ActiveSceneName, SaveFile.Load(false).SaveDataList[11].levelAttempts));
     }
 
     [Fact]
@@ -140,7 +142,7 @@ public class TableFlipTests : GameTest
         var rate = NPBinding.Utility.RateMyApp;
         int asked = rate.timesAsked;
         FlipAndFinish(Enter(6));
-        Run("press ButtonRestart");
+        Run("press ButtonRestart", "wait 6");
         Assert.Equal(0, GameControl.control.playerScore);
         FlipAndFinish(Live<TouchTrack>());
         Assert.Equal(1000, GameControl.control.playerScore);

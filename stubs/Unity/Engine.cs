@@ -243,12 +243,7 @@ namespace UnityEngine
                 op.isDone = true;
                 ResumeCoroutines(false, op);
             }
-            foreach (MonoBehaviour mb in Running())
-                if (mb.awake && mb.enabled && !mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy)
-                {
-                    mb.started = true;
-                    Call(mb, "Start");
-                }
+            RunStarts();
             RunAll("FixedUpdate");
             RunAll("Update");
             foreach (Invocation i in invokes.Where(i => i.due <= Time.time).OrderBy(i => i.due).ToList())
@@ -272,6 +267,17 @@ namespace UnityEngine
                 destroyQueue.Remove(d);
                 DestroyNow(d.obj);
             }
+        }
+
+        /// <summary>Start for each script that has not started yet, as before a frame or a new object's first contact.</summary>
+        internal static void RunStarts()
+        {
+            foreach (MonoBehaviour mb in Running())
+                if (mb.awake && mb.enabled && !mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy)
+                {
+                    mb.started = true;
+                    Call(mb, "Start");
+                }
         }
 
         static void RunAll(string method)
@@ -483,19 +489,28 @@ namespace UnityStandIn
         /// <summary>All objects in loaded scenes, active or not, for a host that looks one up.</summary>
         public static IEnumerable<GameObject> Objects => Engine.AllObjects();
 
-        /// <summary>A click on the object's collider (OnMouseDown).</summary>
-        public static void Click(GameObject target) => Messages.Send(target, "OnMouseDown", null);
+        /// <summary>A click on the object's collider (OnMouseDown). A click, collision or trigger first
+        /// runs the Start of scripts not yet started, as Unity does before a new object can be touched.</summary>
+        public static void Click(GameObject target)
+        {
+            Engine.RunStarts();
+            Messages.Send(target, "OnMouseDown", null);
+        }
 
         /// <summary>other collides with target: target's scripts get OnCollisionEnter with other and the contact point.</summary>
         public static void Collide(GameObject target, GameObject other, Vector3 point)
         {
+            Engine.RunStarts();
             var collision = new Collision { gameObject = other, contacts = new[] { new ContactPoint { point = point, normal = Vector3.up } } };
             Messages.Send(target, "OnCollisionEnter", collision);
         }
 
         /// <summary>other enters target's trigger: target's scripts get OnTriggerEnter with other's collider.</summary>
-        public static void Trigger(GameObject target, GameObject other) =>
+        public static void Trigger(GameObject target, GameObject other)
+        {
+            Engine.RunStarts();
             Messages.Send(target, "OnTriggerEnter", other.GetComponent<Collider>() ?? other.AddComponent<Collider>());
+        }
 
         /// <summary>Puts the pointer (mouse and one finger) at a screen position for the next frame.</summary>
         public static void Pointer(float x, float y, bool down) => Input.Set(new Vector3(x, y, 0), down);
