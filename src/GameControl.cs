@@ -127,15 +127,11 @@ public class GameControl : MonoBehaviour
             AudioListener.volume = PlayerPrefs.GetFloat("volumeMaster");
         }
 
-        // Session records are replaced only when the counts differ; a list with the same length
-        // keeps its inspector values and ignores the file.
-        if (CurrentSessionData.Count != sessionData.SaveDataList.Count)
+        // Session records are always replaced by the file's, whatever the list held before.
+        CurrentSessionData.Clear();
+        for(int i = 0; i < sessionData.SaveDataList.Count; i++)
         {
-            CurrentSessionData.Clear();
-            for(int i = 0; i < sessionData.SaveDataList.Count; i++)
-            {
-                CurrentSessionData.Add(sessionData.SaveDataList[i]);
-            }
+            CurrentSessionData.Add(sessionData.SaveDataList[i]);
         }
 
         eventLastId = sessionData.eventLastId;
@@ -164,13 +160,10 @@ public class GameControl : MonoBehaviour
 
         EventFile eventSessionFile = EventFile.Load();
 
-        if (EventSessionData.Count != eventSessionFile.EventDataList.Count)
+        EventSessionData.Clear();
+        for (int i = 0; i < eventSessionFile.EventDataList.Count; i++)
         {
-            EventSessionData.Clear();
-            for (int i = 0; i < eventSessionFile.EventDataList.Count; i++)
-            {
-                EventSessionData.Add(eventSessionFile.EventDataList[i]);
-            }
+            EventSessionData.Add(eventSessionFile.EventDataList[i]);
         }
 
         // The three AudioSources are assigned by component order on this object, music first,
@@ -253,13 +246,13 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the points for a known key. An unknown key returns 0 but, when addscore is true,
-    /// adds the previous currentScore again.
+    /// Returns the points for a known key. An unknown key returns 0 and adds nothing.
     /// </summary>
     public int increaseScore(string scoreInput, bool addscore = true)
     {
         int tempScoreIncrease = 0;
         int tempType = 0;
+        currentScore = 0;
 
         if (scoreInput == "tomato_normal")
         {
@@ -362,13 +355,13 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
-    /// The fade down and the fade up run at the same time on one source, and the new clip starts at
-    /// once, so there is no true crossfade.
+    /// The new clip starts at once from near silence and fades up to targetVolume, so there is no
+    /// true crossfade.
     /// </summary>
     public void audioTrackChange (int trackIndex, float targetVolume, float fadeSpeed)
     {
         bgmIntroSource.Stop();
-        StartCoroutine(audioVolumeDown(0.01f, fadeSpeed));
+        bgmSource.volume = 0.01f;
         bgmSource.clip = bgm[trackIndex];
         bgmSource.Play();
         StartCoroutine(audioVolumeUp(targetVolume, fadeSpeed));

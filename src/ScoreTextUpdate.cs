@@ -91,8 +91,7 @@ public class ScoreTextUpdate : MonoBehaviour
                 break;
             case 3:
             case 4:
-                // After the last star the maximum is 0, so every later tick passes the threshold
-                // and raises animStage further.
+                // After the last star the maximum is 0 and the stage stays at the last.
                 maxScore = 0f;
                 break;
             default:
@@ -108,7 +107,7 @@ public class ScoreTextUpdate : MonoBehaviour
         }
 
         if (tempScore >= maxScore
-            && animStage <= maxStage)
+            && animStage < maxStage)
         {
             animStage += 1;
             ChefPortrait.Instance.Animate(animStage);

@@ -114,10 +114,10 @@ public class StartCanvas : MonoBehaviour
 
     IEnumerator checkUnityAdStatus()
     {
-        // Polls every half second until the ad status reaches at least 1; if it never does, the
-        // reward never opens.
+        // Polls every half second of real time, as the game may be paused, until the ad status
+        // reaches at least 1; if it never does, the reward never opens.
         while(UnityAds.control.unityAdStatus<1){
-            yield return new WaitForSeconds(0.5f);
+            yield return new WaitForSecondsRealtime(0.5f);
         }
 
         openReward();

@@ -190,7 +190,6 @@ public class TouchTrack : MonoBehaviour {
 	{
 		yield return new WaitForSeconds (time);
 		mainCanvas.GetComponent<Animator> ().Play ("Show");
-		touchActive = true;
 	}
 	
 	IEnumerator enableSwipe(float time)
@@ -221,7 +220,7 @@ public class TouchTrack : MonoBehaviour {
 		PepperPup.SetActive (true);
 		yield return new WaitForSeconds (maskStage2Time);
 		introCanvasAnimator.SetInteger ("stage", 2);
-		// The HUD shows 0.5 s before swiping is enabled; both set touchActive.
+		// The HUD shows 0.5 s before swiping is enabled.
 		StartCoroutine (loadHUD (startGameTime-0.5f));
 		StartCoroutine(enableSwipe (startGameTime));
 	}

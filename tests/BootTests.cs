@@ -23,6 +23,16 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void ATrackChangeFadesTheNewTrackUpToItsVolume()
+    {
+        BootToMenu();
+        Host.Run(3f);
+        GameControl.control.audioTrackChange(2, 0.8f, 4f);
+        Host.Run(3f);
+        Assert.Equal(("bgm_levelselect", 0.8f), (GameControl.control.bgmSource.clip.name, GameControl.control.bgmSource.volume));
+    }
+
+    [Fact]
     public void ASecondStartReadsTheSaveTheFirstWrote()
     {
         BootToMenu();

@@ -50,6 +50,7 @@ public class Level01Tests : GameTest
     public void TheAdOpensThePowerUpWhichSelectsTheThirdWeapon()
     {
         LoadLevel01();
+        Time.timeScale = 0f;   // the start window holds the game paused
         Assert.Contains("Thanks! Tap the icon", Run("press ButtonAd", "wait 0.6", "show"));
         Run("press ButtonPowerup", "wait 6.5");
         Assert.Equal(1, Level01Control.control.loadOut);
