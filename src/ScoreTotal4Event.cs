@@ -89,11 +89,11 @@ public class ScoreTotal4Event : MonoBehaviour
     {
         targetScore = GameControl.control.playerScore;
 
-        // Offline, the stored high score is set to the rounded-up score first. This means
-        // UpdateHighscore's "score > highscore" test cannot pass offline.
+        // Offline, the stored high score is raised to the rounded-up score first, and never
+        // lowered. This means UpdateHighscore's "score > highscore" test cannot pass offline.
         if (OnlineClass.control.useOfflineData)
         {
-            GameControl.control.eventHighscore = Mathf.CeilToInt(targetScore);
+            GameControl.control.eventHighscore = Mathf.Max(GameControl.control.eventHighscore, Mathf.CeilToInt(targetScore));
         }
 
         StartCoroutine(StartScoreTotaling(1.5f));
@@ -197,6 +197,7 @@ public class ScoreTotal4Event : MonoBehaviour
     /// </summary>
     void UpdateHighscore()
     {
+        newHighscore = false;
         if (GameControl.control.playerScore > GameControl.control.eventHighscore)
         {
             newHighscore = true;

@@ -76,7 +76,7 @@ public class ScoreTotal8Event : MonoBehaviour
 
 
     /// <summary>
-    /// Runs on every enable, and offline it presets the high score to the rounded-up score before
+    /// Runs on every enable, and offline it raises the high score to the rounded-up score before
     /// comparing.
     /// </summary>
     void OnEnable()   // oncecompleted event
@@ -85,7 +85,7 @@ public class ScoreTotal8Event : MonoBehaviour
 
         if (OnlineClass.control.useOfflineData)
         {
-            GameControl.control.eventHighscore = Mathf.CeilToInt(targetScore);
+            GameControl.control.eventHighscore = Mathf.Max(GameControl.control.eventHighscore, Mathf.CeilToInt(targetScore));
         }
 
         StartCoroutine(StartScoreTotaling(1.5f));
@@ -182,6 +182,7 @@ public class ScoreTotal8Event : MonoBehaviour
     /// </summary>
     void UpdateHighscore()
     {
+        newHighscore = false;
         if (GameControl.control.playerScore > GameControl.control.eventHighscore)
         {
             newHighscore = true;

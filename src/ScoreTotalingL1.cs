@@ -117,13 +117,14 @@ public class ScoreTotalingL1 : MonoBehaviour
               SaveFile currentSaveData = SaveFile.Load(false, false);   
              if(currentSaveData.SaveDataList.Count>0) {   
                  
-                 // When found, this level and the next are both overwritten. Otherwise both are
-                 // appended, and an empty save gets only this level.
+                 // When found, this level and the next are both overwritten, the next appended if
+                 // the save ends at this level. Otherwise both are appended.
                  mIndex = currentSaveData.getSceneIndex(mSceneName);
 
                  if(mIndex>=0){
                     currentSaveData.SaveDataList[mIndex] =GameControl.control.CurrentSessionData[SessionDataIndex];
-                    currentSaveData.SaveDataList[mIndex+1] =GameControl.control.CurrentSessionData[SessionDataIndex+1];
+                    if (mIndex+1 < currentSaveData.SaveDataList.Count) currentSaveData.SaveDataList[mIndex+1] =GameControl.control.CurrentSessionData[SessionDataIndex+1];
+                    else currentSaveData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 
                   }else  {
                     currentSaveData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
@@ -132,6 +133,7 @@ public class ScoreTotalingL1 : MonoBehaviour
 
             } else {
                 currentSaveData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+                currentSaveData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 
             }
 

@@ -115,19 +115,22 @@ public class ScoreTotalingL10 : MonoBehaviour {
 
 			SaveFile data = SaveFile.Load(false, false);
 
-			// With an empty save only the current level is added; otherwise the stored entry and
-			// the one after it are replaced, or both are appended if the scene is not stored yet.
+			// An empty save gets the current level and the next added; otherwise the stored entry
+			// and the one after it are replaced (the next appended where the save ends), or both
+			// are appended if the scene is not stored yet.
 			if (data.SaveDataList.Count > 0) {
 				storageIndex = data.getSceneIndex (sceneName);
 				if (storageIndex >= 0) {
 					data.SaveDataList [storageIndex] = GameControl.control.CurrentSessionData [SessionDataIndex];
-					data.SaveDataList [storageIndex + 1] = GameControl.control.CurrentSessionData [SessionDataIndex + 1];
+					if (storageIndex + 1 < data.SaveDataList.Count) data.SaveDataList [storageIndex + 1] = GameControl.control.CurrentSessionData [SessionDataIndex + 1];
+					else data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex + 1]);
 				} else {
 					data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex]);
 					data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex + 1]);
 				}
 			} else {
 				data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex]);
+				data.SaveDataList.Add (GameControl.control.CurrentSessionData [SessionDataIndex + 1]);
 			}
 
 			data.Save ();

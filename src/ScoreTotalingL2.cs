@@ -117,7 +117,8 @@ public class ScoreTotalingL2 : MonoBehaviour
             if (sceneSaveDataIndex >= 0)
             {
                 file.SaveDataList[sceneSaveDataIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];
-                file.SaveDataList[sceneSaveDataIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                if (sceneSaveDataIndex + 1 < file.SaveDataList.Count) file.SaveDataList[sceneSaveDataIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                else file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             }
             else
             {
@@ -127,9 +128,9 @@ public class ScoreTotalingL2 : MonoBehaviour
         }
         else
         {
-            // An empty save file only receives the current level, not the next one, unlike the
-            // branch above.
+            // An empty save file receives the current level and the next one.
             file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+            file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
         }
 
         file.Save();

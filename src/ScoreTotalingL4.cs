@@ -96,8 +96,8 @@ public class ScoreTotalingL4 : MonoBehaviour
 
             SaveFile file = SaveFile.Load(false, false);
 
-            // Existing saves get this and the next level overwritten in place; an empty save only
-            // gets the current level.
+            // Existing saves get this and the next level overwritten in place (the next appended
+            // where the save ends); an empty save gets both appended.
             if (file.SaveDataList.Count > 0)
             {
                 sceneSaveDataIndex = file.getSceneIndex(SessionID);
@@ -105,7 +105,8 @@ public class ScoreTotalingL4 : MonoBehaviour
                 if (sceneSaveDataIndex >= 0)
                 {
                     file.SaveDataList[sceneSaveDataIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];
-                    file.SaveDataList[sceneSaveDataIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                    if (sceneSaveDataIndex + 1 < file.SaveDataList.Count) file.SaveDataList[sceneSaveDataIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                    else file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
                 }
                 else
                 {
@@ -116,6 +117,7 @@ public class ScoreTotalingL4 : MonoBehaviour
             else
             {
                 file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+                file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             }
 
             file.Save();

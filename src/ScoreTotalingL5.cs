@@ -92,7 +92,8 @@ public class ScoreTotalingL5 : MonoBehaviour
             if (sceneSaveDataIndex >= 0)
             {
                 file.SaveDataList[sceneSaveDataIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];
-                file.SaveDataList[sceneSaveDataIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                if (sceneSaveDataIndex + 1 < file.SaveDataList.Count) file.SaveDataList[sceneSaveDataIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                else file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             }
             else
             {
@@ -103,6 +104,7 @@ public class ScoreTotalingL5 : MonoBehaviour
         else
         {
             file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+            file.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
         }
         file.Save();
 

@@ -100,21 +100,23 @@ public class ScoreTotalingL6 : MonoBehaviour {
 
 
 		SaveFile CurrentSave = SaveFile.Load(false, false);
-		// An empty save gets only this level's entry. Otherwise the next level's entry is written
-		// too, so its unlock persists.
+		// The next level's entry is written with this one, even into an empty save, so its unlock
+		// persists.
 		if(CurrentSave.SaveDataList.Count>0){
 			IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
 			if(IndexReplace>=0){
 				CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 				// This assumes the save stores levels in the same order, with the next level right
 				// after the matched scene.
-				CurrentSave.SaveDataList[IndexReplace+1] = GameControl.control.CurrentSessionData[SessionDataIndex+1];
+				if (IndexReplace+1 < CurrentSave.SaveDataList.Count) CurrentSave.SaveDataList[IndexReplace+1] = GameControl.control.CurrentSessionData[SessionDataIndex+1];
+				else CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 			}else{
 				CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
 				CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 			}
 		}else{
 			CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+			CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 		}
 
 		CurrentSave.Save();

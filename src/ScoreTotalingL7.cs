@@ -91,21 +91,23 @@ public class ScoreTotalingL7 : MonoBehaviour {
 
 
 		SaveFile CurrentSave = SaveFile.Load(false, false);
-		// An empty save stores only this entry. A matched scene also overwrites the following slot
-		// with the next level's entry.
+		// An empty save stores this entry and the next. A matched scene also overwrites the
+		// following slot with the next level's entry, or appends it where the save ends.
 		if(CurrentSave.SaveDataList.Count>0){
 			IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
 			if(IndexReplace>=0){
 				CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 				// Relies on the save order matching the session order, with the next level
 				// directly after.
-				CurrentSave.SaveDataList[IndexReplace+1] = GameControl.control.CurrentSessionData[SessionDataIndex+1];
+				if (IndexReplace+1 < CurrentSave.SaveDataList.Count) CurrentSave.SaveDataList[IndexReplace+1] = GameControl.control.CurrentSessionData[SessionDataIndex+1];
+				else CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 			}else{
 				CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
 				CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 			}
 		}else{
 			CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+			CurrentSave.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 		}
 
 		CurrentSave.Save();

@@ -109,22 +109,24 @@ public class ScoreTotalingL9 : MonoBehaviour {
 
         GameControl.control.updateSessionData(SessionDataIndex);
 
-        // When the file already holds this scene, it and the slot after it are overwritten, so the
-        // next level must be stored right after it. An empty file gets only this level, so the
-        // unlock is not written there.
+        // When the file already holds this scene, it and the slot after it are overwritten (the
+        // next appended where the file ends), so the next level must be stored right after it. An
+        // empty file gets both.
         SaveFile currentSavedSessionData = SaveFile.Load(false, false);
         if (currentSavedSessionData.SaveDataList.Count > 0) {
             dataEntryIndex = currentSavedSessionData.getSceneIndex(thisScene);
 
             if (dataEntryIndex >= 0) {
                 currentSavedSessionData.SaveDataList[dataEntryIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];
-                currentSavedSessionData.SaveDataList[dataEntryIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                if (dataEntryIndex + 1 < currentSavedSessionData.SaveDataList.Count) currentSavedSessionData.SaveDataList[dataEntryIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                else currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             } else {
                 currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
                 currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             }
         } else {
             currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+            currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
         }
 
         currentSavedSessionData.Save();

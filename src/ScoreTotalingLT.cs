@@ -94,13 +94,15 @@ public class ScoreTotalingLT : MonoBehaviour {
 
             if (dataEntryIndex >= 0) {
                 currentSavedSessionData.SaveDataList[dataEntryIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];
-                currentSavedSessionData.SaveDataList[dataEntryIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                if (dataEntryIndex + 1 < currentSavedSessionData.SaveDataList.Count) currentSavedSessionData.SaveDataList[dataEntryIndex + 1] = GameControl.control.CurrentSessionData[SessionDataIndex + 1];
+                else currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             } else {
                 currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
                 currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
             }
         } else {
             currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex]);
+            currentSavedSessionData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex + 1]);
         }
 
         currentSavedSessionData.Save();

@@ -157,6 +157,10 @@ public class EventTests : GameTest
         Assert.True(Level04Control.control.eventFlag);
         Assert.Equal(2, Saved.eventAttempts);
         Assert.DoesNotContain(Host.Log, l => l.StartsWith("ERROR"));
+        // A lower second run keeps the best score.
+        Run("wait 45");
+        Assert.Equal(2, HighscoreFile.Load().HighscoreDataList.Count);
+        Assert.Equal(3000, Saved.eventHighscore);
     }
 
     [Fact]
