@@ -107,7 +107,7 @@ public class Level01Control : MonoBehaviour {
 		
 		//save the data..
 
-		int sceneIndex = GameControl.control.currentLevel;
+		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
 		//scenePtr
 		int scenePtr = 0;
 		SaveFile curSave = SaveFile.Load(false, false);
@@ -158,7 +158,7 @@ public class Level01Control : MonoBehaviour {
 
 		targetTypeOrder = new int[totalTargets];
 		targetTypeHitStatus = new bool[targetTypeOrder.Length];
-		targetHitStatus = new IEnumerator[targetTypeOrder.Length];
+		targetHitStatus = new IEnumerator[targetList.Length];
 
 		targetTypeOrderF = new int[totalTargets];
 		targetTypeHitStatusF = new bool[targetTypeOrder.Length];
@@ -280,7 +280,7 @@ public class Level01Control : MonoBehaviour {
 		}
 
 		//Create a random set of targets from global list
-		int toActivate = Random.Range(minActiveTargets, (activateMax + 1));
+		int toActivate = Random.Range(Mathf.Min(minActiveTargets, activateMax), (activateMax + 1));
 		for (int i = 0; i < toActivate; i++) {
 			createTargetList();
 			currentTargetsRemaining += 1;
@@ -364,8 +364,7 @@ public class Level01Control : MonoBehaviour {
 			targetList[objIndex].transform.GetChild(0).gameObject.tag = "ActiveTarget";
 			StartCoroutine(activateTargetBlink(objIndex, 0));
 			// The timed lowering routine is stored per slot so that LowerExHit can stop it when
-			// the target is hit. objIndex must be below totalTargets, the length this array was
-			// given in Start.
+			// the target is hit; the array has one entry per slot.
 			targetHitStatus[objIndex] = activateTarget(objIndex, "LowerEx", stayTimer + 2f, 1f, 0f, stayTimer);
 			StartCoroutine(targetHitStatus[objIndex]);
 		} else if (anim == "LowerExHit") {

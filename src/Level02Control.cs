@@ -134,7 +134,7 @@ public class Level02Control : MonoBehaviour {
 		
 		//save the data..
 		
-		int sceneIndex = GameControl.control.currentLevel;
+		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
 		
 		//scenePtr
 		int scenePtr = 0;
@@ -403,7 +403,7 @@ public class Level02Control : MonoBehaviour {
 		ma3 = currentModel.GetComponent<MoveToAlt3>();
 		ma3.targetID = targetCount;
     	ma3.targetLane = laneIndex;
-    	ma3.targetDirection = laneDirection;
+    	ma3.targetDirection = navLanes[laneIndex].laneDirection;
 
 		ma3.points = new Transform[1];
 		ma3.points[0] = prefabDest;

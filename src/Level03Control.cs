@@ -84,7 +84,7 @@ public class Level03Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(data);
         }
 
-        int lvl_ = GameControl.control.currentLevel;
+        int lvl_ = GameControl.control.getSceneIndex(_lvl);
         int scenePos = 0;
         SaveFile data_ = SaveFile.Load(false, false);
 

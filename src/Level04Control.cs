@@ -153,9 +153,10 @@ public class Level04Control : MonoBehaviour
 
             GameControl.control.CurrentSessionData.Add(data);
         }
+        lvl_ = GameControl.control.getSceneIndex(_lvl);
 
         SaveFile data_ = SaveFile.Load(false,false);
-        // eventIndex was reset to -1 above, so this save runs unless the level index itself is -1.
+        // eventIndex was reset to -1 above, so this save runs; lvl_ is now this level's session entry.
         if (GameControl.control.eventIndex!=lvl_ ) { 
 
             if (data_.SaveDataList.Count > 0)
@@ -531,10 +532,10 @@ public class Level04Control : MonoBehaviour
                     StopCoroutine(spawnRoutine);
 
                     int uod = 8;
-                    // The upper limit is evaluated again on every pass, so the loop count is
-                    // unpredictable. It uses integer division: stage 16 gives 16/8 = 2, raising
-                    // the bound by 2.
-                    for (int i = 0; i < Random.Range(6, 10 + Mathf.RoundToInt(1 + stageLevel / uod)); i++)
+                    // The wave size is drawn once. It uses integer division: stage 16 gives
+                    // 16/8 = 2, raising the bound by 2.
+                    int waveSize = Random.Range(6, 10 + Mathf.RoundToInt(1 + stageLevel / uod));
+                    for (int i = 0; i < waveSize; i++)
                     {
                         // (i + 1) / 4 is integer division, so the first three spawns share the
                         // base delay and later ones step up a whole second every four.
@@ -544,7 +545,7 @@ public class Level04Control : MonoBehaviour
 
                     // Integer division steps these every 8 stages: stage 8 gives interval 1 and 2
                     // to 5 targets per burst, while stage 16 gives interval 0, which spawn raises
-                    // no higher than a non-negative value.
+                    // to 0.25.
                     spawnRoutine = spawn(frequency + 5, 2 - (stageLevel / uod), Mathf.RoundToInt(1 + stageLevel / uod), Mathf.RoundToInt(4 + (stageLevel / uod)));
                     StartCoroutine(spawnRoutine);
 
@@ -576,10 +577,10 @@ public class Level04Control : MonoBehaviour
         else
         {
 
-            // Negative values are replaced with 0.25 seconds; zero is left as is.
+            // Negative values are replaced with 0.25 seconds, and so is a zero interval.
             if (delayTime < 0)
                 delayTime = 0.25f;
-            if (frequency < 0)
+            if (frequency <= 0)
                 frequency = 0.25f;
 
             yield return new WaitForSeconds(delayTime);

@@ -146,7 +146,7 @@ public class Level05Control : MonoBehaviour {
 		}
 
 		//SAVE PLAYER DATA OVER
-		int currentLevel = GameControl.control.currentLevel;
+		int currentLevel = GameControl.control.getSceneIndex(name);
 		int sceneIndex = 0;
 		SaveFile save = SaveFile.Load(false, false);
 
@@ -154,8 +154,6 @@ public class Level05Control : MonoBehaviour {
 		if (save.SaveDataList.Count > 0) {
 			sceneIndex = save.getSceneIndex (name);
 			if (sceneIndex >= 0) {//Update scene save
-				// CurrentSessionData is looked up by currentLevel, which assumes that list is
-				// ordered the same way as levelList.
 				save.SaveDataList [sceneIndex] = GameControl.control.CurrentSessionData [currentLevel];//currentLevel
 			} else {//Scene not found, save to te list
 				save.SaveDataList.Add (GameControl.control.CurrentSessionData [currentLevel]);

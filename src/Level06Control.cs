@@ -76,7 +76,7 @@ public class Level06Control : MonoBehaviour {
 		}
 
 		//SAVE PLAYER DATA OVER
-		int currentLevel = GameControl.control.currentLevel;
+		int currentLevel = GameControl.control.getSceneIndex(name);
 		int sceneIndex = 0;
 		// The save entry is stored by reference and then has levelAttempts raised before Save, so
 		// the write includes this attempt.

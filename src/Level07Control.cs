@@ -136,9 +136,7 @@ public class Level07Control : MonoBehaviour
 			GameControl.control.CurrentSessionData.Add(m_saveData);
 		}
 
-		// The session list is indexed by level number here, which assumes entries sit at positions
-		// matching their level.
-		int iThisLevel = GameControl.control.currentLevel;
+		int iThisLevel = GameControl.control.getSceneIndex(sSceneName);
 		int iLocationInDat = 0;
 		SaveFile save = SaveFile.Load(false, false);
 		if(save.SaveDataList.Count > 0){

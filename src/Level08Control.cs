@@ -116,8 +116,6 @@ public class Level08Control : MonoBehaviour
 
         // Let's see if we are playing the level for the first time and if so to save it as unlocked
         int currentSceneIndex = GameControl.control.currentLevel;
-        // Save data is addressed by level index. CurrentSessionData[currentSceneIndex] below
-        // assumes the list position equals the level index.
         int savedSceneIndex = 0;
 
         // Event mode is entered once per request: eventIndex is cleared to -1 here, and eventFlag
@@ -159,6 +157,7 @@ public class Level08Control : MonoBehaviour
 
             GameControl.control.CurrentSessionData.Add(tempSaveData);
         }
+        currentSceneIndex = GameControl.control.getSceneIndex(levelName);
 
         // Let's save the Saved data after checking if the scene was new, but first let's compare old saved data to the new one
 
@@ -596,7 +595,8 @@ public class Level08Control : MonoBehaviour
                 StopCoroutine(spawnRoutine);
 
                 // on the 0'th spawn, spawn target immediately, or as close to
-                for (int i = 0; i < UnityEngine.Random.Range(5, 9 + (Mathf.RoundToInt(1 + (stageLevel) / freqMulti))); ++i)
+                int waveSize = UnityEngine.Random.Range(5, 9 + (Mathf.RoundToInt(1 + (stageLevel) / freqMulti)));
+                for (int i = 0; i < waveSize; ++i)
                 {
                       // (i+1)/4 is integer division, so targets 0 to 2 spawn with no extra delay
                       // and targets 3 to 6 spawn 1 second later.
@@ -604,8 +604,8 @@ public class Level08Control : MonoBehaviour
                 }
 
                 // Integer division lowers the interval in whole steps: stage 8 gives 1, stage 16
-                // gives 0, stage 24 gives -1, which spawn clamps to .25. Counts rise by one every
-                // freqMulti stages.
+                // gives 0 and stage 24 gives -1, both of which spawn raises to .25. Counts rise by
+                // one every freqMulti stages.
                 spawnRoutine = spawn(startTime + 5, 2 - (stageLevel / freqMulti), Mathf.RoundToInt(1 + (stageLevel) / freqMulti), Mathf.RoundToInt(4 + (stageLevel) / freqMulti));
                 StartCoroutine(spawnRoutine);
 
@@ -660,12 +660,12 @@ public class Level08Control : MonoBehaviour
         }
         else
         {
-            // Negative delays and intervals are raised to .25. A value of exactly 0 is kept.
+            // Negative delays and intervals are raised to .25, and so is a zero interval.
             if (delayTime < 0)
             {
                 delayTime = .25f;
             }
-            if (frequency < 0)
+            if (frequency <= 0)
             { 
                 frequency = .25f;
             }

@@ -61,6 +61,7 @@ public class Level09Control : MonoBehaviour
 
             GameControl.control.CurrentSessionData.Add(tempSaveData);
         }
+        currentSceneIndex = GameControl.control.getSceneIndex(levelName);
 
         // Let's save the Saved data after checking if the scene was new, but first let's compare old saved data to the new one
 
@@ -71,7 +72,6 @@ public class Level09Control : MonoBehaviour
             savedSceneIndex = fileTemp.getSceneIndex(levelName);
             if (savedSceneIndex >= 0)
             {
-                // Assumes the session list position equals the level index, as in Level08Control.
                 fileTemp.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
             }
             else

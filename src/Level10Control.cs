@@ -72,9 +72,7 @@ public class Level10Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(tempSaveData);
         }
 
-        // CurrentSessionData is indexed by level number here, so its entries are expected to sit
-        // at their level's index.
-        int lvlNum = GameControl.control.currentLevel;
+        int lvlNum = GameControl.control.getSceneIndex(lvlName);
         int sceneIndex = 0;
 
         SaveFile loadSaveFile = SaveFile.Load(false, false);

@@ -124,7 +124,7 @@ public class Level12Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(savedata);
         }
 
-        int level = GameControl.control.currentLevel;
+        int level = GameControl.control.getSceneIndex(levelName);
 
         // Load saved file
         int saveFileCheck = 0;
@@ -132,8 +132,6 @@ public class Level12Control : MonoBehaviour
         if(savefile.SaveDataList.Count > 0) {
             saveFileCheck = savefile.getSceneIndex(levelName);
             if(saveFileCheck >= 0) {
-                // The saved entry is looked up by scene name but filled from session data indexed
-                // by level, so both lists are assumed to use the level index as position.
                 savefile.SaveDataList[saveFileCheck] = GameControl.control.CurrentSessionData[level];
             }
             else {

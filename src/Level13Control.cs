@@ -107,7 +107,7 @@ public class Level13Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(tSave);
         }
 
-        int tLevel = GameControl.control.currentLevel;
+        int tLevel = GameControl.control.getSceneIndex(tSceneName);
         int tIndex = 0;
         SaveFile tSaveFile = SaveFile.Load(false);
         if (tSaveFile.SaveDataList.Count > 0)
@@ -115,8 +115,6 @@ public class Level13Control : MonoBehaviour
             tIndex = tSaveFile.getSceneIndex(tSceneName);
             if (tIndex >= 0)
             {
-                // This indexes CurrentSessionData by level number, which assumes the list is
-                // ordered so that entry N belongs to level N.
                 tSaveFile.SaveDataList[tIndex] = GameControl.control.CurrentSessionData[tLevel];
             } else
             {

@@ -80,6 +80,18 @@ public class SurvivalTests : GameTest
         Assert.False(Find("NormalFinish").activeInHierarchy);
     }
 
+    [Theory]
+    [InlineData(4)]
+    [InlineData(8)]
+    public void FromStage16TheSpawnerLaunchesEveryQuarterSecondNotEveryFrame(int index)
+    {
+        PlayEvent(index, 100000, 10f);
+        Host.Run(169f);   // stage 16 began at 160 s; its spawner repeats from 168 s
+        int before = Host.Objects.Count();
+        Host.Run(1f);
+        Assert.InRange(Host.Objects.Count() - before, 1, 60);
+    }
+
     [Fact]
     public void TheCustomPowerUpIsTheWeaponForSixSecondsOnceTheScoreboardHasAStarThenTheDefault()
     {
