@@ -39,7 +39,7 @@ public class MoveToAlt10 : MonoBehaviour
     void Update()
     {
         // The next waypoint is set once the current one is within a unit; it stays at the last.
-        if (!am_i_hit && agent.isActiveAndEnabled && agent.remainingDistance < 1f && destPoint < points.Length)
+        if (!am_i_hit && agent.isActiveAndEnabled && !agent.pathPending && agent.remainingDistance < 1f && destPoint < points.Length)
         {
             GotoNextPoint();
         }

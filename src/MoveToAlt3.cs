@@ -36,7 +36,7 @@ public class MoveToAlt3 : MonoBehaviour
 
 	void Update ()
 	{
-		if (!am_i_hit && !runonce && agent.remainingDistance < 1f)
+		if (!am_i_hit && !runonce && !agent.pathPending && agent.remainingDistance < 1f)
 		{
 			// Past the last point the walker is through the lane.
 			if (destPoint < points.Length)

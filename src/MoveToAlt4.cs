@@ -50,7 +50,7 @@ public class MoveToAlt4 : MonoBehaviour
 
     void Update()
     {
-        if (agent.isActiveAndEnabled && agent.remainingDistance < 1f)
+        if (agent.isActiveAndEnabled && !agent.pathPending && agent.remainingDistance < 1f)
         {
             if (destPoint < points.Length)
             {

@@ -31,7 +31,7 @@ public class MoveToAlt6 : MonoBehaviour {
 
 	void Update () {
 		if (!am_i_hit) {
-			if (agent.remainingDistance < 0.1f) {
+			if (!agent.pathPending && agent.remainingDistance < 0.1f) {
 				GotoNextPoint ();
 			}
 		} else if (!runOnce) {

@@ -80,11 +80,10 @@ public class PepperPup_Lvl5 : MonoBehaviour
 		
 		Projectile = transform;
 
-		// AddWaypoints runs through Invoke with zero delay, which happens after Start returns, so
-		// points[0] below would still have no entries on an empty route.
+		// An empty route gets its waypoints here, before points[0] is read below.
 		if(points.Length == 0)
 		{
-			Invoke("AddWaypoints", 0f);
+			AddWaypoints();
 		}
 
 		agent.speed = agentSpeed;
@@ -103,7 +102,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
 			{
 				StartCoroutine(destroyme(0f));
 			}
-			else if (agent.isActiveAndEnabled && agent.remainingDistance < 1f)
+			else if (agent.isActiveAndEnabled && !agent.pathPending && agent.remainingDistance < 1f)
 			{
 				GotoNextPoint();
 				// destPoint wraps back to 0 once the last waypoint is the destination, which
@@ -199,7 +198,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
         invulnerable = true;
 
 		switchLanes();
-		StartCoroutine(PepperPupColorChange(0f, 1f, startSkin, endSkin, totalTime));
+		StartCoroutine(PepperPupColorChange(0f, skinB_blend, startSkin, endSkin, totalTime));
 
 		GameControl.control.playerHitType[1]++;
 		GameControl.control.increaseScore("pepper_normal", true);
@@ -251,7 +250,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
             rend.material.Lerp(startSkin, endSkin, lerp);
             yield return null;
         }
-        // Snaps to the resting blend because the loop ends before the fraction reaches exactly 1.
+        // The loop ends just short of endVar, the resting blend, so the blend is set to it exactly.
         rend.material.Lerp(startSkin, endSkin, skinB_blend);
 
     }
@@ -438,6 +437,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
 						points[j] = Level05Control.control.reservedLanes[0].waypoints[j].transform;
 					}
 				}
+				Level05Control.control.reservedLanes[0].laneDirection = targetDirection;
 				destPoint = edge - destPoint;
 			}
 		}

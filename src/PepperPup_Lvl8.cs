@@ -140,7 +140,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
                     else if(agent.speed < 26.0f) { pupStopping = 4.0f; }
                     else if(agent.speed < 34.0f) { pupStopping = 5.0f; }
                     else { pupStopping = 6.0f; }
-                    if (agent.remainingDistance < pupStopping)
+                    if (!agent.pathPending && agent.remainingDistance < pupStopping)
                     {
                         GotoNextPoint();
 
@@ -240,7 +240,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
     IEnumerator ppGetsAngry(float totalTime, Material startSkin, Material endSkin)
     {
         invulnerable = true;
-        StartCoroutine(PepperPupColorChange(0.0f, 1.0f, startSkin, endSkin, totalTime));
+        StartCoroutine(PepperPupColorChange(0.0f, skinB_blend, startSkin, endSkin, totalTime));
             
         // Scoring happens at the start, before the jump, so it counts even if the coroutine is
         // interrupted later.
@@ -300,7 +300,8 @@ public class PepperPup_Lvl8 : MonoBehaviour
     {
         float startTime = Time.time;
 
-        // Blends from 0 to 1 over totalTime, then settles at skinB_blend rather than at 1.
+        // Blends from startVar to endVar over totalTime, then settles at skinB_blend, the endVar it
+        // is started with.
         while (Time.time < startTime + totalTime)
         {
             float lerp = Mathf.Lerp(startVar, endVar, (Time.time - startTime) / totalTime);
@@ -449,13 +450,13 @@ public class PepperPup_Lvl8 : MonoBehaviour
     }
 
     /// <summary>
-    /// runonce is set after 0.1 seconds and stops Update. The remaining-target count drops only
-    /// when the object is actually destroyed.
+    /// runonce is set at once and stops Update. The remaining-target count drops only when the
+    /// object is actually destroyed.
     /// </summary>
     IEnumerator destroyme(float time)
     {
-        yield return new WaitForSeconds(0.1f);
         runonce = true;
+        yield return new WaitForSeconds(0.1f);
         yield return new WaitForSeconds(time);
         Level08Control.control.totalTargetsRemaining--;
         Destroy(gameObject);

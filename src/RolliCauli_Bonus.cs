@@ -58,7 +58,7 @@ public class RolliCauli_Bonus : MonoBehaviour {
 	void Update () {
 		if (!rolliHit) {
 			// remainingDistance under 0.1 means the waypoint is reached, so the next one is set.
-			if (rolliAgent.remainingDistance < 0.1f) {
+			if (!rolliAgent.pathPending && rolliAgent.remainingDistance < 0.1f) {
 				GotoNextPoint ();
 
 			}
@@ -82,7 +82,7 @@ public class RolliCauli_Bonus : MonoBehaviour {
 			StartCoroutine (CheckBounds (2.5f));
 
 
-		} else if (rolliState == 1 & rolliAgent.remainingDistance < 0.05f) {
+		} else if (rolliState == 1 && !rolliAgent.pathPending && rolliAgent.remainingDistance < 0.05f) {
 
 			rolliState = 2;
 			Destroy (transform.gameObject);

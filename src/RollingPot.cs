@@ -79,7 +79,7 @@ public class RollingPot : MonoBehaviour
         // does; a knocked-over pot stays until its shrink coroutine finishes.
         if (pomohHit == false && potHit == false)
         {
-            if (potAgent.remainingDistance < 1f)
+            if (!potAgent.pathPending && potAgent.remainingDistance < 1f)
             {
                 GameControl.control.availableTargets--;
                 Destroy(gameObject);

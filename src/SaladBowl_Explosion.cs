@@ -207,12 +207,13 @@ public class SaladBowl_Explosion : MonoBehaviour
     }
     void OnCollisionEnter(Collision collision)
     {
-        // In alt mode any collision breaks the bowl; normally it must be active and hit by a
-        // launcher object.
+        // In alt mode the first collision breaks the bowl (the burst turns its box collider off);
+        // normally it must be active and hit by a launcher object, and a burst makes it inactive.
         if (UseAltSettings == false)
         {
              if (bowlActive == true && collision.gameObject.CompareTag("LauncherObject") == true)
         {
+            bowlActive = false;
             // The box collider is swapped for a sphere so the freed bowl can roll; the sphere
             // shrinks after one second.
             GetComponent<BoxCollider>().enabled = false;
@@ -261,7 +262,7 @@ public class SaladBowl_Explosion : MonoBehaviour
                 WeaponSwitch.Instance.Animate();
             }
         }
-        }else
+        }else if (GetComponent<BoxCollider>().enabled)
         {
             GetComponent<BoxCollider>().enabled = false;
             GetComponent<SphereCollider>().enabled = true;

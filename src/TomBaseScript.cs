@@ -44,7 +44,7 @@ public class TomBaseScript : MonoBehaviour {
 	void Update(){
 		checkBounds ();
 		// remainingDistance is read only while the agent runs; under 2 units counts as arrived.
-		if (tomAgent.isActiveAndEnabled && tomAgent.remainingDistance < 2){
+		if (tomAgent.isActiveAndEnabled && !tomAgent.pathPending && tomAgent.remainingDistance < 2){
 			GotoNextPoint();
 		}
 	}

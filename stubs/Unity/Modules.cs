@@ -55,6 +55,8 @@ namespace UnityEngine.AI
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; }
         public Vector3 destination { get => hasPath ? target : transform.position; set { target = value; hasPath = true; } }
         public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0f;
+        // A path is planned at once here, so none is ever pending.
+        public bool pathPending => false;
 
         internal override void EngineUpdate()
         {
