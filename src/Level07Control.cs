@@ -255,12 +255,13 @@ public class Level07Control : MonoBehaviour
 
         yield return new WaitForSeconds(delayStart);
 
-        // Any target from stage 0 still standing is lowered and marked inactive, so it is not
-        // treated as live once the camera moves away.
+        // Any target from stage 0 still standing is lowered and marked inactive, and its
+        // auto-lower stopped, so it is not treated as live once the camera moves away.
         for (int i = 0; i < targetObjectList.Length; i++)
         {
             if (targetObjectList[i].transform.GetChild(0).gameObject.tag == "ActiveTarget")
             {
+                StopCoroutine(targetHitStatus[i]);
                 targetObjectList[i].transform.GetChild(0).gameObject.tag = "InactiveTarget";
                 targetObjectList[i].GetComponent<Animator>().enabled = true;
 
