@@ -37,7 +37,6 @@ public class Level09Control : MonoBehaviour
         }
         Debug.Log("SceneLoaded: " + levelName);
         // Let's see if we are playing the level for the first time and if so to save it as unlocked
-        int currentSceneIndex = GameControl.control.currentLevel;
         int savedSceneIndex = 0;
 
         bool sceneAlreadyPlayed = false;
@@ -61,7 +60,7 @@ public class Level09Control : MonoBehaviour
 
             GameControl.control.CurrentSessionData.Add(tempSaveData);
         }
-        currentSceneIndex = GameControl.control.getSceneIndex(levelName);
+        int currentSceneIndex = GameControl.control.getSceneIndex(levelName);
 
         // Let's save the Saved data after checking if the scene was new, but first let's compare old saved data to the new one
 
