@@ -54,6 +54,19 @@ public class KitchenLevelTests : GameTest
         Assert.Equal(0, c.totalTargetsRemaining);
     }
 
+    [Fact]
+    public void AnAngryPupInTheReservedLaneRecordsTheDirectionItRuns()
+    {
+        BootToMenu();
+        string[] level = ActionsFile("level05.txt");
+        Run(level.Take(Array.FindIndex(level, l => l.StartsWith("hit PepperPup(1)"))).ToArray());
+        Level05Control.control.reservedLanes[0].laneDirection = 1;   // left by an earlier pup that ran the other way
+        Run("hit PepperPup(1)", "wait 0.1");
+        PepperPup_Lvl5 pup = GameObject.Find("PepperPup(1)").GetComponent<PepperPup_Lvl5>();
+        Assert.True(pup.inReservedLane);
+        Assert.Equal(pup.targetDirection, Level05Control.control.reservedLanes[0].laneDirection);
+    }
+
     [Theory]
     [InlineData(2, new[] { 27, 28, 47, 67, 68 }, new[] { 6000, 5850, 3000, 0, 0 })]
     [InlineData(9, new[] { 38, 39, 48, 68, 69 }, new[] { 6000, 5800, 4000, 0, 0 })]
@@ -88,6 +101,16 @@ public class KitchenLevelTests : GameTest
         Host.Run(3f);
         Assert.Equal("3000", GameObject.Find("ResultScore").GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal(3000, gc.playerScore);
+    }
+
+    [Fact]
+    public void InAltModeTheSaladBowlBurstsAtItsFirstCollisionOnly()
+    {
+        Load(3);
+        GameObject.Find("SaladBowl").GetComponent<SaladBowl_Explosion>().UseAltSettings = true;
+        int hits = GameControl.control.playerHitType[1];
+        Run("collide SaladBowl Level03Control", "collide SaladBowl Level03Control");
+        Assert.Equal(hits + 1, GameControl.control.playerHitType[1]);
     }
 
     [Fact]
