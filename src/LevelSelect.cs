@@ -27,7 +27,7 @@ public class LevelSelect : MonoBehaviour
             sessionData = GameControl.control.CurrentSessionData[i];
 
             int tLevelType = 0;
-            switch ((int)levelData.levelType)
+            switch (levelData.levelType)
             {
                 case 2:
                     tLevelType = 2;

@@ -240,7 +240,7 @@ public class TouchTrack : MonoBehaviour {
 
 	//-- Slow time
 	IEnumerator slowTime(float time){
-		aSource.clip = (AudioClip)SlowSoundFx;
+		aSource.clip = SlowSoundFx;
 		aSource.pitch = 0.9f;
 		aSource.Play ();
 		Time.timeScale = xTimeScale;
