@@ -178,7 +178,7 @@ public class TouchTrack : MonoBehaviour {
 				int lmask = 1 << 10;
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 				RaycastHit hit;
-				Vector3 offset = new Vector3 (0,0,0);
+				Vector3 offset = Vector3.zero;
 				if (Physics.Raycast (ray, out hit, Mathf.Infinity, lmask)) {
 					controlObject.transform.position = (hit.point+offset);
 				}
