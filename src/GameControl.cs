@@ -202,10 +202,7 @@ public class GameControl : MonoBehaviour
     void startFinish ()
     {
         gameStatus = 3;
-        GameObject CanvasDirectory = GameObject.Find("CanvasDirectory");
-        CanvasDirectory managerScript = CanvasDirectory.GetComponent<CanvasDirectory>();
-
-        managerScript.switchToFinish();
+        GameObject.Find("CanvasDirectory").GetComponent<CanvasDirectory>().switchToFinish();
     }
 
     public void resetScore()
@@ -237,12 +234,10 @@ public class GameControl : MonoBehaviour
     /// </summary>
     public int increaseScoreBonus(int scoreInput)
     {
-        int tempScoreIncrease = scoreInput;
-        int tempScore = scoreInput;
-        playerScore += tempScore;
+        playerScore += scoreInput;
         ScoreTextUpdate.scoreboard.incrementCurrentScore();
-        chaosScore += tempScore;
-        return tempScoreIncrease;
+        chaosScore += scoreInput;
+        return scoreInput;
     }
 
     /// <summary>

@@ -11,8 +11,7 @@ public class GameInfo : MonoBehaviour {
         GUIStyle Testing = new GUIStyle();
         Testing.fontSize = 16;
         Testing.normal.textColor = Color.white;
-        int screenHeight = Screen.height;
-        GUI.Label(new Rect(5, screenHeight - 25, 100, 20), "Build: " + Application.version, Testing);
+        GUI.Label(new Rect(5, Screen.height - 25, 100, 20), "Build: " + Application.version, Testing);
     }
 
 }

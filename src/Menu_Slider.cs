@@ -9,7 +9,6 @@ public class Menu_Slider : MonoBehaviour
     public void updateSliderTextDisplay(float value)
     {
         // Rounds before scaling, so 3.6 shows 40.
-        string tDisplayText = (Mathf.RoundToInt(value) * 10).ToString();
-        sliderTextDisplay.text = tDisplayText;
+        sliderTextDisplay.text = (Mathf.RoundToInt(value) * 10).ToString();
     }
 }

@@ -257,8 +257,7 @@ public class TouchTrack : MonoBehaviour {
 		float totalTime = time * xTimeScale;
 		float startTime = Time.time;
 		while (Time.time < startTime + totalTime) {
-			float lerp = Mathf.SmoothStep(40f,50f, (Time.time - startTime) / totalTime);
-			Camera.main.fieldOfView = lerp;
+			Camera.main.fieldOfView = Mathf.SmoothStep(40f,50f, (Time.time - startTime) / totalTime);
 			yield return null;
 		}
 		Camera.main.fieldOfView = 50f;
