@@ -8,10 +8,10 @@ public class GameInfo : MonoBehaviour {
     /// </summary>
     void OnGUI()
         {
-        GUIStyle Testing = new GUIStyle();
-        Testing.fontSize = 16;
-        Testing.normal.textColor = Color.white;
-        GUI.Label(new Rect(5, Screen.height - 25, 100, 20), "Build: " + Application.version, Testing);
+        GUIStyle style = new GUIStyle();
+        style.fontSize = 16;
+        style.normal.textColor = Color.white;
+        GUI.Label(new Rect(5, Screen.height - 25, 100, 20), "Build: " + Application.version, style);
     }
 
 }

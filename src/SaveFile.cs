@@ -66,11 +66,11 @@ public class SaveFile
 
     /// <summary>
     /// Never returns null. With no file (a new player) or with reset, a fresh save is made and
-    /// written. second = true, passed by GameControl.Awake and Menu_CodeInput.resetSaveData once
+    /// written. fillLevels = true, passed by GameControl.Awake and Menu_CodeInput.resetSaveData once
     /// ScreenManager.Awake has read the level list, puts one entry per level in the level list's
     /// order, adding those missing.
     /// </summary>
-    public static SaveFile Load(bool reset, bool second = false)
+    public static SaveFile Load(bool reset, bool fillLevels = false)
     {
         string path = XmlDataFile.path(fileName);
         SaveFile file;
@@ -88,7 +88,7 @@ public class SaveFile
             Debug.Log("SaveFile: loaded " + path);
         }
 
-        if (second)
+        if (fillLevels)
         {
             file.fillLevelList(ScreenManager.control.levelList);
             write = true;

@@ -105,23 +105,23 @@ public class ScreenManager : MonoBehaviour
         {
             GameControl.control.resetScore();
         }
-        int tempIndex = GameControl.control.currentLevel + levelChange;
+        int targetIndex = GameControl.control.currentLevel + levelChange;
         // Stepping backward skips a level of type 1, so with currentLevel 5, levelChange -1 and
         // entry 4 of type 1, the target becomes 3. Only one such entry is skipped, and forward
         // moves never skip.
-        if (levelChange < 0 && tempIndex >= 0 && tempIndex < control.levelList.Count && control.levelList[tempIndex].levelType == 1)
+        if (levelChange < 0 && targetIndex >= 0 && targetIndex < control.levelList.Count && control.levelList[targetIndex].levelType == 1)
         {
-            tempIndex--;
+            targetIndex--;
         }
-        Debug.Log("Change to Target:" + tempIndex);
+        Debug.Log("Change to Target:" + targetIndex);
         // Any negative result returns to the menu and reports success; only an index past the end
         // of the list returns false and loads nothing.
-        if (tempIndex >= 0 && tempIndex < levelList.Count)
+        if (targetIndex >= 0 && targetIndex < levelList.Count)
         {
-            GameControl.control.currentLevel = tempIndex;
-            StartCoroutine(LoadSceneAsync(levelList[tempIndex].levelSceneName));
+            GameControl.control.currentLevel = targetIndex;
+            StartCoroutine(LoadSceneAsync(levelList[targetIndex].levelSceneName));
             return true;
-        } else if (tempIndex < 0) {
+        } else if (targetIndex < 0) {
             GameControl.control.currentLevel = -1;
             StartCoroutine(LoadSceneAsync("MenuScreen"));
             return true;

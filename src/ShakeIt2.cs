@@ -4,7 +4,7 @@ using System.Collections;
 public class ShakeIt2 : MonoBehaviour {
 
     // Variables
-    Quaternion originalPosition;
+    Quaternion originalRotation;
     public float speed = 1f;
     public float tiltAngle = 10f;
     public float shakeStart = 2f;
@@ -20,7 +20,7 @@ public class ShakeIt2 : MonoBehaviour {
         BowlExplosionScript = GetComponent<SaladBowl_Explosion>();
         source = GetComponent<AudioSource>();
         pSystem = GetComponentsInChildren<ParticleSystem>();
-        originalPosition = transform.rotation;
+        originalRotation = transform.rotation;
 
         // First shake after shakeStart seconds, then one every shakeFrequency seconds, so
         // shakeFrequency is a period.
@@ -70,7 +70,7 @@ public class ShakeIt2 : MonoBehaviour {
             }
 
             // Snaps back to the rotation captured in Start.
-            transform.rotation = originalPosition;
+            transform.rotation = originalRotation;
         }
     }
 }

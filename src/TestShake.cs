@@ -8,10 +8,10 @@ public class TestShake : MonoBehaviour {
 	public void startShake()
 	{
 		Debug.Log ("Shake");
-		float fSpeed=2f;
-		float vExtent = 2f;
-		float hExtent = 2f;
-		float rotationExtent = 2f;
-		EZCameraShake.CameraShaker.Instance.ShakeOnce(fSpeed, vExtent, hExtent, rotationExtent);
+		float magnitude=2f;
+		float roughness = 2f;
+		float fadeInTime = 2f;
+		float fadeOutTime = 2f;
+		EZCameraShake.CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime);
 	}
 }

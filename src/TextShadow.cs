@@ -11,13 +11,13 @@ public class TextShadow : MonoBehaviour {
 	private void Start () {
 		// Throws if text is empty, even when readfromSource is set, because the index is drawn
 		// first.
-		int tmp = Random.Range(0,text.Length);
+		int textIndex = Random.Range(0,text.Length);
 		tmp_text = GetComponent<TMP_Text>();
 		if (readfromSource) {
 			tmp_text.text = GameControl.control.playerHits + " Hits";
 		} else 
 		{
-			tmp_text.text = text[tmp];	
+			tmp_text.text = text[textIndex];	
 		}
 		// A zero or negative life keeps the object alive.
 		if (LifeInSeconds>0)
