@@ -178,7 +178,7 @@ public class TouchTrack : MonoBehaviour {
 				int lmask = 1 << 10;
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 				RaycastHit hit;
-				Vector3 offset = new Vector3 (0,0,0);
+				Vector3 offset = Vector3.zero;
 				if (Physics.Raycast (ray, out hit, Mathf.Infinity, lmask)) {
 					controlObject.transform.position = (hit.point+offset);
 				}
@@ -240,7 +240,7 @@ public class TouchTrack : MonoBehaviour {
 
 	//-- Slow time
 	IEnumerator slowTime(float time){
-		aSource.clip = (AudioClip)SlowSoundFx;
+		aSource.clip = SlowSoundFx;
 		aSource.pitch = 0.9f;
 		aSource.Play ();
 		Time.timeScale = xTimeScale;
@@ -257,8 +257,7 @@ public class TouchTrack : MonoBehaviour {
 		float totalTime = time * xTimeScale;
 		float startTime = Time.time;
 		while (Time.time < startTime + totalTime) {
-			float lerp = Mathf.SmoothStep(40f,50f, (Time.time - startTime) / totalTime);
-			Camera.main.fieldOfView = lerp;
+			Camera.main.fieldOfView = Mathf.SmoothStep(40f,50f, (Time.time - startTime) / totalTime);
 			yield return null;
 		}
 		Camera.main.fieldOfView = 50f;
