@@ -52,18 +52,18 @@ public class Level10Control : MonoBehaviour
             lvlName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
         }
 
-        bool isLevelRecordExisted = false;
+        bool sceneAlreadyPlayed = false;
 
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
             if (GameControl.control.CurrentSessionData[i].levelSceneName == lvlName)
             {
                 GameControl.control.CurrentSessionData[i].Unlocked = true;
-                isLevelRecordExisted = true;
+                sceneAlreadyPlayed = true;
             }
         }
 
-        if (isLevelRecordExisted == false)
+        if (sceneAlreadyPlayed == false)
         {
             SaveData tempSaveData = new SaveData();
             tempSaveData.Level = GameControl.control.currentLevel;
@@ -72,33 +72,33 @@ public class Level10Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(tempSaveData);
         }
 
-        int lvlNum = GameControl.control.getSceneIndex(lvlName);
-        int sceneIndex = 0;
+        int currentSceneIndex = GameControl.control.getSceneIndex(lvlName);
+        int savedSceneIndex = 0;
 
         SaveFile loadSaveFile = SaveFile.Load(false, false);
 
         if (loadSaveFile.SaveDataList.Count > 0)
         {
-            sceneIndex = loadSaveFile.getSceneIndex(lvlName);
-            if (sceneIndex >= 0)
+            savedSceneIndex = loadSaveFile.getSceneIndex(lvlName);
+            if (savedSceneIndex >= 0)
             {
-                loadSaveFile.SaveDataList[sceneIndex] = GameControl.control.CurrentSessionData[lvlNum];
+                loadSaveFile.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
             }
 
             else
             {
-                loadSaveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[lvlNum]);
+                loadSaveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
             }
         }
 
         else
         {
-            loadSaveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[lvlNum]);
+            loadSaveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
         }
 
         // The attempt count is raised before the save, so the saved record already includes this
         // attempt.
-        GameControl.control.CurrentSessionData[lvlNum].levelAttempts += 1;
+        GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts += 1;
 
         loadSaveFile.Save();
 

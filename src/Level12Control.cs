@@ -106,17 +106,17 @@ public class Level12Control : MonoBehaviour
         GameControl.control.currentLevelName = levelName;
 
         // Check if we gave already created the GameControl data
-        bool newScene = false;
-        // Despite its name, newScene is true when session data for this scene already exists, and
+        bool sceneAlreadyPlayed = false;
+        // sceneAlreadyPlayed is true when session data for this scene already exists, and
         // the entry is unlocked again.
         for(int i = 0; i < GameControl.control.CurrentSessionData.Count; i++) {
             if(GameControl.control.CurrentSessionData[i].levelSceneName == levelName) {
                 GameControl.control.CurrentSessionData[i].Unlocked = true;
-                newScene = true;
+                sceneAlreadyPlayed = true;
             }
         }
 
-        if(!newScene) {
+        if(!sceneAlreadyPlayed) {
             SaveData savedata = new SaveData();
             savedata.Level = GameControl.control.currentLevel;
             savedata.levelSceneName = levelName;
@@ -124,27 +124,27 @@ public class Level12Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(savedata);
         }
 
-        int level = GameControl.control.getSceneIndex(levelName);
+        int currentSceneIndex = GameControl.control.getSceneIndex(levelName);
 
         // Load saved file
-        int saveFileCheck = 0;
+        int savedSceneIndex = 0;
         SaveFile savefile = SaveFile.Load(false, false);
         if(savefile.SaveDataList.Count > 0) {
-            saveFileCheck = savefile.getSceneIndex(levelName);
-            if(saveFileCheck >= 0) {
-                savefile.SaveDataList[saveFileCheck] = GameControl.control.CurrentSessionData[level];
+            savedSceneIndex = savefile.getSceneIndex(levelName);
+            if(savedSceneIndex >= 0) {
+                savefile.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
             }
             else {
-                savefile.SaveDataList.Add(GameControl.control.CurrentSessionData[level]);
+                savefile.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
             }
             
         }
         else {
-            savefile.SaveDataList.Add(GameControl.control.CurrentSessionData[level]);
+            savefile.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
         }
 
         // The attempt is counted after the entry was put in the save list and before saving.
-        GameControl.control.CurrentSessionData[level].levelAttempts++;
+        GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts++;
             
         savefile.Save();
 

@@ -63,71 +63,71 @@ public class Level13Control : MonoBehaviour
 	{
         control = this;
 
-        string tSceneName;
+        string levelName;
         // A negative level index means the scene was opened without the menu, so the index is
         // recovered by matching the active scene name against the level list.
         if (GameControl.control.currentLevel < 0)
         {
-            tSceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+            levelName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
             for (int i = 0; i < ScreenManager.control.levelList.Count; i++)
             {
-                if (ScreenManager.control.levelList[i].levelSceneName == tSceneName)
+                if (ScreenManager.control.levelList[i].levelSceneName == levelName)
                 {
                     GameControl.control.currentLevel = i;
-                    GameControl.control.currentLevelName = tSceneName;
+                    GameControl.control.currentLevelName = levelName;
                     break;
                 }
             }
         } else
         {
-            tSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+            levelName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
         }
 
-        bool tValidSession = false;
+        bool sceneAlreadyPlayed = false;
 
         // Every session entry with this scene name is marked unlocked, so duplicates are all
         // updated rather than only the first.
         for (int j = 0; j < GameControl.control.CurrentSessionData.Count; j++)
         {
-            if (GameControl.control.CurrentSessionData[j].levelSceneName == tSceneName)
+            if (GameControl.control.CurrentSessionData[j].levelSceneName == levelName)
             {
                 GameControl.control.CurrentSessionData[j].Unlocked = true;
-                tValidSession = true;
+                sceneAlreadyPlayed = true;
             }
         }
 
         // Adds an entry only when none matched, so replaying a level never appends a second one.
-        if (!tValidSession)
+        if (!sceneAlreadyPlayed)
         {
-            SaveData tSave = new SaveData();
-            tSave.Level = GameControl.control.currentLevel;
-            tSave.levelSceneName = tSceneName;
-            tSave.Unlocked = true;
-            GameControl.control.CurrentSessionData.Add(tSave);
+            SaveData tempSaveData = new SaveData();
+            tempSaveData.Level = GameControl.control.currentLevel;
+            tempSaveData.levelSceneName = levelName;
+            tempSaveData.Unlocked = true;
+            GameControl.control.CurrentSessionData.Add(tempSaveData);
         }
 
-        int tLevel = GameControl.control.getSceneIndex(tSceneName);
-        int tIndex = 0;
-        SaveFile tSaveFile = SaveFile.Load(false);
-        if (tSaveFile.SaveDataList.Count > 0)
+        int currentSceneIndex = GameControl.control.getSceneIndex(levelName);
+        int savedSceneIndex = 0;
+        SaveFile fileTemp = SaveFile.Load(false);
+        if (fileTemp.SaveDataList.Count > 0)
         {
-            tIndex = tSaveFile.getSceneIndex(tSceneName);
-            if (tIndex >= 0)
+            savedSceneIndex = fileTemp.getSceneIndex(levelName);
+            if (savedSceneIndex >= 0)
             {
-                tSaveFile.SaveDataList[tIndex] = GameControl.control.CurrentSessionData[tLevel];
+                fileTemp.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
             } else
             {
-                tSaveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[tLevel]);
+                fileTemp.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
             }
         } else
         {
-            tSaveFile.SaveDataList.Add(GameControl.control.CurrentSessionData[tLevel]);
+            fileTemp.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
         }
         // Attempts rise after the entry is placed in the save list, and the save entry may be the
         // same object, so the saved count can already include this attempt.
-        GameControl.control.CurrentSessionData[tLevel].levelAttempts += 1;
-        tSaveFile.Save();
+        GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts += 1;
+        fileTemp.Save();
 
         GameControl.control.currentTrack = 5;
         GameControl.control.bgmSource.clip = GameControl.control.bgm[GameControl.control.currentTrack];
