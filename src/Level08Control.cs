@@ -319,12 +319,12 @@ public class Level08Control : MonoBehaviour
                 currentStageLevel = newStageLevel;
 
                 // Raise the music pitch with the stage level, capped at 1.5
-                float tempVal = 1.0f + (1.0f * (currentStageLevel) * (stageLevelMultiplierMusic));
+                float musicPitch = 1.0f + (1.0f * (currentStageLevel) * (stageLevelMultiplierMusic));
 
-                if(tempVal > 1.5) {
-                    tempVal = 1.5f;
+                if(musicPitch > 1.5) {
+                    musicPitch = 1.5f;
                 }
-                GameControl.control.bgmSource.pitch = tempVal;
+                GameControl.control.bgmSource.pitch = musicPitch;
 
                 startNewWave(currentStageLevel);
             }

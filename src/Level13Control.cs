@@ -182,23 +182,23 @@ public class Level13Control : MonoBehaviour
         }
     }
 
-    IEnumerator setupQQKittyRotation(float rotationY)
+    IEnumerator setupRolliCauliRotation(float rotationY)
     {
         yield return new WaitForSeconds(0.1f);
         float count = 0;
         float rotationTime = 1f;
-        Quaternion Start = rolliCauli.transform.rotation;
-        Quaternion Target = Quaternion.Euler(0f, rotationY, 0f);
+        Quaternion initialRotation = rolliCauli.transform.rotation;
+        Quaternion targetRotation = Quaternion.Euler(0f, rotationY, 0f);
         while (count <= rotationTime)
         {
             // count goes from 0 to 1 over rotationTime seconds and is used directly as the Slerp
-            // fraction; the last frame can overshoot, so the rotation is set to Target afterwards.
+            // fraction; the last frame can overshoot, so the rotation is set to targetRotation afterwards.
             count+=Time.deltaTime/rotationTime;
-            rolliCauli.transform.rotation = Quaternion.Slerp(Start, Target, count);
+            rolliCauli.transform.rotation = Quaternion.Slerp(initialRotation, targetRotation, count);
             yield return null;
         }
         
-        rolliCauli.transform.rotation = Target;
+        rolliCauli.transform.rotation = targetRotation;
     }
 
 
