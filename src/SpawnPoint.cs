@@ -18,7 +18,7 @@ public class SpawnPoint : MonoBehaviour, spawnPoint
     IEnumerator spawnPrefab(float time)
     {
         yield return new WaitForSeconds(time);
-        Vector3 thisPosition = transform.position + new Vector3(0, 1, 0);
+        Vector3 thisPosition = transform.position + Vector3.up;
         GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity);
 
         MoveToAlt4 objScript = currentModel.GetComponentInChildren<MoveToAlt4>();
