@@ -399,9 +399,7 @@ public class Level08Control : MonoBehaviour
 
         yield return new WaitForSeconds(.5f); // wait for animation to the ScoreBoard to be set AFTER it loads in, otherwise the powerup will stop BEFORE the scoreboard animates!
 
-        int animStage = ScoreTextUpdate.scoreboard.animStage;
-
-        if (animStage > 0 && powerUpSelected > 0)
+        if (ScoreTextUpdate.scoreboard.animStage > 0 && powerUpSelected > 0)
         {
             // Update Projectile
             WeaponSwitch.Instance.weaponLoadout[powerUpSelected].weaponTime = countdown;

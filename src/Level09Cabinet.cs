@@ -26,9 +26,7 @@ public class Level09Cabinet : MonoBehaviour
     {
         boomObj.GetComponent<ExplosiveScript>().myExplosion();
 
-        Vector3 pos = transform.position + new Vector3(-0.5f, 0, 0);
-
-        Instantiate(prefab1, pos, Quaternion.identity);
+        Instantiate(prefab1, transform.position + new Vector3(-0.5f, 0, 0), Quaternion.identity);
     }
 
     /// <summary>

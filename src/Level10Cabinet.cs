@@ -26,9 +26,7 @@ public class Level10Cabinet : MonoBehaviour
         boomObj.GetComponent<ExplosiveScript>().myExplosion();
 
         // Releases prefab1 half a unit to the cabinet's left.
-        Vector3 pos = transform.position + new Vector3(-0.5f, 0, 0);
-
-        Instantiate(prefab1, pos, Quaternion.identity);
+        Instantiate(prefab1, transform.position + new Vector3(-0.5f, 0, 0), Quaternion.identity);
     }
 
     IEnumerator CheckStatus()

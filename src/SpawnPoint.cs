@@ -18,8 +18,7 @@ public class SpawnPoint : MonoBehaviour, spawnPoint
     IEnumerator spawnPrefab(float time)
     {
         yield return new WaitForSeconds(time);
-        Vector3 thisPosition = transform.position + Vector3.up;
-        GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity);
+        GameObject currentModel = Instantiate(prefabObject, transform.position + Vector3.up, Quaternion.identity);
 
         MoveToAlt4 objScript = currentModel.GetComponentInChildren<MoveToAlt4>();
         // false marks a walker; Sky_Launcher sets true for dropped targets.

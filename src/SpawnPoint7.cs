@@ -19,8 +19,7 @@ public class SpawnPoint7 : MonoBehaviour, spawnPoint
     IEnumerator spawnPrefab(float time)
     {
         yield return new WaitForSeconds(time);
-        Vector3 thisPosition = transform.position + Vector3.up;
-        GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity);
+        GameObject currentModel = Instantiate(prefabObject, transform.position + Vector3.up, Quaternion.identity);
 
         MoveToAlt7 objScript = currentModel.GetComponentInChildren<MoveToAlt7>();
         objScript.isLaunched = false;

@@ -18,8 +18,7 @@ public class SpawnPoint8a : MonoBehaviour, spawnPoint
     IEnumerator spawnPrefab(float time)
     {
         yield return new WaitForSeconds(time);
-        Vector3 thisPosition = transform.position + Vector3.up;
-        GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity);
+        GameObject currentModel = Instantiate(prefabObject, transform.position + Vector3.up, Quaternion.identity);
 
         MoveToAlt8 objScript = currentModel.GetComponentInChildren<MoveToAlt8>();
         objScript.isLaunched = false;

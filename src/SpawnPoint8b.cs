@@ -18,8 +18,7 @@ public class SpawnPoint8b : MonoBehaviour, spawnPoint
     IEnumerator spawnPrefab(float time)
     {
         yield return new WaitForSeconds(time);
-        Vector3 thisPosition = transform.position + Vector3.up;
-        GameObject currentModel = Instantiate(prefabObject, thisPosition, Quaternion.identity);
+        GameObject currentModel = Instantiate(prefabObject, transform.position + Vector3.up, Quaternion.identity);
 
         // Turned 180 degrees about Y, like the other spawners' targets.
         currentModel.transform.rotation = Quaternion.Euler(0, 180.0f, 0);
