@@ -675,7 +675,7 @@ public class Level08Control : MonoBehaviour
 
             // The int maximum is exclusive, so maxRange + 1 lets the count reach maxRange; e.g. 1
             // and 3 give 1 to 3 targets.
-            maxRun = UnityEngine.Random.Range(minRange, (maxRange + 1)/1);
+            maxRun = UnityEngine.Random.Range(minRange, maxRange + 1);
 
             for(int i = 0; i < maxRun; ++i)
             {
