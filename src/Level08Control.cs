@@ -319,12 +319,12 @@ public class Level08Control : MonoBehaviour
                 currentStageLevel = newStageLevel;
 
                 // Raise the music pitch with the stage level, capped at 1.5
-                float tempVal = 1.0f + (1.0f * (currentStageLevel) * (stageLevelMultiplierMusic));
+                float musicPitch = 1.0f + (1.0f * (currentStageLevel) * (stageLevelMultiplierMusic));
 
-                if(tempVal > 1.5) {
-                    tempVal = 1.5f;
+                if(musicPitch > 1.5) {
+                    musicPitch = 1.5f;
                 }
-                GameControl.control.bgmSource.pitch = tempVal;
+                GameControl.control.bgmSource.pitch = musicPitch;
 
                 startNewWave(currentStageLevel);
             }
@@ -399,9 +399,7 @@ public class Level08Control : MonoBehaviour
 
         yield return new WaitForSeconds(.5f); // wait for animation to the ScoreBoard to be set AFTER it loads in, otherwise the powerup will stop BEFORE the scoreboard animates!
 
-        int animStage = ScoreTextUpdate.scoreboard.animStage;
-
-        if (animStage > 0 && powerUpSelected > 0)
+        if (ScoreTextUpdate.scoreboard.animStage > 0 && powerUpSelected > 0)
         {
             // Update Projectile
             WeaponSwitch.Instance.weaponLoadout[powerUpSelected].weaponTime = countdown;
@@ -677,7 +675,7 @@ public class Level08Control : MonoBehaviour
 
             // The int maximum is exclusive, so maxRange + 1 lets the count reach maxRange; e.g. 1
             // and 3 give 1 to 3 targets.
-            maxRun = UnityEngine.Random.Range(minRange, (maxRange + 1)/1);
+            maxRun = UnityEngine.Random.Range(minRange, maxRange + 1);
 
             for(int i = 0; i < maxRun; ++i)
             {
