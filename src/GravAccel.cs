@@ -33,8 +33,8 @@ public class GravAccel : MonoBehaviour {
             // The splash is placed one unit nearer the camera than the zone so it draws in front
             // of it, and it is parented to the zone.
             Vector3 tempPosition = new Vector3 (collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
-            Quaternion tempRotation = Quaternion.Euler (0, 0, 0);
-            GameObject ExplosionFx = Instantiate (splashFx, tempPosition, tempRotation) as GameObject;
+            Quaternion tempRotation = Quaternion.identity;
+            GameObject ExplosionFx = Instantiate (splashFx, tempPosition, tempRotation);
             ExplosionFx.transform.parent = transform;
 			
             SoundControl.control.playSoundFX (soundFx, 2);
@@ -53,8 +53,8 @@ public class GravAccel : MonoBehaviour {
             aObject.AddForce(xForce);
 
             Vector3 tempPosition = new Vector3(collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
-            Quaternion tempRotation = Quaternion.Euler(0, 0, 0);
-            GameObject ExplosionFx = Instantiate(splashFx, tempPosition, tempRotation) as GameObject;
+            Quaternion tempRotation = Quaternion.identity;
+            GameObject ExplosionFx = Instantiate(splashFx, tempPosition, tempRotation);
             ExplosionFx.transform.parent = transform;
             
             SoundControl.control.playSoundFX(soundFx, 2);

@@ -585,7 +585,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.1f); //wait for delayTime
 
-		Projectile.position = ProjectileStart.position + new Vector3(0, 0f, 0);
+		Projectile.position = ProjectileStart.position + Vector3.zero;
 
 
 		// Calculate distance to target

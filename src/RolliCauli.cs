@@ -276,7 +276,7 @@ public class RolliCauli : MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = (GameObject)Instantiate (ChaosPointFX, pos, rot);
+					GameObject fingerFX = Instantiate (ChaosPointFX, pos, rot);
 
 					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
 
@@ -311,7 +311,7 @@ public class RolliCauli : MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = (GameObject)Instantiate (ChaosPointFX, pos, rot);
+					GameObject fingerFX = Instantiate (ChaosPointFX, pos, rot);
 
 					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
 
@@ -403,7 +403,7 @@ public class RolliCauli : MonoBehaviour {
 
 		}
 
-		GameObject fingerInstance = (GameObject)Instantiate (objectShots [i], startPosition, Quaternion.identity);
+		GameObject fingerInstance = Instantiate (objectShots [i], startPosition, Quaternion.identity);
 
 		fingerInstance.transform.parent = objectlauncher;
 

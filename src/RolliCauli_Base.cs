@@ -247,7 +247,7 @@ public class RolliCauli_Base: MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = (GameObject)Instantiate (ChaosPointFX, pos, rot);
+					GameObject fingerFX = Instantiate (ChaosPointFX, pos, rot);
 
 					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
 
@@ -276,7 +276,7 @@ public class RolliCauli_Base: MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = (GameObject)Instantiate (ChaosPointFX, pos, rot);
+					GameObject fingerFX = Instantiate (ChaosPointFX, pos, rot);
 
 					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
 
@@ -355,7 +355,7 @@ public class RolliCauli_Base: MonoBehaviour {
 
 		}
 
-		GameObject fingerInstance = (GameObject)Instantiate (objectShots [i], startPosition, Quaternion.identity);
+		GameObject fingerInstance = Instantiate (objectShots [i], startPosition, Quaternion.identity);
 
 		fingerInstance.transform.parent = objectlauncher;
 

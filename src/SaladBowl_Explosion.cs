@@ -162,7 +162,7 @@ public class SaladBowl_Explosion : MonoBehaviour
         yield return new WaitForSeconds(time);
 
         Vector3 potPosition = transform.position + new Vector3(0f, 5f, 0f);
-        GameObject currentModel = Instantiate(prefabModel1, potPosition, Quaternion.identity) as GameObject;
+        GameObject currentModel = Instantiate(prefabModel1, potPosition, Quaternion.identity);
         // Index 1 is the pop effect, index 0 the rattle effect; both need to be children of the
         // bowl.
         pSystem[1].Play();
