@@ -239,18 +239,18 @@ public class PepperPup_Lvl5 : MonoBehaviour
 		invulnerable = false;
 	}
 
-    IEnumerator PepperPupColorChange(float startVar, float endVar, Material startSkin, Material endSkin, float totalTime)
+    IEnumerator PepperPupColorChange(float startBlend, float endBlend, Material startSkin, Material endSkin, float totalTime)
     {
         float startTime = Time.time;
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startVar, endVar, (Time.time - startTime) / totalTime);
+            float lerp = Mathf.Lerp(startBlend, endBlend, (Time.time - startTime) / totalTime);
             // Lerp writes into the renderer's instanced material, blending from skinA to skinB by
             // the given fraction.
             rend.material.Lerp(startSkin, endSkin, lerp);
             yield return null;
         }
-        // The loop ends just short of endVar, the resting blend, so the blend is set to it exactly.
+        // The loop ends just short of endBlend, the resting blend, so the blend is set to it exactly.
         rend.material.Lerp(startSkin, endSkin, skinB_blend);
 
     }
@@ -560,22 +560,22 @@ public class PepperPup_Lvl5 : MonoBehaviour
 
         Vector3 startScale = this.transform.localScale;
         // The pup shrinks to a tenth of its starting size in totalTime seconds.
-        float endVar = startScale.x / 10.0f;
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10.0f;
+        float endScale = startScale.x / 10.0f;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10.0f;
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             // The starting value here is read again every frame, so the particle effect shrinks
             // faster than a straight-line fade.
-            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            this.transform.localScale =  new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            this.transform.localScale =  new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
 
-        this.transform.localScale = new Vector3(endVar, endVar, endVar);
+        this.transform.localScale = new Vector3(endScale, endScale, endScale);
         // Also reached after ppOutofGame, so a knocked-out pup is removed after it shrinks.
         StartCoroutine(destroyme(0.0f)); //in case
     }

@@ -296,15 +296,15 @@ public class PepperPup_Lvl8 : MonoBehaviour
         invulnerable = false;
 
     }
-    IEnumerator PepperPupColorChange(float startVar,float endVar, Material startSkin, Material endSkin, float totalTime)
+    IEnumerator PepperPupColorChange(float startBlend,float endBlend, Material startSkin, Material endSkin, float totalTime)
     {
         float startTime = Time.time;
 
-        // Blends from startVar to endVar over totalTime, then settles at skinB_blend, the endVar it
+        // Blends from startBlend to endBlend over totalTime, then settles at skinB_blend, the endBlend it
         // is started with.
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startVar, endVar, (Time.time - startTime) / totalTime);
+            float lerp = Mathf.Lerp(startBlend, endBlend, (Time.time - startTime) / totalTime);
             rend.material.Lerp(startSkin, endSkin, lerp);
             yield return null;
         }
@@ -468,22 +468,22 @@ public class PepperPup_Lvl8 : MonoBehaviour
         Vector3 startScale = transform.localScale;
         // The pup and its bark effect shrink to a tenth of their scale over totalTime before
         // removal.
-        float endVar = startScale.x / 10;
+        float endScale = startScale.x / 10;
 
-        Vector3 startScaleB = hitParticleFX1.transform.localScale;
-        float endVarB = startScaleB.x / 10;
+        Vector3 fxStartScale = hitParticleFX1.transform.localScale;
+        float fxEndScale = fxStartScale.x / 10;
 
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
-            float lerpB = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVarB, (Time.time - startTime) / totalTime);
-            this.transform.localScale = new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerpB, lerpB, lerpB);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            this.transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
-        this.transform.localScale = new Vector3(endVar, endVar, endVar);
+        this.transform.localScale = new Vector3(endScale, endScale, endScale);
         StartCoroutine(destroyme(0.0f));
     }
     IEnumerator SimulateProjectile()

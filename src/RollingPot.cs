@@ -195,27 +195,27 @@ public class RollingPot : MonoBehaviour
 
         Vector3 startScale = pomoh1Obj.transform.localScale;
         // Target scale is a tenth of the starting size, e.g. 1.0 ends at 0.1.
-        float endVar = startScale.x / 10f;
+        float endScale = startScale.x / 10f;
 
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10f;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10f;
 
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             // This lerps from the current effect scale each frame, not a saved start, so the
             // effect shrinks faster than the rider.
-            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
 
-            pomoh1Obj.transform.localScale = new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
+            pomoh1Obj.transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
 
             yield return null;
         }
 
         // Snap to the final size because the last frame of the loop may fall short of t = 1.
-        pomoh1Obj.transform.localScale = new Vector3(endVar, endVar, endVar);
+        pomoh1Obj.transform.localScale = new Vector3(endScale, endScale, endScale);
         GameControl.control.availableTargets--;
         Destroy(pomoh1Obj.gameObject);
     }

@@ -111,19 +111,19 @@ public class TomBaseScript : MonoBehaviour {
 		tomDead = true;
 		Vector3 startScale = transform.localScale;
 		// Shrinks to a tenth of the starting x scale; the scale is made uniform.
-		float endVar = startScale.x / 10;
-		float endVar2 = hitParticleFX1.transform.localScale.x / 10;
+		float endScale = startScale.x / 10;
+		float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
 		float startTime = Time.time;
 		while (Time.time < startTime + totalTime) {
-			float lerp = Mathf.Lerp (startScale.x, endVar, (Time.time - startTime) / totalTime);
+			float scale = Mathf.Lerp (startScale.x, endScale, (Time.time - startTime) / totalTime);
 			// Lerps from the current effect scale each frame, so it eases toward a tenth faster
 			// than linear.
-			float lerp2 = Mathf.Lerp (hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-			transform.localScale = new Vector3(lerp, lerp , lerp);
-			hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2 , lerp2);
+			float fxScale = Mathf.Lerp (hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+			transform.localScale = new Vector3(scale, scale , scale);
+			hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale , fxScale);
 			yield return null;
 		}
-		transform.localScale = new Vector3 (endVar, endVar, endVar);
+		transform.localScale = new Vector3 (endScale, endScale, endScale);
 		GameControl.control.availableTargets--;
 		Destroy (gameObject);
 	}
