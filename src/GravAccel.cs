@@ -33,8 +33,7 @@ public class GravAccel : MonoBehaviour {
             // The splash is placed one unit nearer the camera than the zone so it draws in front
             // of it, and it is parented to the zone.
             Vector3 tempPosition = new Vector3 (collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
-            Quaternion tempRotation = Quaternion.identity;
-            GameObject ExplosionFx = Instantiate (splashFx, tempPosition, tempRotation);
+            GameObject ExplosionFx = Instantiate (splashFx, tempPosition, Quaternion.identity);
             ExplosionFx.transform.parent = transform;
 			
             SoundControl.control.playSoundFX (soundFx, 2);
@@ -53,8 +52,7 @@ public class GravAccel : MonoBehaviour {
             aObject.AddForce(xForce);
 
             Vector3 tempPosition = new Vector3(collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
-            Quaternion tempRotation = Quaternion.identity;
-            GameObject ExplosionFx = Instantiate(splashFx, tempPosition, tempRotation);
+            GameObject ExplosionFx = Instantiate(splashFx, tempPosition, Quaternion.identity);
             ExplosionFx.transform.parent = transform;
             
             SoundControl.control.playSoundFX(soundFx, 2);

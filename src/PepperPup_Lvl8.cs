@@ -470,8 +470,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
         // removal.
         float endScale = startScale.x / 10;
 
-        Vector3 fxStartScale = hitParticleFX1.transform.localScale;
-        float fxEndScale = fxStartScale.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
 
         float startTime = Time.time;
 

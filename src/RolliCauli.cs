@@ -389,8 +389,6 @@ public class RolliCauli : MonoBehaviour {
 
 		GameControl.control.playerShots ++ ;
 
-		int i = 0; 
-
 		Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 
 		RaycastHit hit ;
@@ -403,13 +401,12 @@ public class RolliCauli : MonoBehaviour {
 
 		}
 
-		GameObject fingerInstance = Instantiate (objectShots [i], startPosition, Quaternion.identity);
+		GameObject fingerInstance = Instantiate (objectShots [0], startPosition, Quaternion.identity);
 
 		fingerInstance.transform.parent = objectlauncher;
 
 
-		Vector3 inverseDir = ( hit.point - fingerInstance.transform.position ) ;
-		fingerInstance.transform.rotation = Quaternion.LookRotation ( inverseDir );
+		fingerInstance.transform.rotation = Quaternion.LookRotation ( hit.point - fingerInstance.transform.position );
 		// The two extra turns line the fork model's axis up with the look direction; changing
 		// either misaligns the mesh.
 		fingerInstance.transform.rotation = fingerInstance.transform.rotation * Quaternion.AngleAxis( 270, Vector3.up);

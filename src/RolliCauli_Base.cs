@@ -341,8 +341,6 @@ public class RolliCauli_Base: MonoBehaviour {
 
 		GameControl.control.playerShots ++ ;
 
-		int i = 0; 
-
 		Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 
 		RaycastHit hit ;
@@ -355,13 +353,12 @@ public class RolliCauli_Base: MonoBehaviour {
 
 		}
 
-		GameObject fingerInstance = Instantiate (objectShots [i], startPosition, Quaternion.identity);
+		GameObject fingerInstance = Instantiate (objectShots [0], startPosition, Quaternion.identity);
 
 		fingerInstance.transform.parent = objectlauncher;
 
 
-		Vector3 inverseDir = ( hit.point - fingerInstance.transform.position ) ;
-		fingerInstance.transform.rotation = Quaternion.LookRotation ( inverseDir );
+		fingerInstance.transform.rotation = Quaternion.LookRotation ( hit.point - fingerInstance.transform.position );
 		fingerInstance.transform.rotation = fingerInstance.transform.rotation * Quaternion.AngleAxis( 270, Vector3.up);
 		fingerInstance.transform.rotation = fingerInstance.transform.rotation * Quaternion.AngleAxis( 90, Vector3.right);
 

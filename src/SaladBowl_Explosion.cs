@@ -298,12 +298,7 @@ public class SaladBowl_Explosion : MonoBehaviour
 
     public void startShake()
     {
-        float magnitude = shakeMagnitude;
-        float roughness = shakeRoughness;
-        float fadeInTime = shakeLength;
-        float fadeOutTime = shakeLength;
-
-        EZCameraShake.CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime);
+        EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
     }
 
     /// <summary>
@@ -436,11 +431,7 @@ public class SaladBowl_Explosion : MonoBehaviour
     {
         GameControl.control.playerShots++;
 
-        int index = 0;
-
-        Vector3 mousePosition = Input.mousePosition;
-
-        Ray ray = Camera.main.ScreenPointToRay(mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
 
         if (Physics.SphereCast(ray, 0.5f, out hit))
@@ -450,11 +441,10 @@ public class SaladBowl_Explosion : MonoBehaviour
             posForce = (hit.point - startPosition).normalized;
         }
 
-        GameObject currentModel = Instantiate(objectShots[index], startPosition, Quaternion.identity);
+        GameObject currentModel = Instantiate(objectShots[0], startPosition, Quaternion.identity);
         currentModel.transform.parent = objectlauncher;
 
-        Vector3 modelRot = hit.point - currentModel.transform.position;
-        currentModel.transform.rotation = Quaternion.LookRotation(modelRot);
+        currentModel.transform.rotation = Quaternion.LookRotation(hit.point - currentModel.transform.position);
         // The two extra rotations realign the projectile model after it is pointed at the target.
         currentModel.transform.rotation = currentModel.transform.rotation * Quaternion.AngleAxis(270f, Vector3.up);
         currentModel.transform.rotation = currentModel.transform.rotation * Quaternion.AngleAxis(90f, Vector3.right);
