@@ -32,9 +32,9 @@ public class GravAccel : MonoBehaviour {
 
             // The splash is placed one unit nearer the camera than the zone so it draws in front
             // of it, and it is parented to the zone.
-            Vector3 tempPosition = new Vector3 (collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
-            GameObject ExplosionFx = Instantiate (splashFx, tempPosition, Quaternion.identity);
-            ExplosionFx.transform.parent = transform;
+            Vector3 splashPosition = new Vector3 (collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
+            GameObject splash = Instantiate (splashFx, splashPosition, Quaternion.identity);
+            splash.transform.parent = transform;
 			
             SoundControl.control.playSoundFX (soundFx, 2);
             GameControl.control.increaseScore (pointValue);
@@ -51,9 +51,9 @@ public class GravAccel : MonoBehaviour {
             aObject.ResetInertiaTensor();
             aObject.AddForce(xForce);
 
-            Vector3 tempPosition = new Vector3(collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
-            GameObject ExplosionFx = Instantiate(splashFx, tempPosition, Quaternion.identity);
-            ExplosionFx.transform.parent = transform;
+            Vector3 splashPosition = new Vector3(collider.transform.position.x, collider.transform.position.y, transform.position.z - 1);
+            GameObject splash = Instantiate(splashFx, splashPosition, Quaternion.identity);
+            splash.transform.parent = transform;
             
             SoundControl.control.playSoundFX(soundFx, 2);
             GameControl.control.increaseScore(pointValue);

@@ -6,8 +6,8 @@ using TMPro;
 
 public class PepperPup_Lvl5 : MonoBehaviour
 {
-	PepperPup_Lvl5 scriptA;
-	MoveToAlt5 scriptB;
+	PepperPup_Lvl5 otherPup;
+	MoveToAlt5 walker;
 
 	//level manager object
 	public GameObject TargetContainer;
@@ -162,8 +162,8 @@ public class PepperPup_Lvl5 : MonoBehaviour
 					ContactPoint contact = collision.contacts[0];
 					Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 					Vector3 pos = contact.point;
-					GameObject tempFX1 = Instantiate(hitParticleFX2, pos, rot);
-					Destroy(tempFX1, 1.5f);
+					GameObject hitParticle = Instantiate(hitParticleFX2, pos, rot);
+					Destroy(hitParticle, 1.5f);
 					aSource.clip = soundHit[Random.Range(0, soundHit.Length)];
 					aSource.Play();
 					onHitIdeogram.SetActive(true);
@@ -181,8 +181,8 @@ public class PepperPup_Lvl5 : MonoBehaviour
 					ContactPoint contact = collision.contacts[0];
 					Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 					Vector3 pos = contact.point;
-					GameObject tempFX1 = Instantiate(hitParticleFX2, pos, rot);
-					Destroy(tempFX1, 1.5f);
+					GameObject hitParticle = Instantiate(hitParticleFX2, pos, rot);
+					Destroy(hitParticle, 1.5f);
 					hitParticleFX1.SetActive(true);
 					trailSmokeFX.SetActive(false);
 					StartCoroutine(ppOutofGame(1.5f, skinA, skinB));
@@ -347,11 +347,11 @@ public class PepperPup_Lvl5 : MonoBehaviour
 						// child of TargetContainer needs that component.
 						if (go.tag == "PepperPup")
                         {
-							scriptA = go.GetComponent<PepperPup_Lvl5>();
-							if (scriptA.targetLane == targetLane)
+							otherPup = go.GetComponent<PepperPup_Lvl5>();
+							if (otherPup.targetLane == targetLane)
 							{
 								//check we're in line
-								if (scriptA.targetID > targetID)
+								if (otherPup.targetID > targetID)
 								{
 									// A pup with a higher id in the same lane blocks the
 									// turnaround, so only the last in line may reverse.
@@ -361,11 +361,11 @@ public class PepperPup_Lvl5 : MonoBehaviour
 						}
 						else
                         {
-							scriptB = go.GetComponent<MoveToAlt5>();
-							if (scriptB.targetLane == targetLane)
+							walker = go.GetComponent<MoveToAlt5>();
+							if (walker.targetLane == targetLane)
 							{
 								//check we're in line
-								if (scriptB.targetID > targetID)
+								if (walker.targetID > targetID)
 								{
 									lookforalt = false;
 								}

@@ -62,8 +62,8 @@ public class PepperPup_Lvl8 : MonoBehaviour
     public GameObject hitParticleFX2; // ball of light
     public GameObject trailSmokeFX; // visible after upgrade to angry
     public bool isActive = false;
-    private PepperPup_Lvl5 scriptA;
-    private MoveToAlt5 scriptB;
+    private PepperPup_Lvl5 otherPup;
+    private MoveToAlt5 walker;
 
     
     
@@ -554,11 +554,11 @@ public class PepperPup_Lvl8 : MonoBehaviour
 		//following chart is for speed based on difficulty level
 		float maxForce = 600f + 1000*Level08Control.control.currentStageLevel*0.1f;
         if (maxForce > 1500f) { maxForce = 1500; }
-		float mfx = 0f;
-        float mry = 180f;
-		Vector3 someForce = new Vector3(mfx+ Random.Range(-50, 50), Random.Range(400.00f, maxForce), Random.Range(-100, -300));
-		transform.rotation = Quaternion.Euler(0, mry, 0);
-		rb.AddForce(someForce);
+		float forceX = 0f;
+        float yaw = 180f;
+		Vector3 launchForce = new Vector3(forceX+ Random.Range(-50, 50), Random.Range(400.00f, maxForce), Random.Range(-100, -300));
+		transform.rotation = Quaternion.Euler(0, yaw, 0);
+		rb.AddForce(launchForce);
         // The pup is launched away by physics and removed half a second later.
         StartCoroutine(destroyme(0.5f));
 

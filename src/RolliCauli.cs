@@ -276,11 +276,11 @@ public class RolliCauli : MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = Instantiate (ChaosPointFX, pos, rot);
+					GameObject chaosFX = Instantiate (ChaosPointFX, pos, rot);
 
-					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
+					chaosFX.transform.localScale = chaosFX.transform.localScale * ChaosPointScale ;  
 
-					Destroy (fingerFX, 1.5f);
+					Destroy (chaosFX, 1.5f);
 
 				}
 
@@ -311,11 +311,11 @@ public class RolliCauli : MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = Instantiate (ChaosPointFX, pos, rot);
+					GameObject chaosFX = Instantiate (ChaosPointFX, pos, rot);
 
-					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
+					chaosFX.transform.localScale = chaosFX.transform.localScale * ChaosPointScale ;  
 
-					Destroy (fingerFX, 1.5f);
+					Destroy (chaosFX, 1.5f);
 
 
 				}

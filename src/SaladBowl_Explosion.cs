@@ -104,7 +104,7 @@ public class SaladBowl_Explosion : MonoBehaviour
                         && additionalPop == true)
                     {
                         launchRegularShot();
-                        StartCoroutine(waitforme(0.1f));
+                        StartCoroutine(popTarget(0.1f));
                     }
                 }
                 else
@@ -137,7 +137,7 @@ public class SaladBowl_Explosion : MonoBehaviour
     IEnumerator popSequence()
     {
         popState = true;
-        StartCoroutine(shakeme2(numberOfRattle, 0.1f));
+        StartCoroutine(rattle(numberOfRattle, 0.1f));
 
         yield return new WaitForSeconds(2.5f);
 
@@ -145,7 +145,7 @@ public class SaladBowl_Explosion : MonoBehaviour
         StartCoroutine(GameControl.control.audioPitchUp(1f, 0.2f));
         StartCoroutine(GameControl.control.audioVolumeUp(1f, 0.3f));
 
-        StartCoroutine(waitforme(0.1f));
+        StartCoroutine(popTarget(0.1f));
 
         // The session timer starts here, when targets first appear, not when the bowl is tapped.
         GameControl.control.startTime = Time.time;
@@ -157,7 +157,7 @@ public class SaladBowl_Explosion : MonoBehaviour
     /// Spawns one target and calls itself every popInterval until runTimes targets have been
     /// spawned.
     /// </summary>
-    IEnumerator waitforme(float time)
+    IEnumerator popTarget(float time)
     {
         yield return new WaitForSeconds(time);
 
@@ -190,7 +190,7 @@ public class SaladBowl_Explosion : MonoBehaviour
         runCount++;
         if (runCount < runTimes)
         {
-            StartCoroutine(waitforme(popInterval));
+            StartCoroutine(popTarget(popInterval));
         }else if (runCount >= runTimes && additionalPop == false)
         {
             Invoke("updateTag", 1f);
@@ -303,9 +303,9 @@ public class SaladBowl_Explosion : MonoBehaviour
 
     /// <summary>
     /// One rattle tilts forward then back over speed seconds, restores the rest rotation, and
-    /// repeats runcount times.
+    /// repeats rattlesLeft times.
     /// </summary>
-    IEnumerator shakeme2(int runcount, float startDelay)
+    IEnumerator rattle(int rattlesLeft, float startDelay)
     {
         yield return new WaitForSeconds(startDelay);
 
@@ -341,12 +341,12 @@ public class SaladBowl_Explosion : MonoBehaviour
         // rattles.
         transform.rotation = originalPosition;
 
-        runcount -= 1;
+        rattlesLeft -= 1;
 
-        if (runcount > 0)
+        if (rattlesLeft > 0)
         {
             // With 4 rattles this reads delays 3, 2 and 1; index 0 is never used.
-            StartCoroutine(shakeme2(runcount, delayBetweenRattle[runcount]));
+            StartCoroutine(rattle(rattlesLeft, delayBetweenRattle[rattlesLeft]));
         }
     }
 

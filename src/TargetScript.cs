@@ -61,16 +61,16 @@ public class TargetScript : MonoBehaviour
 
         if(localpos.x > 0)
         {
-            Vector3 posx = new Vector3(-0.5f,0,-0.2f);
+            Vector3 blastOffset = new Vector3(-0.5f,0,-0.2f);
             GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
             // Force 5000 at a point half a unit to the side and 0.2 back, with a radius of 1.
-            GetComponent<Rigidbody>().AddExplosionForce(5000, transform.TransformPoint(posx), 1f);
+            GetComponent<Rigidbody>().AddExplosionForce(5000, transform.TransformPoint(blastOffset), 1f);
         }
         else
         {
-            Vector3 posx = new Vector3(0.5f,0,-0.2f);
+            Vector3 blastOffset = new Vector3(0.5f,0,-0.2f);
             GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
-            GetComponent<Rigidbody>().AddExplosionForce(5000, transform.TransformPoint(posx), 1f);
+            GetComponent<Rigidbody>().AddExplosionForce(5000, transform.TransformPoint(blastOffset), 1f);
         }
 
         yield return new WaitForSeconds(3f);

@@ -29,12 +29,12 @@ public class TargetScript12 : MonoBehaviour
 
     void OnCollisionEnter(Collision collision)
     {
-        // hitLocation is measured before the tag check, so any collision computes it.
+        // horizontalContact is measured before the tag check, so any collision computes it.
         targetTransform = transform;
 
         //Instead of the direction of the forward surface,
         // get the distance from the center of the object to the surface.
-        float hitLocation = collision.contacts[0].point.x - targetTransform.position.x;
+        float horizontalContact = collision.contacts[0].point.x - targetTransform.position.x;
 
         if (collision.gameObject.CompareTag("LauncherObject"))
         {
@@ -54,12 +54,12 @@ public class TargetScript12 : MonoBehaviour
                     Instantiate(impactFX, refPos, refRot);
                 }
 
-                //If hitLocation is 0, then the projectile hit closest to the middle of the object. Blast the object off.
-                if (hitLocation > -1.5 && hitLocation < 1.5){
-                    Vector3 forwardModifier;
-                    if (hitLocation > 0) {forwardModifier = new Vector3(1, 0, -1);}
-                    else {forwardModifier = new Vector3(-1, 0, -1); }
-                    GetComponent<Rigidbody>().AddExplosionForce(1000, collision.contacts[0].point + forwardModifier, 1000);
+                //If horizontalContact is 0, then the projectile hit closest to the middle of the object. Blast the object off.
+                if (horizontalContact > -1.5 && horizontalContact < 1.5){
+                    Vector3 explosionOffset;
+                    if (horizontalContact > 0) {explosionOffset = new Vector3(1, 0, -1);}
+                    else {explosionOffset = new Vector3(-1, 0, -1); }
+                    GetComponent<Rigidbody>().AddExplosionForce(1000, collision.contacts[0].point + explosionOffset, 1000);
                 }
 
                 tag = "InactiveTarget";
