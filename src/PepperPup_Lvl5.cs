@@ -341,13 +341,13 @@ public class PepperPup_Lvl5 : MonoBehaviour
 					//loop through all units and find one in the current lane that has a higher id.
 					for (int m = 0; m < TargetContainer.transform.childCount; m++)
 					{
-						Transform go;
-						go = TargetContainer.transform.GetChild(m);
+						Transform child;
+						child = TargetContainer.transform.GetChild(m);
 						// Children not tagged PepperPup are read as MoveToAlt5, so every other
 						// child of TargetContainer needs that component.
-						if (go.tag == "PepperPup")
+						if (child.tag == "PepperPup")
                         {
-							otherPup = go.GetComponent<PepperPup_Lvl5>();
+							otherPup = child.GetComponent<PepperPup_Lvl5>();
 							if (otherPup.targetLane == targetLane)
 							{
 								//check we're in line
@@ -361,7 +361,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
 						}
 						else
                         {
-							walker = go.GetComponent<MoveToAlt5>();
+							walker = child.GetComponent<MoveToAlt5>();
 							if (walker.targetLane == targetLane)
 							{
 								//check we're in line

@@ -151,7 +151,7 @@ public class RolliCauli_Bonus : MonoBehaviour {
 		} else {
 
 			float speed = 1.0F;
-			float timeScale = 0.6f ;
+			float progress = 0.6f ;
 
 			Quaternion initialRotation = transform.rotation ;
 			Quaternion targetRotation = Quaternion.Euler( 0f, 180f, 0f );
@@ -159,9 +159,9 @@ public class RolliCauli_Bonus : MonoBehaviour {
 
 			// Starts at 0.6, so the turn to face 180 covers only the last 40% of the slerp in
 			// about 0.4 s.
-			while (timeScale <= speed) {
-				timeScale += Time.deltaTime / speed;
-				transform.rotation = Quaternion.Slerp (initialRotation, targetRotation, timeScale);
+			while (progress <= speed) {
+				progress += Time.deltaTime / speed;
+				transform.rotation = Quaternion.Slerp (initialRotation, targetRotation, progress);
 				yield return null;
 			}
 
