@@ -6,8 +6,8 @@ using TMPro;
 
 public class PepperPup_Lvl5 : MonoBehaviour
 {
-	PepperPup_Lvl5 scriptA;
-	MoveToAlt5 scriptB;
+	PepperPup_Lvl5 otherPup;
+	MoveToAlt5 walker;
 
 	//level manager object
 	public GameObject TargetContainer;
@@ -162,8 +162,8 @@ public class PepperPup_Lvl5 : MonoBehaviour
 					ContactPoint contact = collision.contacts[0];
 					Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 					Vector3 pos = contact.point;
-					GameObject tempFX1 = Instantiate(hitParticleFX2, pos, rot);
-					Destroy(tempFX1, 1.5f);
+					GameObject hitParticle = Instantiate(hitParticleFX2, pos, rot);
+					Destroy(hitParticle, 1.5f);
 					aSource.clip = soundHit[Random.Range(0, soundHit.Length)];
 					aSource.Play();
 					onHitIdeogram.SetActive(true);
@@ -181,8 +181,8 @@ public class PepperPup_Lvl5 : MonoBehaviour
 					ContactPoint contact = collision.contacts[0];
 					Quaternion rot = Quaternion.FromToRotation(Vector3.up, contact.normal);
 					Vector3 pos = contact.point;
-					GameObject tempFX1 = Instantiate(hitParticleFX2, pos, rot);
-					Destroy(tempFX1, 1.5f);
+					GameObject hitParticle = Instantiate(hitParticleFX2, pos, rot);
+					Destroy(hitParticle, 1.5f);
 					hitParticleFX1.SetActive(true);
 					trailSmokeFX.SetActive(false);
 					StartCoroutine(ppOutofGame(1.5f, skinA, skinB));
@@ -239,18 +239,18 @@ public class PepperPup_Lvl5 : MonoBehaviour
 		invulnerable = false;
 	}
 
-    IEnumerator PepperPupColorChange(float startVar, float endVar, Material startSkin, Material endSkin, float totalTime)
+    IEnumerator PepperPupColorChange(float startBlend, float endBlend, Material startSkin, Material endSkin, float totalTime)
     {
         float startTime = Time.time;
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startVar, endVar, (Time.time - startTime) / totalTime);
+            float lerp = Mathf.Lerp(startBlend, endBlend, (Time.time - startTime) / totalTime);
             // Lerp writes into the renderer's instanced material, blending from skinA to skinB by
             // the given fraction.
             rend.material.Lerp(startSkin, endSkin, lerp);
             yield return null;
         }
-        // The loop ends just short of endVar, the resting blend, so the blend is set to it exactly.
+        // The loop ends just short of endBlend, the resting blend, so the blend is set to it exactly.
         rend.material.Lerp(startSkin, endSkin, skinB_blend);
 
     }
@@ -341,17 +341,17 @@ public class PepperPup_Lvl5 : MonoBehaviour
 					//loop through all units and find one in the current lane that has a higher id.
 					for (int m = 0; m < TargetContainer.transform.childCount; m++)
 					{
-						Transform go;
-						go = TargetContainer.transform.GetChild(m);
+						Transform child;
+						child = TargetContainer.transform.GetChild(m);
 						// Children not tagged PepperPup are read as MoveToAlt5, so every other
 						// child of TargetContainer needs that component.
-						if (go.tag == "PepperPup")
+						if (child.tag == "PepperPup")
                         {
-							scriptA = go.GetComponent<PepperPup_Lvl5>();
-							if (scriptA.targetLane == targetLane)
+							otherPup = child.GetComponent<PepperPup_Lvl5>();
+							if (otherPup.targetLane == targetLane)
 							{
 								//check we're in line
-								if (scriptA.targetID > targetID)
+								if (otherPup.targetID > targetID)
 								{
 									// A pup with a higher id in the same lane blocks the
 									// turnaround, so only the last in line may reverse.
@@ -361,11 +361,11 @@ public class PepperPup_Lvl5 : MonoBehaviour
 						}
 						else
                         {
-							scriptB = go.GetComponent<MoveToAlt5>();
-							if (scriptB.targetLane == targetLane)
+							walker = child.GetComponent<MoveToAlt5>();
+							if (walker.targetLane == targetLane)
 							{
 								//check we're in line
-								if (scriptB.targetID > targetID)
+								if (walker.targetID > targetID)
 								{
 									lookforalt = false;
 								}
@@ -560,22 +560,22 @@ public class PepperPup_Lvl5 : MonoBehaviour
 
         Vector3 startScale = this.transform.localScale;
         // The pup shrinks to a tenth of its starting size in totalTime seconds.
-        float endVar = startScale.x / 10.0f;
-        float endVar2 = hitParticleFX1.transform.localScale.x / 10.0f;
+        float endScale = startScale.x / 10.0f;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10.0f;
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
             // The starting value here is read again every frame, so the particle effect shrinks
             // faster than a straight-line fade.
-            float lerp2 = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVar2, (Time.time - startTime) / totalTime);
-            this.transform.localScale =  new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerp2, lerp2, lerp2);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            this.transform.localScale =  new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
 
-        this.transform.localScale = new Vector3(endVar, endVar, endVar);
+        this.transform.localScale = new Vector3(endScale, endScale, endScale);
         // Also reached after ppOutofGame, so a knocked-out pup is removed after it shrinks.
         StartCoroutine(destroyme(0.0f)); //in case
     }
@@ -585,7 +585,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.1f); //wait for delayTime
 
-		Projectile.position = ProjectileStart.position + new Vector3(0, 0f, 0);
+		Projectile.position = ProjectileStart.position + Vector3.zero;
 
 
 		// Calculate distance to target

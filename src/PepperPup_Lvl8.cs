@@ -62,8 +62,8 @@ public class PepperPup_Lvl8 : MonoBehaviour
     public GameObject hitParticleFX2; // ball of light
     public GameObject trailSmokeFX; // visible after upgrade to angry
     public bool isActive = false;
-    private PepperPup_Lvl5 scriptA;
-    private MoveToAlt5 scriptB;
+    private PepperPup_Lvl5 otherPup;
+    private MoveToAlt5 walker;
 
     
     
@@ -296,15 +296,15 @@ public class PepperPup_Lvl8 : MonoBehaviour
         invulnerable = false;
 
     }
-    IEnumerator PepperPupColorChange(float startVar,float endVar, Material startSkin, Material endSkin, float totalTime)
+    IEnumerator PepperPupColorChange(float startBlend,float endBlend, Material startSkin, Material endSkin, float totalTime)
     {
         float startTime = Time.time;
 
-        // Blends from startVar to endVar over totalTime, then settles at skinB_blend, the endVar it
+        // Blends from startBlend to endBlend over totalTime, then settles at skinB_blend, the endBlend it
         // is started with.
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startVar, endVar, (Time.time - startTime) / totalTime);
+            float lerp = Mathf.Lerp(startBlend, endBlend, (Time.time - startTime) / totalTime);
             rend.material.Lerp(startSkin, endSkin, lerp);
             yield return null;
         }
@@ -468,29 +468,28 @@ public class PepperPup_Lvl8 : MonoBehaviour
         Vector3 startScale = transform.localScale;
         // The pup and its bark effect shrink to a tenth of their scale over totalTime before
         // removal.
-        float endVar = startScale.x / 10;
+        float endScale = startScale.x / 10;
 
-        Vector3 startScaleB = hitParticleFX1.transform.localScale;
-        float endVarB = startScaleB.x / 10;
+        float fxEndScale = hitParticleFX1.transform.localScale.x / 10;
 
         float startTime = Time.time;
 
         while (Time.time < startTime + totalTime)
         {
-            float lerp = Mathf.Lerp(startScale.x, endVar, (Time.time - startTime) / totalTime);
-            float lerpB = Mathf.Lerp(hitParticleFX1.transform.localScale.x, endVarB, (Time.time - startTime) / totalTime);
-            this.transform.localScale = new Vector3(lerp, lerp, lerp);
-            hitParticleFX1.transform.localScale = new Vector3(lerpB, lerpB, lerpB);
+            float scale = Mathf.Lerp(startScale.x, endScale, (Time.time - startTime) / totalTime);
+            float fxScale = Mathf.Lerp(hitParticleFX1.transform.localScale.x, fxEndScale, (Time.time - startTime) / totalTime);
+            this.transform.localScale = new Vector3(scale, scale, scale);
+            hitParticleFX1.transform.localScale = new Vector3(fxScale, fxScale, fxScale);
             yield return null;
         }
-        this.transform.localScale = new Vector3(endVar, endVar, endVar);
+        this.transform.localScale = new Vector3(endScale, endScale, endScale);
         StartCoroutine(destroyme(0.0f));
     }
     IEnumerator SimulateProjectile()
     {
           yield return new WaitForSeconds(0.1f);
           // Move projectile to the position of throwing object + add some offset if needed.
-          Projectile.position = ProjectileStart.position + new Vector3(0, 0, 0);
+          Projectile.position = ProjectileStart.position + Vector3.zero;
 
         // Calculate distance to target
         float target_Distance = Vector3.Distance(Projectile.position, targetCoordinates);
@@ -555,11 +554,11 @@ public class PepperPup_Lvl8 : MonoBehaviour
 		//following chart is for speed based on difficulty level
 		float maxForce = 600f + 1000*Level08Control.control.currentStageLevel*0.1f;
         if (maxForce > 1500f) { maxForce = 1500; }
-		float mfx = 0f;
-        float mry = 180f;
-		Vector3 someForce = new Vector3(mfx+ Random.Range(-50, 50), Random.Range(400.00f, maxForce), Random.Range(-100, -300));
-		transform.rotation = Quaternion.Euler(0, mry, 0);
-		rb.AddForce(someForce);
+		float forceX = 0f;
+        float yaw = 180f;
+		Vector3 launchForce = new Vector3(forceX+ Random.Range(-50, 50), Random.Range(400.00f, maxForce), Random.Range(-100, -300));
+		transform.rotation = Quaternion.Euler(0, yaw, 0);
+		rb.AddForce(launchForce);
         // The pup is launched away by physics and removed half a second later.
         StartCoroutine(destroyme(0.5f));
 

@@ -247,11 +247,11 @@ public class RolliCauli_Base: MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = (GameObject)Instantiate (ChaosPointFX, pos, rot);
+					GameObject chaosFX = Instantiate (ChaosPointFX, pos, rot);
 
-					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
+					chaosFX.transform.localScale = chaosFX.transform.localScale * ChaosPointScale ;  
 
-					Destroy (fingerFX, 1.5f);
+					Destroy (chaosFX, 1.5f);
 
 				}
 
@@ -276,11 +276,11 @@ public class RolliCauli_Base: MonoBehaviour {
 					Quaternion rot = Quaternion.Euler (0, 180, 0);
 					Vector3 pos = contact.point;       
 
-					GameObject fingerFX = (GameObject)Instantiate (ChaosPointFX, pos, rot);
+					GameObject chaosFX = Instantiate (ChaosPointFX, pos, rot);
 
-					fingerFX.transform.localScale = fingerFX.transform.localScale * ChaosPointScale ;  
+					chaosFX.transform.localScale = chaosFX.transform.localScale * ChaosPointScale ;  
 
-					Destroy (fingerFX, 1.5f);
+					Destroy (chaosFX, 1.5f);
 
 
 				}
@@ -341,8 +341,6 @@ public class RolliCauli_Base: MonoBehaviour {
 
 		GameControl.control.playerShots ++ ;
 
-		int i = 0; 
-
 		Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 
 		RaycastHit hit ;
@@ -355,13 +353,12 @@ public class RolliCauli_Base: MonoBehaviour {
 
 		}
 
-		GameObject fingerInstance = (GameObject)Instantiate (objectShots [i], startPosition, Quaternion.identity);
+		GameObject fingerInstance = Instantiate (objectShots [0], startPosition, Quaternion.identity);
 
 		fingerInstance.transform.parent = objectlauncher;
 
 
-		Vector3 inverseDir = ( hit.point - fingerInstance.transform.position ) ;
-		fingerInstance.transform.rotation = Quaternion.LookRotation ( inverseDir );
+		fingerInstance.transform.rotation = Quaternion.LookRotation ( hit.point - fingerInstance.transform.position );
 		fingerInstance.transform.rotation = fingerInstance.transform.rotation * Quaternion.AngleAxis( 270, Vector3.up);
 		fingerInstance.transform.rotation = fingerInstance.transform.rotation * Quaternion.AngleAxis( 90, Vector3.right);
 

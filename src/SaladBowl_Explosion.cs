@@ -104,7 +104,7 @@ public class SaladBowl_Explosion : MonoBehaviour
                         && additionalPop == true)
                     {
                         launchRegularShot();
-                        StartCoroutine(waitforme(0.1f));
+                        StartCoroutine(popTarget(0.1f));
                     }
                 }
                 else
@@ -137,7 +137,7 @@ public class SaladBowl_Explosion : MonoBehaviour
     IEnumerator popSequence()
     {
         popState = true;
-        StartCoroutine(shakeme2(numberOfRattle, 0.1f));
+        StartCoroutine(rattle(numberOfRattle, 0.1f));
 
         yield return new WaitForSeconds(2.5f);
 
@@ -145,7 +145,7 @@ public class SaladBowl_Explosion : MonoBehaviour
         StartCoroutine(GameControl.control.audioPitchUp(1f, 0.2f));
         StartCoroutine(GameControl.control.audioVolumeUp(1f, 0.3f));
 
-        StartCoroutine(waitforme(0.1f));
+        StartCoroutine(popTarget(0.1f));
 
         // The session timer starts here, when targets first appear, not when the bowl is tapped.
         GameControl.control.startTime = Time.time;
@@ -157,12 +157,12 @@ public class SaladBowl_Explosion : MonoBehaviour
     /// Spawns one target and calls itself every popInterval until runTimes targets have been
     /// spawned.
     /// </summary>
-    IEnumerator waitforme(float time)
+    IEnumerator popTarget(float time)
     {
         yield return new WaitForSeconds(time);
 
         Vector3 potPosition = transform.position + new Vector3(0f, 5f, 0f);
-        GameObject currentModel = Instantiate(prefabModel1, potPosition, Quaternion.identity) as GameObject;
+        GameObject currentModel = Instantiate(prefabModel1, potPosition, Quaternion.identity);
         // Index 1 is the pop effect, index 0 the rattle effect; both need to be children of the
         // bowl.
         pSystem[1].Play();
@@ -190,7 +190,7 @@ public class SaladBowl_Explosion : MonoBehaviour
         runCount++;
         if (runCount < runTimes)
         {
-            StartCoroutine(waitforme(popInterval));
+            StartCoroutine(popTarget(popInterval));
         }else if (runCount >= runTimes && additionalPop == false)
         {
             Invoke("updateTag", 1f);
@@ -298,19 +298,14 @@ public class SaladBowl_Explosion : MonoBehaviour
 
     public void startShake()
     {
-        float magnitude = shakeMagnitude;
-        float roughness = shakeRoughness;
-        float fadeInTime = shakeLength;
-        float fadeOutTime = shakeLength;
-
-        EZCameraShake.CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime);
+        EZCameraShake.CameraShaker.Instance.ShakeOnce(shakeMagnitude, shakeRoughness, shakeLength, shakeLength);
     }
 
     /// <summary>
     /// One rattle tilts forward then back over speed seconds, restores the rest rotation, and
-    /// repeats runcount times.
+    /// repeats rattlesLeft times.
     /// </summary>
-    IEnumerator shakeme2(int runcount, float startDelay)
+    IEnumerator rattle(int rattlesLeft, float startDelay)
     {
         yield return new WaitForSeconds(startDelay);
 
@@ -346,12 +341,12 @@ public class SaladBowl_Explosion : MonoBehaviour
         // rattles.
         transform.rotation = originalPosition;
 
-        runcount -= 1;
+        rattlesLeft -= 1;
 
-        if (runcount > 0)
+        if (rattlesLeft > 0)
         {
             // With 4 rattles this reads delays 3, 2 and 1; index 0 is never used.
-            StartCoroutine(shakeme2(runcount, delayBetweenRattle[runcount]));
+            StartCoroutine(rattle(rattlesLeft, delayBetweenRattle[rattlesLeft]));
         }
     }
 
@@ -436,11 +431,7 @@ public class SaladBowl_Explosion : MonoBehaviour
     {
         GameControl.control.playerShots++;
 
-        int index = 0;
-
-        Vector3 mousePosition = Input.mousePosition;
-
-        Ray ray = Camera.main.ScreenPointToRay(mousePosition);
+        Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
 
         if (Physics.SphereCast(ray, 0.5f, out hit))
@@ -450,11 +441,10 @@ public class SaladBowl_Explosion : MonoBehaviour
             posForce = (hit.point - startPosition).normalized;
         }
 
-        GameObject currentModel = Instantiate(objectShots[index], startPosition, Quaternion.identity);
+        GameObject currentModel = Instantiate(objectShots[0], startPosition, Quaternion.identity);
         currentModel.transform.parent = objectlauncher;
 
-        Vector3 modelRot = hit.point - currentModel.transform.position;
-        currentModel.transform.rotation = Quaternion.LookRotation(modelRot);
+        currentModel.transform.rotation = Quaternion.LookRotation(hit.point - currentModel.transform.position);
         // The two extra rotations realign the projectile model after it is pointed at the target.
         currentModel.transform.rotation = currentModel.transform.rotation * Quaternion.AngleAxis(270f, Vector3.up);
         currentModel.transform.rotation = currentModel.transform.rotation * Quaternion.AngleAxis(90f, Vector3.right);
