@@ -170,13 +170,12 @@ public class ScoreTotalingL2 : MonoBehaviour
             xpos = (wHitboard / (totalTargetHit - 1)) * i - (wHitboard / 2);
         }
 
-        GameObject targetobject = (GameObject)Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
+        GameObject targetobject = Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
 
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         targetobject.transform.localScale = new Vector3(.8f, .8f, 1);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
 
         // Each mark adds one normal hit's points to the displayed score; the real score has them.
         int amount = GameControl.control.increaseScore("tomato_normal", false);

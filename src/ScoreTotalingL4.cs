@@ -165,15 +165,14 @@ public class ScoreTotalingL4 : MonoBehaviour
             xpos = (wHitboard / (totalTargetHit - 1)) * i - (wHitboard / 2);
         }
 
-        GameObject targetobject = (GameObject)Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
+        GameObject targetobject = Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
 
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         // The mark is a sprite rather than a UI element, so it needs a larger scale and an
         // explicit sorting order.
         targetobject.transform.localScale = new Vector3(25, 25, 1);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
         // Each later mark draws above the previous one, starting at order 51.
         targetobject.GetComponent<SpriteRenderer>().sortingOrder = 51 + i;
 

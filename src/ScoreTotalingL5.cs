@@ -150,13 +150,12 @@ public class ScoreTotalingL5 : MonoBehaviour
                 break;
             }
         }
-        GameObject targetobject = (GameObject)Instantiate(Victorymark[markType], Vector3.zero, Quaternion.identity);
+        GameObject targetobject = Instantiate(Victorymark[markType], Vector3.zero, Quaternion.identity);
 
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         targetobject.transform.localScale = new Vector3(.8f, .8f, 1f);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
 
         int amount = 0;
         if (markType == 0)

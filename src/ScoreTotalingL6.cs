@@ -173,8 +173,7 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		targetobject.transform.SetParent(Hitboard.transform);
 		targetobject.transform.localPosition = new Vector3(xpos,0,0);
 		targetobject.transform.localScale = new Vector3(0.8f,0.8f,1);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
+		targetobject.transform.localRotation = Quaternion.identity;
 
 
 		int tempamount=0;

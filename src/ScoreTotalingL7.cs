@@ -150,8 +150,7 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		targetobject.transform.SetParent(Hitboard.transform);
 		targetobject.transform.localPosition = new Vector3(xpos,0,0);
 		targetobject.transform.localScale = new Vector3(25f,25,1);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
+		targetobject.transform.localRotation = Quaternion.identity;
 		// Later marks draw above earlier ones.
 		targetobject.GetComponent<SpriteRenderer> ().sortingOrder = 51 + i;
 

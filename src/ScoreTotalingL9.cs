@@ -178,8 +178,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         targetobject.transform.localScale = new Vector3(0.8f, 0.8f, 1);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
         int amount = 0;
         // Type 0 scores as a tomato; every other type scores as the two pepper values added
         // together.
