@@ -270,8 +270,7 @@ public class ScoreTotal4Event : MonoBehaviour
     {
         aSource.PlayOneShot(aClipCountSingle);
         // Formats the time as mm:ss. For example, 125.7 s gives "02:05".
-        string timeText = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60F));
-        playerTime.text = timeText;
+        playerTime.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60F));
 
     }
 

@@ -252,8 +252,7 @@ public class ScoreTotal8Event : MonoBehaviour
     void ShowTime()
     {
         aSource.PlayOneShot(aClipCountSingle);
-        string timeText = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60F));
-        playerTime.text = timeText;
+        playerTime.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60F));
 
     }
 

@@ -93,8 +93,7 @@ public class ScoreTotalingL1 : MonoBehaviour
 				posx =-225+(i-10)*50;
 				posz =-50;
 			}
-			Quaternion rotation = Quaternion.identity;
-			GameObject iClone = Instantiate(Victorymark, Vector3.zero, rotation);
+			GameObject iClone = Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
 			iClone.transform.parent = Hitboard.transform;
 			iClone.transform.localPosition = new Vector3(posx,posz,-8.8f);
 			iClone.transform.localScale = new Vector3(48,1,48);
@@ -206,8 +205,7 @@ public class ScoreTotalingL1 : MonoBehaviour
 
         }
 
-  		string timeText = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60F));
-  		TimeText.text = timeText;
+  		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60F));
 
 
 

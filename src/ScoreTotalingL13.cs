@@ -317,9 +317,7 @@ public class ScoreTotalingL13 : MonoBehaviour {
 		}
 
 		// Formats seconds as mm:ss, e.g. 125 seconds shows 02:05.
-		string elapsedTime = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-		TimeText.text = elapsedTime;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60));
 	}
 
 	/// <summary>

@@ -48,9 +48,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
-
-        string SessionID = currentSession.levelSceneName;
+        string SessionID = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
         // No break, so if several entries share the scene name the last one wins; if none match,
         // SessionDataIndex keeps its previous value.
@@ -138,8 +136,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
         // Victory Mark
-        RectTransform HitboardRect = Hitboard.GetComponent<RectTransform>();
-        wHitboard = HitboardRect.sizeDelta.x;
+        wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
         totalTargetHit = GameControl.control.playerHits;
 
         // With zero hits the mark animation is skipped and the bonus step starts directly.
@@ -282,8 +279,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         countAS.Stop();
         countAS.PlayOneShot(countSoundSingle);
 
-        float bonusscore = timeBonus;
-        TimeBonusText.text = bonusscore.ToString();
+        TimeBonusText.text = timeBonus.ToString();
 
         Invoke("totalscore", .5f);
     }
@@ -302,11 +298,9 @@ public class ScoreTotalingL2 : MonoBehaviour
         }
 
         // Formats elapsed seconds as mm:ss, e.g. 125.4 gives 02:05.
-        string timestring = string.Format("{0:00}:{1:00}",
+        TimeText.text = string.Format("{0:00}:{1:00}",
             Mathf.Floor(GameControl.control.elapsedTime / 60),
             Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-        TimeText.text = timestring;
 
     }
 

@@ -62,9 +62,7 @@ public class ScoreTotalingL4 : MonoBehaviour
 
             int sceneSaveDataIndex = 0;
 
-            SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
-
-            string SessionID = currentSession.levelSceneName;
+            string SessionID = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
             for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
             {
@@ -125,8 +123,7 @@ public class ScoreTotalingL4 : MonoBehaviour
             OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
             // Victory Mark
-            RectTransform HitboardRect = Hitboard.GetComponent<RectTransform>();
-            wHitboard = HitboardRect.sizeDelta.x;
+            wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
             totalTargetHit = GameControl.control.playerHits;
             if (totalTargetHit > 0)
             {
@@ -301,11 +298,9 @@ public class ScoreTotalingL4 : MonoBehaviour
             InvokeRepeating("countup", 0, countSpeed);
         }
 
-        string timestring = string.Format("{0:00}:{1:00}",
+        TimeText.text = string.Format("{0:00}:{1:00}",
             Mathf.Floor(GameControl.control.elapsedTime / 60),
             Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-        TimeText.text = timestring;
     }
 
     public void updateScoreTitle()

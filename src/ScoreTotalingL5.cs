@@ -46,9 +46,7 @@ public class ScoreTotalingL5 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
-
-        string SessionID = currentSession.levelSceneName;
+        string SessionID = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
@@ -111,8 +109,7 @@ public class ScoreTotalingL5 : MonoBehaviour
         OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
         // Victory Mark
-        RectTransform HitboardRect = Hitboard.GetComponent<RectTransform>();
-        wHitboard = HitboardRect.sizeDelta.x;
+        wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
         totalTargetHit = GameControl.control.playerHits;
         if (totalTargetHit > 0)
         {
@@ -262,11 +259,9 @@ public class ScoreTotalingL5 : MonoBehaviour
             InvokeRepeating("countup", 0, countSpeed);
         }
 
-        string timestring = string.Format("{0:00}:{1:00}",
+        TimeText.text = string.Format("{0:00}:{1:00}",
             Mathf.Floor(GameControl.control.elapsedTime / 60),
             Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-        TimeText.text = timestring;
     }
 
     public void updateScoreTitle()

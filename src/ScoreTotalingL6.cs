@@ -126,8 +126,7 @@ public class ScoreTotalingL6 : MonoBehaviour {
 
 
 		//PREPARE AND INITIALIZE VICTORY MARK DISPLAY
-		RectTransform tempRect = Hitboard.GetComponent<RectTransform>();
-		wHitboard = tempRect.sizeDelta.x;
+		wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
 		totalTargetHit = GameControl.control.playerHits;
 
 		// With no hits, the mark sequence is skipped and the flow goes straight to the bonus step.
@@ -270,8 +269,7 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		}
 
 		// For example, 125.7 seconds shows as "02:05".
-		string seconds =string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
-		TimeText.text = seconds;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
 				
 	}
 

@@ -116,8 +116,7 @@ public class ScoreTotalingL7 : MonoBehaviour {
 
 
 		//PREPARE AND INITIALIZE VICTORY MARK DISPLAY
-		RectTransform tempRect = Hitboard.GetComponent<RectTransform>();
-		wHitboard = tempRect.sizeDelta.x;
+		wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
 		// Only hits of type 0 are tallied one by one here. Everything else ends up in the bonus.
 		totalTargetHit = GameControl.control.playerHitType[0];
 
@@ -267,8 +266,7 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		}
 
 		// Minutes and seconds, two digits each. For example, 61 seconds gives "01:01".
-		string seconds =string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
-		TimeText.text = seconds;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
 				
 	}
 

@@ -316,8 +316,7 @@ public class ScoreTotalingL8 : MonoBehaviour {
 		}
 
 		// Minutes and seconds, two digits each. For example, 125 seconds gives "02:05".
-		string seconds =string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
-		TimeText.text = seconds;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
 				
 	}
 

@@ -134,8 +134,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         //Send data to Server
         OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
-        RectTransform rt = Hitboard.GetComponent<RectTransform>();
-        wHitboard = rt.sizeDelta.x;
+        wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
         totalTargetHit = GameControl.control.playerHits;
 
         //If more than one target is hit, pop the vegetable images on the panel
@@ -270,8 +269,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
 
         countAS.Stop();
         countAS.PlayOneShot(countSoundSingle);
-        float bonusscore = timeBonus;
-        TimeBonusText.text = bonusscore.ToString();
+        TimeBonusText.text = timeBonus.ToString();
 
         Invoke("totalscore", 0.5f);
     }
@@ -291,8 +289,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         }
 
         //Time Calculation
-        string TimeCalc = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60));
-        TimeText.text = TimeCalc;
+        TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60));
     }
 
     /// <summary>
