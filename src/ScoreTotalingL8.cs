@@ -106,7 +106,7 @@ public class ScoreTotalingL8 : MonoBehaviour {
 				// bonus is 0.
 				int basehitbonus = 15000;
 				int minusmultiplier = 3000;
-				bonus2 = (int)(basehitbonus-(minusmultiplier*GameControl.control.playerHitType[3]));
+				bonus2 = basehitbonus-(minusmultiplier*GameControl.control.playerHitType[3]);
 				if(bonus2<0){
 					bonus2=0;
 				}else{
