@@ -35,7 +35,7 @@ public class ScoreFill2 : MonoBehaviour
         anim.SetInteger("Stage", animStage);
         if (animStage == 1)
         {
-            image.color = new Color(1f, 1f, 1f, 1f);
+            image.color = Color.white;
         }
     }
 }

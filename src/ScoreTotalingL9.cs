@@ -72,7 +72,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
             int intervalTime = 38;
             int intervalPenalty = 200;
 
-            if (elapsedTime <= 38) {
+            if (elapsedTime <= intervalTime) {
                 timeBonus = defaultTimeBonus;
                 GameControl.control.increaseScoreBonus(timeBonus);
             } else if (elapsedTime > 68) {
