@@ -22,21 +22,21 @@ public class ScoreBorder : MonoBehaviour
         Instance = this;
     }
 
-    public void Animate(int animStage2)
+    public void Animate(int animStage)
     {
         // Stage 1 and below show one third, 2 shows two thirds, 3 is full; higher stages leave the
         // fill unchanged.
-        if (animStage2 <= 1)
+        if (animStage <= 1)
         {
             image.fillAmount = 0.333f;
         }
 
-        if (animStage2 == 2)
+        if (animStage == 2)
         {
             image.fillAmount = 0.667f;
         }
 
-        if (animStage2 == 3)
+        if (animStage == 3)
         {
             image.fillAmount = 1f;
         }

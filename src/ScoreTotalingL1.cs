@@ -42,7 +42,7 @@ public class ScoreTotalingL1 : MonoBehaviour
     public int[] targetTypeOrder;
     public bool[] targetTypeHitStatus;
     public int targetTotal;
-	private Sprite[] targetTypeSpirte;
+	private Sprite[] targetTypeSprite;
 	private string[] targetTypeName;
 
     private int animStage;
@@ -63,11 +63,11 @@ public class ScoreTotalingL1 : MonoBehaviour
 	{
 		Time.timeScale = 1;
 
-        int mIndex = 0;
-        string mSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+        int sceneSaveDataIndex = 0;
+        string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
         // The last session entry whose scene name matches wins.
         for (int i=0; i< GameControl.control.CurrentSessionData.Count;i++){
-                if (GameControl.control.CurrentSessionData[i].levelSceneName == mSceneName){
+                if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
                     SessionDataIndex = i;
                 }
         }
@@ -75,7 +75,7 @@ public class ScoreTotalingL1 : MonoBehaviour
         targetTypeOrder = Level01Control.control.targetTypeOrderF;
         targetTypeHitStatus = Level01Control.control.targetTypeHitStatusF;
 		targetTotal = Level01Control.control.targetTypeOrderF.Length;
-		targetTypeSpirte = Level01Control.control.targetTypeSpritesF;
+		targetTypeSprite = Level01Control.control.targetTypeSpritesF;
 		targetTypeName =Level01Control.control.targetTypeNameF;
 
      
@@ -98,7 +98,7 @@ public class ScoreTotalingL1 : MonoBehaviour
 			iClone.transform.localPosition = new Vector3(posx,posz,-8.8f);
 			iClone.transform.localScale = new Vector3(48,1,48);
 			iClone.transform.localRotation = Quaternion.Euler(-90,0,0);
-			iClone.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite= targetTypeSpirte[targetTypeOrder[i]];
+			iClone.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite= targetTypeSprite[targetTypeOrder[i]];
         }
 
         // Sets Rating before the unlock check below, which depends on it.
@@ -118,11 +118,11 @@ public class ScoreTotalingL1 : MonoBehaviour
                  
                  // When found, this level and the next are both overwritten, the next appended if
                  // the save ends at this level. Otherwise both are appended.
-                 mIndex = currentSaveData.getSceneIndex(mSceneName);
+                 sceneSaveDataIndex = currentSaveData.getSceneIndex(sceneName);
 
-                 if(mIndex>=0){
-                    currentSaveData.SaveDataList[mIndex] =GameControl.control.CurrentSessionData[SessionDataIndex];
-                    if (mIndex+1 < currentSaveData.SaveDataList.Count) currentSaveData.SaveDataList[mIndex+1] =GameControl.control.CurrentSessionData[SessionDataIndex+1];
+                 if(sceneSaveDataIndex>=0){
+                    currentSaveData.SaveDataList[sceneSaveDataIndex] =GameControl.control.CurrentSessionData[SessionDataIndex];
+                    if (sceneSaveDataIndex+1 < currentSaveData.SaveDataList.Count) currentSaveData.SaveDataList[sceneSaveDataIndex+1] =GameControl.control.CurrentSessionData[SessionDataIndex+1];
                     else currentSaveData.SaveDataList.Add(GameControl.control.CurrentSessionData[SessionDataIndex+1]);
 
                   }else  {

@@ -48,13 +48,13 @@ public class ScoreTotalingL2 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        string SessionID = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+        string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
         // No break, so if several entries share the scene name the last one wins; if none match,
         // SessionDataIndex keeps its previous value.
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
-            if (GameControl.control.CurrentSessionData[i].levelSceneName == SessionID)
+            if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName)
             {
                 SessionDataIndex = i;
             }
@@ -110,7 +110,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         // are stored adjacently in the same order as CurrentSessionData.
         if (file.SaveDataList.Count > 0)
         {
-            sceneSaveDataIndex = file.getSceneIndex(SessionID);
+            sceneSaveDataIndex = file.getSceneIndex(sceneName);
 
             if (sceneSaveDataIndex >= 0)
             {

@@ -62,11 +62,11 @@ public class ScoreTotalingL4 : MonoBehaviour
 
             int sceneSaveDataIndex = 0;
 
-            string SessionID = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+            string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
             for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
             {
-                if (GameControl.control.CurrentSessionData[i].levelSceneName == SessionID)
+                if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName)
                 {
                     SessionDataIndex = i;
                 }
@@ -98,7 +98,7 @@ public class ScoreTotalingL4 : MonoBehaviour
             // where the save ends); an empty save gets both appended.
             if (file.SaveDataList.Count > 0)
             {
-                sceneSaveDataIndex = file.getSceneIndex(SessionID);
+                sceneSaveDataIndex = file.getSceneIndex(sceneName);
 
                 if (sceneSaveDataIndex >= 0)
                 {

@@ -46,11 +46,11 @@ public class ScoreTotalingL5 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        string SessionID = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+        string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
-            if (GameControl.control.CurrentSessionData[i].levelSceneName == SessionID)
+            if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName)
             {
                 SessionDataIndex = i;
             }
@@ -86,7 +86,7 @@ public class ScoreTotalingL5 : MonoBehaviour
 
         if (file.SaveDataList.Count > 0)
         {
-            sceneSaveDataIndex = file.getSceneIndex(SessionID);
+            sceneSaveDataIndex = file.getSceneIndex(sceneName);
             if (sceneSaveDataIndex >= 0)
             {
                 file.SaveDataList[sceneSaveDataIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];

@@ -60,12 +60,12 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		// stall the whole tally.
 		Time.timeScale = 1.0f;
 		int IndexReplace = 0;
-		string tempSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+		string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
 		// The last matching entry wins. If no entry matches, the index stays 0 and the first
 		// level's data is used.
 		for(int i=0;i<GameControl.control.CurrentSessionData.Count;i++){
-			if(GameControl.control.CurrentSessionData[i].levelSceneName == tempSceneName){
+			if(GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
 				SessionDataIndex= i;
 			}
 		}
@@ -103,7 +103,7 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		// The next level's entry is written with this one, even into an empty save, so its unlock
 		// persists.
 		if(CurrentSave.SaveDataList.Count>0){
-			IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
+			IndexReplace = CurrentSave.getSceneIndex(sceneName);
 			if(IndexReplace>=0){
 				CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 				// This assumes the save stores levels in the same order, with the next level right

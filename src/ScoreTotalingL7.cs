@@ -59,10 +59,10 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		int IndexReplace = 0;
 		// Same lookup as the other screens: the last match wins, and the index stays 0 if nothing
 		// matches.
-		string tempSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+		string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
 		for(int i=0;i<GameControl.control.CurrentSessionData.Count;i++){
-			if(GameControl.control.CurrentSessionData[i].levelSceneName == tempSceneName){
+			if(GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
 				SessionDataIndex= i;
 			}
 		}
@@ -94,7 +94,7 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		// An empty save stores this entry and the next. A matched scene also overwrites the
 		// following slot with the next level's entry, or appends it where the save ends.
 		if(CurrentSave.SaveDataList.Count>0){
-			IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
+			IndexReplace = CurrentSave.getSceneIndex(sceneName);
 			if(IndexReplace>=0){
 				CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 				// Relies on the save order matching the session order, with the next level

@@ -84,10 +84,10 @@ public class ScoreTotalingL8 : MonoBehaviour {
 
 
 			int IndexReplace = 0;
-			string tempSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+			string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
 			for(int i=0;i<GameControl.control.CurrentSessionData.Count;i++){
-				if(GameControl.control.CurrentSessionData[i].levelSceneName == tempSceneName){
+				if(GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
 					SessionDataIndex= i;
 				}
 			}
@@ -132,7 +132,7 @@ public class ScoreTotalingL8 : MonoBehaviour {
 			// An empty save stores this entry and the next. A matched scene also overwrites the
 			// following slot, or appends it where the save ends.
 			if(CurrentSave.SaveDataList.Count>0){
-				IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
+				IndexReplace = CurrentSave.getSceneIndex(sceneName);
 				if(IndexReplace>=0){
 					CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 					// Relies on the next level's entry directly following in both lists.
