@@ -175,15 +175,15 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		targetobject.transform.localRotation = Quaternion.identity;
 
 
-		int tempamount=0;
+		int amount=0;
 		if(markType==0){
-			tempamount = GameControl.control.increaseScore("tomato_normal",false);
+			amount = GameControl.control.increaseScore("tomato_normal",false);
 		}else{
 			// A non-zero type mark adds both pepper amounts together.
-			tempamount = GameControl.control.increaseScore("pepper_normal",false) + GameControl.control.increaseScore("pepper_angry",false);
+			amount = GameControl.control.increaseScore("pepper_normal",false) + GameControl.control.increaseScore("pepper_angry",false);
 		}
 
-		countup_single(tempamount);
+		countup_single(amount);
 		i++;
 
 		if(i<totalTargetHit){

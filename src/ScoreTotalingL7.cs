@@ -153,11 +153,10 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		// Later marks draw above earlier ones.
 		targetobject.GetComponent<SpriteRenderer> ().sortingOrder = 51 + i;
 
-		int tempamount;
-		tempamount = GameControl.control.increaseScore("tomato_normal",false);
+		int amount = GameControl.control.increaseScore("tomato_normal",false);
 
 
-		countup_single(tempamount);
+		countup_single(amount);
 		i++;
 
 		if(i<totalTargetHit){
@@ -176,10 +175,9 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		countAS.Stop();
 		countAS.PlayOneShot(countSoundSingle);
 
-		int tempamount;
-		tempamount = GameControl.control.increaseScore("tomato_normal",false);
+		int amount = GameControl.control.increaseScore("tomato_normal",false);
 
-		countup_single(tempamount);
+		countup_single(amount);
 		i++;
 		// Shows the number of hits counted so far, 1-based.
 		HitText.text = i+"";

@@ -177,13 +177,12 @@ public class ScoreTotalingL8 : MonoBehaviour {
 		countAS.Stop();
 		countAS.PlayOneShot(countSoundSingle);
 
-		int tempamount;
-		tempamount = GameControl.control.increaseScore("tomato_normal",false);
+		int amount = GameControl.control.increaseScore("tomato_normal",false);
 
 
 		// Counting stops at playerHitType[0] hits. The second counter then starts from zero.
 		if(i<GameControl.control.playerHitType[0]){
-			countup_single(tempamount);
+			countup_single(amount);
 			i++;
 			HitText.text = i+"";
 			StartCoroutine(stepVictoryMark(i, popSpeed));
@@ -200,14 +199,13 @@ public class ScoreTotalingL8 : MonoBehaviour {
 		countAS.Stop();
 		countAS.PlayOneShot(countSoundSingle);
 
-		int tempamount;
 		// Each type 2 hit adds both pepper amounts together.
-		tempamount = GameControl.control.increaseScore("pepper_angry",false) + GameControl.control.increaseScore("pepper_normal",false);
+		int amount = GameControl.control.increaseScore("pepper_angry",false) + GameControl.control.increaseScore("pepper_normal",false);
 
 
 		// Counting stops at playerHitType[2] hits, then the flow moves to the bonus step.
 		if(i<GameControl.control.playerHitType[2]){
-			countup_single(tempamount);
+			countup_single(amount);
 			i++;
 			HitText2.text = i+"";
 			StartCoroutine(stepVictoryMark2(i, popSpeed));
