@@ -328,33 +328,33 @@ public class ScoreTotalingL1 : MonoBehaviour
     public void starState()
     {
 
-        int mStarState = 0;
+        int starstate = 0;
 
                 if (displayedScore >= GameControl.control.levelScoreTierMax[GameControl.control.currentLevel, 0])
              {
-                mStarState = 1;
+                starstate = 1;
 
             }
 
                 if (displayedScore >= GameControl.control.levelScoreTierMax[GameControl.control.currentLevel, 1])
              {
-                 mStarState = 2;
+                 starstate = 2;
             }
 
                 if (displayedScore >= GameControl.control.levelScoreTierMax[GameControl.control.currentLevel, 2])
             {
-                 mStarState = 3;
+                 starstate = 3;
             }
 
-        if (mStarState > currentstarstate)
+        if (starstate > currentstarstate)
         {
-            currentstarstate = mStarState;
+            currentstarstate = starstate;
             Debug.Log("StarState: " +currentstarstate);
             anim.SetInteger("StarAnimationState", currentstarstate);
 
-            if (StarEvent[mStarState - 1])
+            if (StarEvent[starstate - 1])
             {
-                StarEvent[mStarState - 1].SetActive(true);
+                StarEvent[starstate - 1].SetActive(true);
 
             }
 

@@ -299,28 +299,28 @@ public class ScoreTotalingL6 : MonoBehaviour {
 
 	//Star Score Count
 	public void starState(){
-		int tempstarstate=0;
+		int starstate=0;
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempstarstate=3;
+				starstate=3;
 			}
 				
 			// Stars only ever rise. StarEvent needs at least three slots, and an unassigned slot
 			// is skipped.
-			if(tempstarstate>currentstarstate){
-					currentstarstate = tempstarstate;
+			if(starstate>currentstarstate){
+					currentstarstate = starstate;
 				Debug.Log("StarState: "+currentstarstate);
 					anim.SetInteger("StarAnimationState",currentstarstate);
-				if(StarEvent[tempstarstate-1]){
-					StarEvent[tempstarstate-1].SetActive(true);
+				if(StarEvent[starstate-1]){
+					StarEvent[starstate-1].SetActive(true);
 				}
 			}
 	}

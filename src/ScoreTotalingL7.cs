@@ -292,27 +292,27 @@ public class ScoreTotalingL7 : MonoBehaviour {
 	}
 
 	public void starState(){
-		int tempstarstate=0;
+		int starstate=0;
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempstarstate=3;
+				starstate=3;
 			}
 				
-			// Only raises the star state. Index tempstarstate-1 needs three StarEvent slots.
-			if(tempstarstate>currentstarstate){
-					currentstarstate = tempstarstate;
+			// Only raises the star state. Index starstate-1 needs three StarEvent slots.
+			if(starstate>currentstarstate){
+					currentstarstate = starstate;
 				Debug.Log("StarState: "+currentstarstate);
 					anim.SetInteger("StarAnimationState",currentstarstate);
-				if(StarEvent[tempstarstate-1]){
-					StarEvent[tempstarstate-1].SetActive(true);
+				if(StarEvent[starstate-1]){
+					StarEvent[starstate-1].SetActive(true);
 				}
 			}
 	}

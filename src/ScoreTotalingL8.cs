@@ -361,43 +361,43 @@ public class ScoreTotalingL8 : MonoBehaviour {
 	}
 
 	public void starState(){
-		int tempstarstate=0;
+		int starstate=0;
 		// Uses the same threshold source as updateScoreTitle, so the animated stars match the
 		// rating.
 		if(!Level08Control.control.eventFlag){
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempstarstate=3;
+				starstate=3;
 			}
 		}else{
 			if(displayedScore>=GameControl.control.EventSessionData[0].star1){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.EventSessionData[0].star2){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.EventSessionData[0].star3){
-				tempstarstate=3;
+				starstate=3;
 			}
 
 		}
 
 		// Only raises the star state. StarEvent needs three slots, and empty slots are skipped.
-		if(tempstarstate>currentstarstate){
-				currentstarstate = tempstarstate;
+		if(starstate>currentstarstate){
+				currentstarstate = starstate;
 			Debug.Log("StarState: "+currentstarstate);
 				anim.SetInteger("StarAnimationState",currentstarstate);
-			if(StarEvent[tempstarstate-1]){
-				StarEvent[tempstarstate-1].SetActive(true);
+			if(StarEvent[starstate-1]){
+				StarEvent[starstate-1].SetActive(true);
 			}
 		}
 	}
