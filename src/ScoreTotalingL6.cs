@@ -274,27 +274,27 @@ public class ScoreTotalingL6 : MonoBehaviour {
 	}
 
 	public void updateScoreTitle(){
-		string tempTitle;
+		string scoreTitle;
 		// Tiers are checked from highest to lowest, so only one star counter is incremented per
 		// finish.
 		if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-			tempTitle = "PERFECT!";
+			scoreTitle = "PERFECT!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 3;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level3Star++;
 		}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-			tempTitle = "EXCELLENT!";
+			scoreTitle = "EXCELLENT!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 2;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level2Star++;
 		}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-			tempTitle = "GOOD JOB!";
+			scoreTitle = "GOOD JOB!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 1;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level1Star++;
 		}else{
-			tempTitle = "Try Again!";
+			scoreTitle = "Try Again!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 0;
 		}
 
-		TitleText.text = tempTitle;
+		TitleText.text = scoreTitle;
 	}
 
 	//Star Score Count

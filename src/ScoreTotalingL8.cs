@@ -320,44 +320,44 @@ public class ScoreTotalingL8 : MonoBehaviour {
 
 	public void updateScoreTitle(){
 
-		string tempTitle;
+		string scoreTitle;
 		// Event rounds rate against EventSessionData[0] thresholds and keep the result in
 		// tempRating, leaving session data and star counters untouched.
 		if(!Level08Control.control.eventFlag){
 			if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempTitle = "PERFECT!";
+				scoreTitle = "PERFECT!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 3;
 				GameControl.control.CurrentSessionData[SessionDataIndex].level3Star++;
 			}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempTitle = "EXCELLENT!";
+				scoreTitle = "EXCELLENT!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 2;
 				GameControl.control.CurrentSessionData[SessionDataIndex].level2Star++;
 			}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempTitle = "GOOD JOB!";
+				scoreTitle = "GOOD JOB!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 1;
 				GameControl.control.CurrentSessionData[SessionDataIndex].level1Star++;
 			}else{
-				tempTitle = "Try Again!";
+				scoreTitle = "Try Again!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 0;
 			}
 		}else{
 			
 
 			if(GameControl.control.playerScore>=GameControl.control.EventSessionData[0].star3){
-				tempTitle = "PERFECT!";
+				scoreTitle = "PERFECT!";
 				tempRating = 3;
 			}else if(GameControl.control.playerScore>=GameControl.control.EventSessionData[0].star2){
-				tempTitle = "EXCELLENT!";
+				scoreTitle = "EXCELLENT!";
 				tempRating = 2;
 			}else if(GameControl.control.playerScore>=GameControl.control.EventSessionData[0].star1){
-				tempTitle = "GOOD JOB!";
+				scoreTitle = "GOOD JOB!";
 				tempRating = 1;
 			}else{
-				tempTitle = "Try Again!";
+				scoreTitle = "Try Again!";
 				tempRating = 0;
 			}
 		}
-		TitleText.text = tempTitle;
+		TitleText.text = scoreTitle;
 	}
 
 	public void starState(){
