@@ -48,15 +48,13 @@ public class ScoreTotalingL2 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
-
-        string SessionID = currentSession.levelSceneName;
+        string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
         // No break, so if several entries share the scene name the last one wins; if none match,
         // SessionDataIndex keeps its previous value.
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
-            if (GameControl.control.CurrentSessionData[i].levelSceneName == SessionID)
+            if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName)
             {
                 SessionDataIndex = i;
             }
@@ -112,7 +110,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         // are stored adjacently in the same order as CurrentSessionData.
         if (file.SaveDataList.Count > 0)
         {
-            sceneSaveDataIndex = file.getSceneIndex(SessionID);
+            sceneSaveDataIndex = file.getSceneIndex(sceneName);
 
             if (sceneSaveDataIndex >= 0)
             {
@@ -138,8 +136,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
         // Victory Mark
-        RectTransform HitboardRect = Hitboard.GetComponent<RectTransform>();
-        wHitboard = HitboardRect.sizeDelta.x;
+        wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
         totalTargetHit = GameControl.control.playerHits;
 
         // With zero hits the mark animation is skipped and the bonus step starts directly.
@@ -170,13 +167,12 @@ public class ScoreTotalingL2 : MonoBehaviour
             xpos = (wHitboard / (totalTargetHit - 1)) * i - (wHitboard / 2);
         }
 
-        GameObject targetobject = (GameObject)Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
+        GameObject targetobject = Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
 
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         targetobject.transform.localScale = new Vector3(.8f, .8f, 1);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
 
         // Each mark adds one normal hit's points to the displayed score; the real score has them.
         int amount = GameControl.control.increaseScore("tomato_normal", false);
@@ -283,8 +279,7 @@ public class ScoreTotalingL2 : MonoBehaviour
         countAS.Stop();
         countAS.PlayOneShot(countSoundSingle);
 
-        float bonusscore = timeBonus;
-        TimeBonusText.text = bonusscore.ToString();
+        TimeBonusText.text = timeBonus.ToString();
 
         Invoke("totalscore", .5f);
     }
@@ -303,11 +298,9 @@ public class ScoreTotalingL2 : MonoBehaviour
         }
 
         // Formats elapsed seconds as mm:ss, e.g. 125.4 gives 02:05.
-        string timestring = string.Format("{0:00}:{1:00}",
+        TimeText.text = string.Format("{0:00}:{1:00}",
             Mathf.Floor(GameControl.control.elapsedTime / 60),
             Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-        TimeText.text = timestring;
 
     }
 

@@ -62,13 +62,11 @@ public class ScoreTotalingL4 : MonoBehaviour
 
             int sceneSaveDataIndex = 0;
 
-            SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
-
-            string SessionID = currentSession.levelSceneName;
+            string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
             for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
             {
-                if (GameControl.control.CurrentSessionData[i].levelSceneName == SessionID)
+                if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName)
                 {
                     SessionDataIndex = i;
                 }
@@ -100,7 +98,7 @@ public class ScoreTotalingL4 : MonoBehaviour
             // where the save ends); an empty save gets both appended.
             if (file.SaveDataList.Count > 0)
             {
-                sceneSaveDataIndex = file.getSceneIndex(SessionID);
+                sceneSaveDataIndex = file.getSceneIndex(sceneName);
 
                 if (sceneSaveDataIndex >= 0)
                 {
@@ -125,8 +123,7 @@ public class ScoreTotalingL4 : MonoBehaviour
             OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
             // Victory Mark
-            RectTransform HitboardRect = Hitboard.GetComponent<RectTransform>();
-            wHitboard = HitboardRect.sizeDelta.x;
+            wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
             totalTargetHit = GameControl.control.playerHits;
             if (totalTargetHit > 0)
             {
@@ -165,15 +162,14 @@ public class ScoreTotalingL4 : MonoBehaviour
             xpos = (wHitboard / (totalTargetHit - 1)) * i - (wHitboard / 2);
         }
 
-        GameObject targetobject = (GameObject)Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
+        GameObject targetobject = Instantiate(Victorymark, Vector3.zero, Quaternion.identity);
 
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         // The mark is a sprite rather than a UI element, so it needs a larger scale and an
         // explicit sorting order.
         targetobject.transform.localScale = new Vector3(25, 25, 1);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
         // Each later mark draws above the previous one, starting at order 51.
         targetobject.GetComponent<SpriteRenderer>().sortingOrder = 51 + i;
 
@@ -302,11 +298,9 @@ public class ScoreTotalingL4 : MonoBehaviour
             InvokeRepeating("countup", 0, countSpeed);
         }
 
-        string timestring = string.Format("{0:00}:{1:00}",
+        TimeText.text = string.Format("{0:00}:{1:00}",
             Mathf.Floor(GameControl.control.elapsedTime / 60),
             Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-        TimeText.text = timestring;
     }
 
     public void updateScoreTitle()

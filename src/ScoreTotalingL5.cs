@@ -46,13 +46,11 @@ public class ScoreTotalingL5 : MonoBehaviour
         Time.timeScale = 1f;
         int sceneSaveDataIndex = 0;
 
-        SceneData currentSession = ScreenManager.control.levelList[GameControl.control.currentLevel];
-
-        string SessionID = currentSession.levelSceneName;
+        string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
-            if (GameControl.control.CurrentSessionData[i].levelSceneName == SessionID)
+            if (GameControl.control.CurrentSessionData[i].levelSceneName == sceneName)
             {
                 SessionDataIndex = i;
             }
@@ -88,7 +86,7 @@ public class ScoreTotalingL5 : MonoBehaviour
 
         if (file.SaveDataList.Count > 0)
         {
-            sceneSaveDataIndex = file.getSceneIndex(SessionID);
+            sceneSaveDataIndex = file.getSceneIndex(sceneName);
             if (sceneSaveDataIndex >= 0)
             {
                 file.SaveDataList[sceneSaveDataIndex] = GameControl.control.CurrentSessionData[SessionDataIndex];
@@ -111,8 +109,7 @@ public class ScoreTotalingL5 : MonoBehaviour
         OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
         // Victory Mark
-        RectTransform HitboardRect = Hitboard.GetComponent<RectTransform>();
-        wHitboard = HitboardRect.sizeDelta.x;
+        wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
         totalTargetHit = GameControl.control.playerHits;
         if (totalTargetHit > 0)
         {
@@ -150,13 +147,12 @@ public class ScoreTotalingL5 : MonoBehaviour
                 break;
             }
         }
-        GameObject targetobject = (GameObject)Instantiate(Victorymark[markType], Vector3.zero, Quaternion.identity);
+        GameObject targetobject = Instantiate(Victorymark[markType], Vector3.zero, Quaternion.identity);
 
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         targetobject.transform.localScale = new Vector3(.8f, .8f, 1f);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
 
         int amount = 0;
         if (markType == 0)
@@ -263,11 +259,9 @@ public class ScoreTotalingL5 : MonoBehaviour
             InvokeRepeating("countup", 0, countSpeed);
         }
 
-        string timestring = string.Format("{0:00}:{1:00}",
+        TimeText.text = string.Format("{0:00}:{1:00}",
             Mathf.Floor(GameControl.control.elapsedTime / 60),
             Mathf.Floor(GameControl.control.elapsedTime % 60));
-
-        TimeText.text = timestring;
     }
 
     public void updateScoreTitle()

@@ -60,12 +60,12 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		// stall the whole tally.
 		Time.timeScale = 1.0f;
 		int IndexReplace = 0;
-		string tempSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+		string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
 		// The last matching entry wins. If no entry matches, the index stays 0 and the first
 		// level's data is used.
 		for(int i=0;i<GameControl.control.CurrentSessionData.Count;i++){
-			if(GameControl.control.CurrentSessionData[i].levelSceneName == tempSceneName){
+			if(GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
 				SessionDataIndex= i;
 			}
 		}
@@ -103,7 +103,7 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		// The next level's entry is written with this one, even into an empty save, so its unlock
 		// persists.
 		if(CurrentSave.SaveDataList.Count>0){
-			IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
+			IndexReplace = CurrentSave.getSceneIndex(sceneName);
 			if(IndexReplace>=0){
 				CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 				// This assumes the save stores levels in the same order, with the next level right
@@ -126,8 +126,7 @@ public class ScoreTotalingL6 : MonoBehaviour {
 
 
 		//PREPARE AND INITIALIZE VICTORY MARK DISPLAY
-		RectTransform tempRect = Hitboard.GetComponent<RectTransform>();
-		wHitboard = tempRect.sizeDelta.x;
+		wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
 		totalTargetHit = GameControl.control.playerHits;
 
 		// With no hits, the mark sequence is skipped and the flow goes straight to the bonus step.
@@ -173,19 +172,18 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		targetobject.transform.SetParent(Hitboard.transform);
 		targetobject.transform.localPosition = new Vector3(xpos,0,0);
 		targetobject.transform.localScale = new Vector3(0.8f,0.8f,1);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
+		targetobject.transform.localRotation = Quaternion.identity;
 
 
-		int tempamount=0;
+		int amount=0;
 		if(markType==0){
-			tempamount = GameControl.control.increaseScore("tomato_normal",false);
+			amount = GameControl.control.increaseScore("tomato_normal",false);
 		}else{
 			// A non-zero type mark adds both pepper amounts together.
-			tempamount = GameControl.control.increaseScore("pepper_normal",false) + GameControl.control.increaseScore("pepper_angry",false);
+			amount = GameControl.control.increaseScore("pepper_normal",false) + GameControl.control.increaseScore("pepper_angry",false);
 		}
 
-		countup_single(tempamount);
+		countup_single(amount);
 		i++;
 
 		if(i<totalTargetHit){
@@ -271,59 +269,58 @@ public class ScoreTotalingL6 : MonoBehaviour {
 		}
 
 		// For example, 125.7 seconds shows as "02:05".
-		string seconds =string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
-		TimeText.text = seconds;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
 				
 	}
 
 	public void updateScoreTitle(){
-		string tempTitle;
+		string scoreTitle;
 		// Tiers are checked from highest to lowest, so only one star counter is incremented per
 		// finish.
 		if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-			tempTitle = "PERFECT!";
+			scoreTitle = "PERFECT!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 3;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level3Star++;
 		}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-			tempTitle = "EXCELLENT!";
+			scoreTitle = "EXCELLENT!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 2;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level2Star++;
 		}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-			tempTitle = "GOOD JOB!";
+			scoreTitle = "GOOD JOB!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 1;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level1Star++;
 		}else{
-			tempTitle = "Try Again!";
+			scoreTitle = "Try Again!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 0;
 		}
 
-		TitleText.text = tempTitle;
+		TitleText.text = scoreTitle;
 	}
 
 	//Star Score Count
 	public void starState(){
-		int tempstarstate=0;
+		int starstate=0;
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempstarstate=3;
+				starstate=3;
 			}
 				
 			// Stars only ever rise. StarEvent needs at least three slots, and an unassigned slot
 			// is skipped.
-			if(tempstarstate>currentstarstate){
-					currentstarstate = tempstarstate;
+			if(starstate>currentstarstate){
+					currentstarstate = starstate;
 				Debug.Log("StarState: "+currentstarstate);
 					anim.SetInteger("StarAnimationState",currentstarstate);
-				if(StarEvent[tempstarstate-1]){
-					StarEvent[tempstarstate-1].SetActive(true);
+				if(StarEvent[starstate-1]){
+					StarEvent[starstate-1].SetActive(true);
 				}
 			}
 	}

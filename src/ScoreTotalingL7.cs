@@ -59,10 +59,10 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		int IndexReplace = 0;
 		// Same lookup as the other screens: the last match wins, and the index stays 0 if nothing
 		// matches.
-		string tempSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+		string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
 		for(int i=0;i<GameControl.control.CurrentSessionData.Count;i++){
-			if(GameControl.control.CurrentSessionData[i].levelSceneName == tempSceneName){
+			if(GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
 				SessionDataIndex= i;
 			}
 		}
@@ -94,7 +94,7 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		// An empty save stores this entry and the next. A matched scene also overwrites the
 		// following slot with the next level's entry, or appends it where the save ends.
 		if(CurrentSave.SaveDataList.Count>0){
-			IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
+			IndexReplace = CurrentSave.getSceneIndex(sceneName);
 			if(IndexReplace>=0){
 				CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 				// Relies on the save order matching the session order, with the next level
@@ -116,8 +116,7 @@ public class ScoreTotalingL7 : MonoBehaviour {
 
 
 		//PREPARE AND INITIALIZE VICTORY MARK DISPLAY
-		RectTransform tempRect = Hitboard.GetComponent<RectTransform>();
-		wHitboard = tempRect.sizeDelta.x;
+		wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
 		// Only hits of type 0 are tallied one by one here. Everything else ends up in the bonus.
 		totalTargetHit = GameControl.control.playerHitType[0];
 
@@ -150,16 +149,14 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		targetobject.transform.SetParent(Hitboard.transform);
 		targetobject.transform.localPosition = new Vector3(xpos,0,0);
 		targetobject.transform.localScale = new Vector3(25f,25,1);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
-		targetobject.transform.localRotation = Quaternion.Euler(0,0,0);
+		targetobject.transform.localRotation = Quaternion.identity;
 		// Later marks draw above earlier ones.
 		targetobject.GetComponent<SpriteRenderer> ().sortingOrder = 51 + i;
 
-		int tempamount;
-		tempamount = GameControl.control.increaseScore("tomato_normal",false);
+		int amount = GameControl.control.increaseScore("tomato_normal",false);
 
 
-		countup_single(tempamount);
+		countup_single(amount);
 		i++;
 
 		if(i<totalTargetHit){
@@ -178,10 +175,9 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		countAS.Stop();
 		countAS.PlayOneShot(countSoundSingle);
 
-		int tempamount;
-		tempamount = GameControl.control.increaseScore("tomato_normal",false);
+		int amount = GameControl.control.increaseScore("tomato_normal",false);
 
-		countup_single(tempamount);
+		countup_single(amount);
 		i++;
 		// Shows the number of hits counted so far, 1-based.
 		HitText.text = i+"";
@@ -268,56 +264,55 @@ public class ScoreTotalingL7 : MonoBehaviour {
 		}
 
 		// Minutes and seconds, two digits each. For example, 61 seconds gives "01:01".
-		string seconds =string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
-		TimeText.text = seconds;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
 				
 	}
 
 	public void updateScoreTitle(){
-		string tempTitle;
+		string scoreTitle;
 		// Checked from highest tier down, so exactly one rating is applied.
 		if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-			tempTitle = "PERFECT!";
+			scoreTitle = "PERFECT!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 3;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level3Star++;
 		}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-			tempTitle = "EXCELLENT!";
+			scoreTitle = "EXCELLENT!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 2;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level2Star++;
 		}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-			tempTitle = "GOOD JOB!";
+			scoreTitle = "GOOD JOB!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 1;
 			GameControl.control.CurrentSessionData[SessionDataIndex].level1Star++;
 		}else{
-			tempTitle = "Try Again!";
+			scoreTitle = "Try Again!";
 			GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 0;
 		}
 
-		TitleText.text = tempTitle;
+		TitleText.text = scoreTitle;
 	}
 
 	public void starState(){
-		int tempstarstate=0;
+		int starstate=0;
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempstarstate=3;
+				starstate=3;
 			}
 				
-			// Only raises the star state. Index tempstarstate-1 needs three StarEvent slots.
-			if(tempstarstate>currentstarstate){
-					currentstarstate = tempstarstate;
+			// Only raises the star state. Index starstate-1 needs three StarEvent slots.
+			if(starstate>currentstarstate){
+					currentstarstate = starstate;
 				Debug.Log("StarState: "+currentstarstate);
 					anim.SetInteger("StarAnimationState",currentstarstate);
-				if(StarEvent[tempstarstate-1]){
-					StarEvent[tempstarstate-1].SetActive(true);
+				if(StarEvent[starstate-1]){
+					StarEvent[starstate-1].SetActive(true);
 				}
 			}
 	}

@@ -84,10 +84,10 @@ public class ScoreTotalingL8 : MonoBehaviour {
 
 
 			int IndexReplace = 0;
-			string tempSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+			string sceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
 
 			for(int i=0;i<GameControl.control.CurrentSessionData.Count;i++){
-				if(GameControl.control.CurrentSessionData[i].levelSceneName == tempSceneName){
+				if(GameControl.control.CurrentSessionData[i].levelSceneName == sceneName){
 					SessionDataIndex= i;
 				}
 			}
@@ -106,7 +106,7 @@ public class ScoreTotalingL8 : MonoBehaviour {
 				// bonus is 0.
 				int basehitbonus = 15000;
 				int minusmultiplier = 3000;
-				bonus2 = (int)(basehitbonus-(minusmultiplier*GameControl.control.playerHitType[3]));
+				bonus2 = basehitbonus-(minusmultiplier*GameControl.control.playerHitType[3]);
 				if(bonus2<0){
 					bonus2=0;
 				}else{
@@ -132,7 +132,7 @@ public class ScoreTotalingL8 : MonoBehaviour {
 			// An empty save stores this entry and the next. A matched scene also overwrites the
 			// following slot, or appends it where the save ends.
 			if(CurrentSave.SaveDataList.Count>0){
-				IndexReplace = CurrentSave.getSceneIndex(tempSceneName);
+				IndexReplace = CurrentSave.getSceneIndex(sceneName);
 				if(IndexReplace>=0){
 					CurrentSave.SaveDataList[IndexReplace] = GameControl.control.CurrentSessionData[SessionDataIndex];
 					// Relies on the next level's entry directly following in both lists.
@@ -177,13 +177,12 @@ public class ScoreTotalingL8 : MonoBehaviour {
 		countAS.Stop();
 		countAS.PlayOneShot(countSoundSingle);
 
-		int tempamount;
-		tempamount = GameControl.control.increaseScore("tomato_normal",false);
+		int amount = GameControl.control.increaseScore("tomato_normal",false);
 
 
 		// Counting stops at playerHitType[0] hits. The second counter then starts from zero.
 		if(i<GameControl.control.playerHitType[0]){
-			countup_single(tempamount);
+			countup_single(amount);
 			i++;
 			HitText.text = i+"";
 			StartCoroutine(stepVictoryMark(i, popSpeed));
@@ -200,14 +199,13 @@ public class ScoreTotalingL8 : MonoBehaviour {
 		countAS.Stop();
 		countAS.PlayOneShot(countSoundSingle);
 
-		int tempamount;
 		// Each type 2 hit adds both pepper amounts together.
-		tempamount = GameControl.control.increaseScore("pepper_angry",false) + GameControl.control.increaseScore("pepper_normal",false);
+		int amount = GameControl.control.increaseScore("pepper_angry",false) + GameControl.control.increaseScore("pepper_normal",false);
 
 
 		// Counting stops at playerHitType[2] hits, then the flow moves to the bonus step.
 		if(i<GameControl.control.playerHitType[2]){
-			countup_single(tempamount);
+			countup_single(amount);
 			i++;
 			HitText2.text = i+"";
 			StartCoroutine(stepVictoryMark2(i, popSpeed));
@@ -316,91 +314,90 @@ public class ScoreTotalingL8 : MonoBehaviour {
 		}
 
 		// Minutes and seconds, two digits each. For example, 125 seconds gives "02:05".
-		string seconds =string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
-		TimeText.text = seconds;
+		TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime/60), Mathf.Floor(GameControl.control.elapsedTime%60));
 				
 	}
 
 	public void updateScoreTitle(){
 
-		string tempTitle;
+		string scoreTitle;
 		// Event rounds rate against EventSessionData[0] thresholds and keep the result in
 		// tempRating, leaving session data and star counters untouched.
 		if(!Level08Control.control.eventFlag){
 			if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempTitle = "PERFECT!";
+				scoreTitle = "PERFECT!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 3;
 				GameControl.control.CurrentSessionData[SessionDataIndex].level3Star++;
 			}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempTitle = "EXCELLENT!";
+				scoreTitle = "EXCELLENT!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 2;
 				GameControl.control.CurrentSessionData[SessionDataIndex].level2Star++;
 			}else if(GameControl.control.playerScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempTitle = "GOOD JOB!";
+				scoreTitle = "GOOD JOB!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 1;
 				GameControl.control.CurrentSessionData[SessionDataIndex].level1Star++;
 			}else{
-				tempTitle = "Try Again!";
+				scoreTitle = "Try Again!";
 				GameControl.control.CurrentSessionData[SessionDataIndex].Rating = 0;
 			}
 		}else{
 			
 
 			if(GameControl.control.playerScore>=GameControl.control.EventSessionData[0].star3){
-				tempTitle = "PERFECT!";
+				scoreTitle = "PERFECT!";
 				tempRating = 3;
 			}else if(GameControl.control.playerScore>=GameControl.control.EventSessionData[0].star2){
-				tempTitle = "EXCELLENT!";
+				scoreTitle = "EXCELLENT!";
 				tempRating = 2;
 			}else if(GameControl.control.playerScore>=GameControl.control.EventSessionData[0].star1){
-				tempTitle = "GOOD JOB!";
+				scoreTitle = "GOOD JOB!";
 				tempRating = 1;
 			}else{
-				tempTitle = "Try Again!";
+				scoreTitle = "Try Again!";
 				tempRating = 0;
 			}
 		}
-		TitleText.text = tempTitle;
+		TitleText.text = scoreTitle;
 	}
 
 	public void starState(){
-		int tempstarstate=0;
+		int starstate=0;
 		// Uses the same threshold source as updateScoreTitle, so the animated stars match the
 		// rating.
 		if(!Level08Control.control.eventFlag){
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,0]){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,1]){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.levelScoreTierMax[GameControl.control.currentLevel,2]){
-				tempstarstate=3;
+				starstate=3;
 			}
 		}else{
 			if(displayedScore>=GameControl.control.EventSessionData[0].star1){
-				tempstarstate=1;
+				starstate=1;
 			}
 
 			if(displayedScore>=GameControl.control.EventSessionData[0].star2){
-				tempstarstate=2;
+				starstate=2;
 			}
 
 			if(displayedScore>=GameControl.control.EventSessionData[0].star3){
-				tempstarstate=3;
+				starstate=3;
 			}
 
 		}
 
 		// Only raises the star state. StarEvent needs three slots, and empty slots are skipped.
-		if(tempstarstate>currentstarstate){
-				currentstarstate = tempstarstate;
+		if(starstate>currentstarstate){
+				currentstarstate = starstate;
 			Debug.Log("StarState: "+currentstarstate);
 				anim.SetInteger("StarAnimationState",currentstarstate);
-			if(StarEvent[tempstarstate-1]){
-				StarEvent[tempstarstate-1].SetActive(true);
+			if(StarEvent[starstate-1]){
+				StarEvent[starstate-1].SetActive(true);
 			}
 		}
 	}

@@ -72,7 +72,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
             int intervalTime = 38;
             int intervalPenalty = 200;
 
-            if (elapsedTime <= 38) {
+            if (elapsedTime <= intervalTime) {
                 timeBonus = defaultTimeBonus;
                 GameControl.control.increaseScoreBonus(timeBonus);
             } else if (elapsedTime > 68) {
@@ -134,8 +134,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         //Send data to Server
         OnlineClass.control.WWWSendSessionForm(GameControl.control.currentLevel);
 
-        RectTransform rt = Hitboard.GetComponent<RectTransform>();
-        wHitboard = rt.sizeDelta.x;
+        wHitboard = Hitboard.GetComponent<RectTransform>().sizeDelta.x;
         totalTargetHit = GameControl.control.playerHits;
 
         //If more than one target is hit, pop the vegetable images on the panel
@@ -178,8 +177,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         targetobject.transform.SetParent(Hitboard.transform);
         targetobject.transform.localPosition = new Vector3(xpos, 0, 0);
         targetobject.transform.localScale = new Vector3(0.8f, 0.8f, 1);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        targetobject.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        targetobject.transform.localRotation = Quaternion.identity;
         int amount = 0;
         // Type 0 scores as a tomato; every other type scores as the two pepper values added
         // together.
@@ -271,8 +269,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
 
         countAS.Stop();
         countAS.PlayOneShot(countSoundSingle);
-        float bonusscore = timeBonus;
-        TimeBonusText.text = bonusscore.ToString();
+        TimeBonusText.text = timeBonus.ToString();
 
         Invoke("totalscore", 0.5f);
     }
@@ -292,8 +289,7 @@ public class ScoreTotalingL9 : MonoBehaviour {
         }
 
         //Time Calculation
-        string TimeCalc = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60));
-        TimeText.text = TimeCalc;
+        TimeText.text = string.Format("{0:00}:{1:00}", Mathf.Floor(GameControl.control.elapsedTime / 60), Mathf.Floor(GameControl.control.elapsedTime % 60));
     }
 
     /// <summary>
