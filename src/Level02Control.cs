@@ -116,15 +116,15 @@ public class Level02Control : MonoBehaviour {
 		
 		//First attempt load
 		//Check if sceneName Exists
-		bool empt_create = false;
+		bool exists = false;
 		for (var j = 0; j < GameControl.control.CurrentSessionData.Count; j++) {
 			if (GameControl.control.CurrentSessionData[j].levelSceneName == currentSceneName) {
 				GameControl.control.CurrentSessionData[j].Unlocked = true;
-				empt_create = true;
+				exists = true;
 			}
 		}
 		
-		if (empt_create == false) {
+		if (exists == false) {
 			SaveData dataHolder = new SaveData();
 			dataHolder.Level = GameControl.control.currentLevel;
 			dataHolder.levelSceneName = currentSceneName;

@@ -35,19 +35,19 @@ public class Level03Control : MonoBehaviour
         control = this;
 
         // GETTING LEVEL INDEX IN THE FIRST LEVEL
-        string _lvl;
+        string currentSceneName;
         // A negative currentLevel means the scene was opened directly, so the index is found by
         // matching the active scene name in levelList; if no entry matches, currentLevel stays
         // negative.
         if (GameControl.control.currentLevel < 0)
         {
-            _lvl = SceneManager.GetActiveScene().name;
+            currentSceneName = SceneManager.GetActiveScene().name;
             for (int i = 0; i < ScreenManager.control.levelList.Count; i++)
             {
-                if (ScreenManager.control.levelList[i].levelSceneName == _lvl)
+                if (ScreenManager.control.levelList[i].levelSceneName == currentSceneName)
                 {
                     GameControl.control.currentLevel = i;
-                    GameControl.control.currentLevelName = _lvl;
+                    GameControl.control.currentLevelName = currentSceneName;
                     break;
                 }
             }
@@ -57,55 +57,55 @@ public class Level03Control : MonoBehaviour
         }
         else
         {
-            _lvl = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+            currentSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
         }
 
-        Debug.Log("SceneLoaded: " + _lvl);
+        Debug.Log("SceneLoaded: " + currentSceneName);
 
-        bool addNew = false;
+        bool exists = false;
         // Every session entry whose scene name matches is marked unlocked; a new entry is only
         // appended when none matched.
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
-            if (GameControl.control.CurrentSessionData[i].levelSceneName == _lvl)
+            if (GameControl.control.CurrentSessionData[i].levelSceneName == currentSceneName)
             {
                 GameControl.control.CurrentSessionData[i].Unlocked = true;
-                addNew = true;
+                exists = true;
             }
         }
 
-        if (addNew == false)
+        if (exists == false)
         {
             SaveData data = new SaveData();
             data.Level = GameControl.control.currentLevel;
-            data.levelSceneName = _lvl;
+            data.levelSceneName = currentSceneName;
             data.Unlocked = true;
 
             GameControl.control.CurrentSessionData.Add(data);
         }
 
-        int lvl_ = GameControl.control.getSceneIndex(_lvl);
-        int scenePos = 0;
-        SaveFile data_ = SaveFile.Load(false, false);
+        int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+        int scenePtr = 0;
+        SaveFile save = SaveFile.Load(false, false);
 
-        if (data_.SaveDataList.Count > 0)
+        if (save.SaveDataList.Count > 0)
         {
-            scenePos = data_.getSceneIndex(_lvl);
+            scenePtr = save.getSceneIndex(currentSceneName);
 
-            if (scenePos >= 0)
-                data_.SaveDataList[scenePos] = GameControl.control.CurrentSessionData[lvl_];
+            if (scenePtr >= 0)
+                save.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[sceneIndex];
             else
-                data_.SaveDataList.Add(GameControl.control.CurrentSessionData[lvl_]);
+                save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
         }
         else
         {
-            data_.SaveDataList.Add(GameControl.control.CurrentSessionData[lvl_]);
+            save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
         }
 
         // loading attempts
-        GameControl.control.CurrentSessionData[lvl_].levelAttempts += 1; 
+        GameControl.control.CurrentSessionData[sceneIndex].levelAttempts += 1; 
 
-        data_.Save();
+        save.Save();
 
         GameControl.control.currentTrack = 1;
         // Track 1 is played at pitch 0.9 while the volume ramps up to 0.75 over 4 seconds.

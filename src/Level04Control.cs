@@ -91,16 +91,16 @@ public class Level04Control : MonoBehaviour
     {
         control = this;
 
-        string _lvl;
+        string currentSceneName;
         if (GameControl.control.currentLevel < 0)
         {
-             _lvl = SceneManager.GetActiveScene().name;
+             currentSceneName = SceneManager.GetActiveScene().name;
             for (int i = 0; i < ScreenManager.control.levelList.Count; i++)
             {
-                if (ScreenManager.control.levelList[i].levelSceneName == _lvl)
+                if (ScreenManager.control.levelList[i].levelSceneName == currentSceneName)
                 {
                     GameControl.control.currentLevel = i;
-                    GameControl.control.currentLevelName = _lvl;
+                    GameControl.control.currentLevelName = currentSceneName;
                     break;
                 }
             }
@@ -109,74 +109,74 @@ public class Level04Control : MonoBehaviour
 
         }
         else {
-             _lvl = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
-            GameControl.control.currentLevelName = _lvl;
+             currentSceneName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
+            GameControl.control.currentLevelName = currentSceneName;
 
         }
         
         
-        int lvl_ = GameControl.control.currentLevel;
-        int scenePos = 0;
+        int levelIndex = GameControl.control.currentLevel;
+        int scenePtr = 0;
 
         // A pending event for this level switches on event mode, and eventIndex is cleared so a
         // reload does not enter it again.
-        if (GameControl.control.eventIndex == lvl_ || eventFlag)
+        if (GameControl.control.eventIndex == levelIndex || eventFlag)
         {
             GameControl.control.eventIndex = -1;
             eventFlag = true;
         }
 
 
-        bool addNew = false;
+        bool exists = false;
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
-            if (GameControl.control.CurrentSessionData[i].levelSceneName == _lvl)
+            if (GameControl.control.CurrentSessionData[i].levelSceneName == currentSceneName)
             {
                 // In event mode the level is neither unlocked nor counted as an attempt.
                 if (!eventFlag)
                     GameControl.control.CurrentSessionData[i].Unlocked = true;
 
-                addNew = true;
+                exists = true;
 
 
             }
         }
 
-        if (addNew == false)
+        if (exists == false)
         {
             SaveData data = new SaveData();
             data.Level = GameControl.control.currentLevel;
-            data.levelSceneName = _lvl;
+            data.levelSceneName = currentSceneName;
 
             if (!eventFlag)
                 data.Unlocked = true;
 
             GameControl.control.CurrentSessionData.Add(data);
         }
-        lvl_ = GameControl.control.getSceneIndex(_lvl);
+        levelIndex = GameControl.control.getSceneIndex(currentSceneName);
 
-        SaveFile data_ = SaveFile.Load(false,false);
-        // eventIndex was reset to -1 above, so this save runs; lvl_ is now this level's session entry.
-        if (GameControl.control.eventIndex!=lvl_ ) { 
+        SaveFile save = SaveFile.Load(false,false);
+        // eventIndex was reset to -1 above, so this save runs; levelIndex is now this level's session entry.
+        if (GameControl.control.eventIndex!=levelIndex ) { 
 
-            if (data_.SaveDataList.Count > 0)
+            if (save.SaveDataList.Count > 0)
             {
-                scenePos = data_.getSceneIndex(_lvl);
+                scenePtr = save.getSceneIndex(currentSceneName);
 
-                if (scenePos >= 0)
-                    data_.SaveDataList[scenePos] = GameControl.control.CurrentSessionData[lvl_];
+                if (scenePtr >= 0)
+                    save.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[levelIndex];
                 else
-                    data_.SaveDataList.Add(GameControl.control.CurrentSessionData[lvl_]);
+                    save.SaveDataList.Add(GameControl.control.CurrentSessionData[levelIndex]);
             }
             else
             {
-                data_.SaveDataList.Add(GameControl.control.CurrentSessionData[lvl_]);
+                save.SaveDataList.Add(GameControl.control.CurrentSessionData[levelIndex]);
             }
 
             if (!eventFlag)
-                GameControl.control.CurrentSessionData[lvl_].levelAttempts += 1; // loading attempts
+                GameControl.control.CurrentSessionData[levelIndex].levelAttempts += 1; // loading attempts
 
-            data_.Save();
+            save.Save();
 
         }
 
@@ -221,11 +221,11 @@ public class Level04Control : MonoBehaviour
             GameControl.control.eventLastAttempt = long.Parse(System.DateTime.Now.ToString("yyyyMMddHHmmss"));
             GameControl.control.eventAttempts += 1;
 
-            data_.eventLastAttempt = GameControl.control.eventLastAttempt;
-            data_.eventAttempts = GameControl.control.eventAttempts;
-            data_.eventLastId = GameControl.control.eventLastId;
+            save.eventLastAttempt = GameControl.control.eventLastAttempt;
+            save.eventAttempts = GameControl.control.eventAttempts;
+            save.eventLastId = GameControl.control.eventLastId;
             
-            data_.Save();
+            save.Save();
 
         }                //eventFlag
         else if (GameControl.control.customParameterFlag) {

@@ -24,21 +24,21 @@ public class Level06Control : MonoBehaviour {
 
 		//Check unique level ID
 
-		string LName;
+		string currentSceneName;
 
 		// A negative currentLevel means the level was not chosen from the menu, so it is found by
 		// matching the active scene name against levelList. If nothing matches, it stays negative
 		// and the CurrentSessionData lookups below fail.
 		if (GameControl.control.currentLevel < 0) {
 
-			LName = SceneManager.GetActiveScene ().name;
+			currentSceneName = SceneManager.GetActiveScene ().name;
 
 			for (int i = 0; i < ScreenManager.control.levelList.Count; i++) {
 
-				if(ScreenManager.control.levelList[i].levelSceneName == LName) {
+				if(ScreenManager.control.levelList[i].levelSceneName == currentSceneName) {
 
 					GameControl.control.currentLevel = i;
-					GameControl.control.currentLevelName = LName;
+					GameControl.control.currentLevelName = currentSceneName;
 					break;
 				}
 			}
@@ -46,18 +46,17 @@ public class Level06Control : MonoBehaviour {
 		} else {
 
 			// Unlike Level05Control, this branch does not set currentLevelName.
-			LName = ScreenManager.control.levelList [GameControl.control.currentLevel].levelSceneName;
+			currentSceneName = ScreenManager.control.levelList [GameControl.control.currentLevel].levelSceneName;
 
 		}
 
 		//Level Save status
 
-		string name = LName;
 
 		bool exists = false;
 
 		for(int i = 0; i < GameControl.control.CurrentSessionData.Count; i++){ 
-			if(GameControl.control.CurrentSessionData [i].levelSceneName == name){
+			if(GameControl.control.CurrentSessionData [i].levelSceneName == currentSceneName){
 
 				GameControl.control.CurrentSessionData [i].Unlocked = true;
 				exists = true;
@@ -69,32 +68,32 @@ public class Level06Control : MonoBehaviour {
 			SaveData lData = new SaveData ();
 
 			lData.Level = GameControl.control.currentLevel;
-			lData.levelSceneName = name;
+			lData.levelSceneName = currentSceneName;
 			lData.Unlocked = true;
 
 			GameControl.control.CurrentSessionData.Add (lData);
 		}
 
 		//SAVE PLAYER DATA OVER
-		int currentLevel = GameControl.control.getSceneIndex(name);
-		int sceneIndex = 0;
+		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+		int scenePtr = 0;
 		// The save entry is stored by reference and then has levelAttempts raised before Save, so
 		// the write includes this attempt.
 		SaveFile save = SaveFile.Load(false, false);
 
 		//if there are levels in the save list, find the corresponding index
 		if (save.SaveDataList.Count > 0) {
-			sceneIndex = save.getSceneIndex (name);
-			if (sceneIndex >= 0) {//Update scene save
-				save.SaveDataList [sceneIndex] = GameControl.control.CurrentSessionData [currentLevel];//currentLevel
+			scenePtr = save.getSceneIndex (currentSceneName);
+			if (scenePtr >= 0) {//Update scene save
+				save.SaveDataList [scenePtr] = GameControl.control.CurrentSessionData [sceneIndex];//sceneIndex
 			} else {//Scene not found, save to te list
-				save.SaveDataList.Add (GameControl.control.CurrentSessionData [currentLevel]);
+				save.SaveDataList.Add (GameControl.control.CurrentSessionData [sceneIndex]);
 			}
 		} else {//No levels in list, create one
-			save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentLevel]);
+			save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
 		}
 
-		GameControl.control.CurrentSessionData [currentLevel].levelAttempts++;
+		GameControl.control.CurrentSessionData [sceneIndex].levelAttempts++;
 
 		save.Save();
 

@@ -102,57 +102,57 @@ public class Level07Control : MonoBehaviour
     {
         control = this;
 
-		string sSceneName;
+		string currentSceneName;
 
         if(GameControl.control.currentLevel < 0){
-			sSceneName = SceneManager.GetActiveScene().name;
+			currentSceneName = SceneManager.GetActiveScene().name;
 			for(int i = 0; i < ScreenManager. control.levelList.Count; i++){
-				if(ScreenManager. control.levelList[i].levelSceneName == sSceneName){
+				if(ScreenManager. control.levelList[i].levelSceneName == currentSceneName){
 					GameControl. control.currentLevel = i;
 					break;
 				}
 			}
 		} else {
-			sSceneName = ScreenManager. control.levelList[GameControl. control.currentLevel].levelSceneName;
+			currentSceneName = ScreenManager. control.levelList[GameControl. control.currentLevel].levelSceneName;
 		}
 		
-		GameControl.control.currentLevelName = sSceneName;
+		GameControl.control.currentLevelName = currentSceneName;
 
-		bool addSaveData = false;
-		// Every session entry with this scene name gets unlocked; addSaveData only records that at
+		bool exists = false;
+		// Every session entry with this scene name gets unlocked; exists only records that at
 		// least one matched.
 		for(int i = 0 ; i < GameControl.control.CurrentSessionData.Count; i++){
-			if(GameControl.control.CurrentSessionData[i].levelSceneName == sSceneName){
+			if(GameControl.control.CurrentSessionData[i].levelSceneName == currentSceneName){
 				GameControl.control.CurrentSessionData[i].Unlocked = true;
-				addSaveData = true;
+				exists = true;
 			}
 		}
 
-		if(!addSaveData){
-			SaveData m_saveData = new SaveData();
-			m_saveData.Level = GameControl.control.currentLevel;
-			m_saveData.levelSceneName = sSceneName;
-			m_saveData.Unlocked = true;
-			GameControl.control.CurrentSessionData.Add(m_saveData);
+		if(!exists){
+			SaveData dataHolder = new SaveData();
+			dataHolder.Level = GameControl.control.currentLevel;
+			dataHolder.levelSceneName = currentSceneName;
+			dataHolder.Unlocked = true;
+			GameControl.control.CurrentSessionData.Add(dataHolder);
 		}
 
-		int iThisLevel = GameControl.control.getSceneIndex(sSceneName);
-		int iLocationInDat = 0;
+		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+		int scenePtr = 0;
 		SaveFile save = SaveFile.Load(false, false);
 		if(save.SaveDataList.Count > 0){
-			iLocationInDat = save.getSceneIndex(sSceneName);
-			if(iLocationInDat >= 0){
-				save.SaveDataList[iLocationInDat] = GameControl.control.CurrentSessionData[iThisLevel];
+			scenePtr = save.getSceneIndex(currentSceneName);
+			if(scenePtr >= 0){
+				save.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[sceneIndex];
 			} else {
-				save.SaveDataList.Add(GameControl.control.CurrentSessionData[iThisLevel]);
+				save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
 			}
 		} else {
-			save.SaveDataList.Add(GameControl.control.CurrentSessionData[iThisLevel]);
+			save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
 		}
 
 		// Attempts are counted after the entry is copied into the save list, so this increment is
 		// on disk only if that list holds the same object as the session data.
-		GameControl.control.CurrentSessionData[iThisLevel].levelAttempts++;
+		GameControl.control.CurrentSessionData[sceneIndex].levelAttempts++;
 		save.Save();
 
         GameControl.control.currentTrack = 1;
