@@ -87,7 +87,7 @@ public class Level02Control : MonoBehaviour {
 	public int totalTargetsCounter = 1;
 
 	
-	private MoveToAlt3 ma3;
+	private MoveToAlt3 pomohMove;
 
 	public GameObject boomObj;
 	public GameObject tomObj;
@@ -318,17 +318,17 @@ public class Level02Control : MonoBehaviour {
 				
 				// This becomes the smallest of the random delays, so the lane check for the next
 				// wave starts 0.1s after this wave's first walker is sent.
-				float waveDelayMax = 100f;
+				float closestTime = 100f;
 				for (int i = 1; i <= waveList[waveList.Length - waveCount].count; i++) {
-					float random = Random.Range(waveGroupingMin, waveGroupingMax);
-					if (waveDelayMax > random) {
-						waveDelayMax = random;
+					float seconds = Random.Range(waveGroupingMin, waveGroupingMax);
+					if (closestTime > seconds) {
+						closestTime = seconds;
 					}
 					
-					StartCoroutine(sendTarget2(random));
+					StartCoroutine(sendTarget(seconds));
 				}
 
-				nextWaveCountdown = waveDelayMax + 0.1f;
+				nextWaveCountdown = closestTime + 0.1f;
 				
 				waveCount -= 1;
 				remainingWaves -= 1;
@@ -345,7 +345,7 @@ public class Level02Control : MonoBehaviour {
 		yield return null;
 	}
 
-	IEnumerator sendTarget2(float delay) {
+	IEnumerator sendTarget(float delay) {
 		yield return new WaitForSeconds(delay);
 				
 		targetCount += 1;
@@ -400,17 +400,17 @@ public class Level02Control : MonoBehaviour {
 		currentModel = Instantiate(prefabObj, prefabPos, prefabRot);
 		currentModel.name = "Pomoh(" + targetCount + ")" + prefabPos;
 
-		ma3 = currentModel.GetComponent<MoveToAlt3>();
-		ma3.targetID = targetCount;
-    	ma3.targetLane = laneIndex;
-    	ma3.targetDirection = navLanes[laneIndex].laneDirection;
+		pomohMove = currentModel.GetComponent<MoveToAlt3>();
+		pomohMove.targetID = targetCount;
+    	pomohMove.targetLane = laneIndex;
+    	pomohMove.targetDirection = navLanes[laneIndex].laneDirection;
 
-		ma3.points = new Transform[1];
-		ma3.points[0] = prefabDest;
+		pomohMove.points = new Transform[1];
+		pomohMove.points[0] = prefabDest;
 
 		// remainingWaves was already lowered when the wave was scheduled. With 3 waves, the first
 		// sent walker sees 2 and reads waveList[0].
-		ma3.agentSpeed = waveList[waveList.Length - (remainingWaves + 1)].speed;
+		pomohMove.agentSpeed = waveList[waveList.Length - (remainingWaves + 1)].speed;
 
 		activeTargets += 1;
 		yield return null;

@@ -84,8 +84,8 @@ public class Level05Control : MonoBehaviour {
 
     public TMP_Text waveCounter_TMP;
 
-    PepperPup_Lvl5 ma0;
-    MoveToAlt5 ma1;
+    PepperPup_Lvl5 pupMove;
+    MoveToAlt5 pomohMove;
 
     bool doorBusted = false;
     public GameObject boomObj;
@@ -205,7 +205,7 @@ public class Level05Control : MonoBehaviour {
                     targetTypeOrder[orderCounter] = new targetTypeOrderList();
                     targetTypeOrder[orderCounter].targetTypeID = counterID;
                     targetTypeOrder[orderCounter].targetTypeDirection = UnityEngine.Random.Range(0, 2);
-                    // A lane and direction are drawn here for each order entry, but sendTarget2
+                    // A lane and direction are drawn here for each order entry, but sendTarget
                     // draws its own lane and direction at spawn time.
                     targetTypeOrder[orderCounter].targetTypeLane = UnityEngine.Random.Range(0, navLanes.Length);
                     targetTypeOrder[orderCounter].targetTypeHitStatus = false;
@@ -297,8 +297,8 @@ public class Level05Control : MonoBehaviour {
         float nextWaveCountdown = 1f;
 
         //Check for targets in current pathed lanes
-        for (int furb = 0; furb < navLanes.Length; furb++) {
-            if (navLanes[furb].laneInUse > 0) {
+        for (int i = 0; i < navLanes.Length; i++) {
+            if (navLanes[i].laneInUse > 0) {
                 readyForNextWave = false;
             }
         }
@@ -321,33 +321,33 @@ public class Level05Control : MonoBehaviour {
                     }
 
                     //Send Target, which target?
-                    int checker;
+                    int typeToSend;
 
                     // Forces type 0 once the spawns left in this wave are fewer than the type 0
                     // still owed. With count 2, count2 1 and none of type 0 sent yet, at i = 2 one
                     // spawn is left but two are owed, so type 0 is chosen.
                     if (((waveList[(waveList.Length - waveCount)].count + waveList[(waveList.Length - waveCount)].count2) - i) < (waveList[waveList.Length - waveCount].count - waveList[waveList.Length - waveCount].countCounter)) {
-                        checker = 0;
+                        typeToSend = 0;
                     } else {
 
                         //Check if max amount of type 0 has been sent
                         if (waveList[waveList.Length - waveCount].countCounter < waveList[waveList.Length - waveCount].count) {
                             // Picks either type at random while type 0 still has quota left; once
                             // it is used up, only type 1 is sent.
-                            checker = UnityEngine.Random.Range(0, 2);
+                            typeToSend = UnityEngine.Random.Range(0, 2);
                         } else {
-                            checker = 1;
+                            typeToSend = 1;
                         }
 
                     }
 
-                    if (checker == 0) {
+                    if (typeToSend == 0) {
                         // countCounter is never reset, so each wave entry can deal out its count
                         // of type 0 only once per scene load.
                         waveList[waveList.Length - waveCount].countCounter++;
                     }
 
-                    StartCoroutine(sendTarget2(seconds, checker));
+                    StartCoroutine(sendTarget(seconds, typeToSend));
 
                 }
 
@@ -377,7 +377,7 @@ public class Level05Control : MonoBehaviour {
 
     }
 
-    IEnumerator sendTarget2(float delay, int typeToSend) {
+    IEnumerator sendTarget(float delay, int typeToSend) {
 
         yield return new WaitForSeconds(delay);
         targetCount++;
@@ -450,18 +450,18 @@ public class Level05Control : MonoBehaviour {
             if (typeToSend == 0) {
                 currentModel.name = "PepperPup(" + targetCount + ")";
 
-                ma0 = currentModel.GetComponent<PepperPup_Lvl5>();
+                pupMove = currentModel.GetComponent<PepperPup_Lvl5>();
 
-                ma0.TargetContainer = TargetContainer;
-                ma0.targetID = (targetCount);
-                ma0.targetLane = laneIndex;
-                ma0.targetDirection = navLanes[laneIndex].laneDirection;
-                ma0.points = new Transform[wpLength];
+                pupMove.TargetContainer = TargetContainer;
+                pupMove.targetID = (targetCount);
+                pupMove.targetLane = laneIndex;
+                pupMove.targetDirection = navLanes[laneIndex].laneDirection;
+                pupMove.points = new Transform[wpLength];
 
                 if (navLanes[laneIndex].laneDirection == 0) {
 
                     for (int i = 0; i < wpLength; i++) {
-                        ma0.points[i] = navLanes[laneIndex].waypoints[i].transform;
+                        pupMove.points[i] = navLanes[laneIndex].waypoints[i].transform;
                     }
 
                 } else {
@@ -469,7 +469,7 @@ public class Level05Control : MonoBehaviour {
                     // For direction 1 the waypoints are copied in reverse order, so the path
                     // starts at the last waypoint, where the target spawned.
                     for (int i = 0; i < wpLength; i++) {
-                        ma0.points[i] = navLanes[laneIndex].waypoints[(wpLastIndex - i)].transform;
+                        pupMove.points[i] = navLanes[laneIndex].waypoints[(wpLastIndex - i)].transform;
                     }
 
                 }
@@ -477,34 +477,34 @@ public class Level05Control : MonoBehaviour {
                 // remainingWaves was already lowered when this wave was scheduled, so Length -
                 // (remainingWaves + 1) points back to that wave. The delayed spawn can run after a
                 // later wave has lowered it again, and then it takes that later wave's speed.
-                ma0.agentSpeed = waveList[(waveList.Length - (remainingWaves + 1))].speed;
+                pupMove.agentSpeed = waveList[(waveList.Length - (remainingWaves + 1))].speed;
 
                 //Add Pomoh settings
             } else {
                 currentModel.name = "Pomoh(" + targetCount + ")";
 
-                ma1 = currentModel.GetComponent<MoveToAlt5>();
+                pomohMove = currentModel.GetComponent<MoveToAlt5>();
 
-                ma1.targetID = (targetCount);
-                ma1.targetLane = laneIndex;
-                ma1.targetDirection = navLanes[laneIndex].laneDirection;
-                ma1.points = new Transform[wpLength];
+                pomohMove.targetID = (targetCount);
+                pomohMove.targetLane = laneIndex;
+                pomohMove.targetDirection = navLanes[laneIndex].laneDirection;
+                pomohMove.points = new Transform[wpLength];
 
                 if (navLanes[laneIndex].laneDirection == 0) {
 
                     for (int i = 0; i < wpLength; i++) {
-                        ma1.points[i] = navLanes[laneIndex].waypoints[i].transform;
+                        pomohMove.points[i] = navLanes[laneIndex].waypoints[i].transform;
                     }
 
                 } else {
 
                     for (int i = 0; i < wpLength; i++) {
-                        ma1.points[i] = navLanes[laneIndex].waypoints[(wpLastIndex - i)].transform;
+                        pomohMove.points[i] = navLanes[laneIndex].waypoints[(wpLastIndex - i)].transform;
                     }
 
                 }
 
-                ma1.agentSpeed = waveList[(waveList.Length - (remainingWaves + 1))].speed;
+                pomohMove.agentSpeed = waveList[(waveList.Length - (remainingWaves + 1))].speed;
             }
 
             activeTargets++;
@@ -515,7 +515,7 @@ public class Level05Control : MonoBehaviour {
             // A full lane undoes the ID increment and tries again in half a second with a new
             // random lane and direction, so targetCount stays a count of real spawns.
             targetCount--;
-            StartCoroutine(sendTarget2(0.5f, typeToSend));
+            StartCoroutine(sendTarget(0.5f, typeToSend));
         }
 
     }
