@@ -165,22 +165,22 @@ public class Level01Control : MonoBehaviour {
 
 		targetTypeSpritesF = new Sprite[targetType.Length];
 		targetTypeNameF = new string[targetType.Length];
-		int tYpeIndex = 0;
+		int typeIndex = 0;
 		int targetIndex = 0;
 		//foreach int in targetType[]
-		foreach (targetTypesList tType2 in targetType) {
-			targetTypeSpritesF[tYpeIndex] = tType2.targetSprite;
-			targetTypeNameF[tYpeIndex] = tType2.targetName;
-			if (tType2.targetCount > 0) {
+		foreach (targetTypesList tType in targetType) {
+			targetTypeSpritesF[typeIndex] = tType.targetSprite;
+			targetTypeNameF[typeIndex] = tType.targetName;
+			if (tType.targetCount > 0) {
 				// Each type contributes targetCount copies of its index. For example, counts 2 and
 				// 1 give [0,0,1] before the shuffle.
-				for (int i = tType2.targetCount; i > 0; i--) {
-					targetTypeOrder[targetIndex] = tYpeIndex;
+				for (int i = tType.targetCount; i > 0; i--) {
+					targetTypeOrder[targetIndex] = typeIndex;
 					targetTypeHitStatus[targetIndex] = false;
 					targetIndex++;
 				}
 			}
-			tYpeIndex++;
+			typeIndex++;
 		}
 		
 		randomizeArray(targetTypeOrder);

@@ -185,15 +185,15 @@ public class Level02Control : MonoBehaviour {
 		targetTypeHitStatusF = new bool[targetTypeOrder.Length];	//bool
 
 		targetTypeNameF = new string[targetType.Length];
-		int tYpeIndex = 0;
+		int typeIndex = 0;
 		int targetIndex = 0;
 		//foreach int in targetType[]
-		foreach (targetTypesList tType2 in targetType) {
-			targetTypeNameF[tYpeIndex] = tType2.targetName;
-			if (tType2.targetCount > 0) {
-				for (int i = tType2.targetCount; i > 0; i--) {
+		foreach (targetTypesList tType in targetType) {
+			targetTypeNameF[typeIndex] = tType.targetName;
+			if (tType.targetCount > 0) {
+				for (int i = tType.targetCount; i > 0; i--) {
 					targetTypeOrder[targetIndex] = new targetTypeOrderList();
-					targetTypeOrder[targetIndex].targetTypeID = tYpeIndex;
+					targetTypeOrder[targetIndex].targetTypeID = typeIndex;
 					targetTypeOrder[targetIndex].targetTypeDirection = Random.Range(0, 2);
 					targetTypeOrder[targetIndex].targetTypeLane = Random.Range(0, navLanes.Length);
 					targetTypeOrder[targetIndex].targetTypeHitStatus = false;
@@ -202,7 +202,7 @@ public class Level02Control : MonoBehaviour {
 					targetIndex++;
 				}
 			}
-			tYpeIndex++;
+			typeIndex++;
 		}
 		
 		remainingWaves = waveList.Length;

@@ -347,8 +347,8 @@ public class Level04Control : MonoBehaviour
     IEnumerator endPowerUp() {
         float countDown=6;
         yield return new WaitForSeconds(0.5f);
-        int sbOnLoad = ScoreTextUpdate.scoreboard.animStage;
-        if (sbOnLoad > 0 && powerUpSelected>0 ) {
+        int animStage = ScoreTextUpdate.scoreboard.animStage;
+        if (animStage > 0 && powerUpSelected>0 ) {
             
                 WeaponSwitch.Instance.weaponLoadout[powerUpSelected].weaponTime = countDown;
                 
@@ -531,10 +531,10 @@ public class Level04Control : MonoBehaviour
 
                     StopCoroutine(spawnRoutine);
 
-                    int uod = 8;
+                    int stageStep = 8;
                     // The wave size is drawn once. It uses integer division: stage 16 gives
                     // 16/8 = 2, raising the bound by 2.
-                    int waveSize = Random.Range(6, 10 + Mathf.RoundToInt(1 + stageLevel / uod));
+                    int waveSize = Random.Range(6, 10 + Mathf.RoundToInt(1 + stageLevel / stageStep));
                     for (int i = 0; i < waveSize; i++)
                     {
                         // (i + 1) / 4 is integer division, so the first three spawns share the
@@ -546,7 +546,7 @@ public class Level04Control : MonoBehaviour
                     // Integer division steps these every 8 stages: stage 8 gives interval 1 and 2
                     // to 5 targets per burst, while stage 16 gives interval 0, which spawn raises
                     // to 0.25.
-                    spawnRoutine = spawn(frequency + 5, 2 - (stageLevel / uod), Mathf.RoundToInt(1 + stageLevel / uod), Mathf.RoundToInt(4 + (stageLevel / uod)));
+                    spawnRoutine = spawn(frequency + 5, 2 - (stageLevel / stageStep), Mathf.RoundToInt(1 + stageLevel / stageStep), Mathf.RoundToInt(4 + (stageLevel / stageStep)));
                     StartCoroutine(spawnRoutine);
 
                     break;
@@ -586,10 +586,10 @@ public class Level04Control : MonoBehaviour
             yield return new WaitForSeconds(delayTime);
 
             // The int overload excludes its upper bound, so the +1 makes maxRange itself possible.
-            int megaMegaBruh = Random.Range(minRange, maxRange + 1);
+            int launchCount = Random.Range(minRange, maxRange + 1);
 
 
-            for (int i = 0; i < megaMegaBruh; i++)
+            for (int i = 0; i < launchCount; i++)
             {
                 // (i + 1) / 3 is integer division: the first two launches happen at once, and the
                 // next three one second later.

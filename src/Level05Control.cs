@@ -199,9 +199,9 @@ public class Level05Control : MonoBehaviour {
         int counterID = 0;
         int orderCounter = 0;
 
-        foreach (targetTypesList tt in targetType) {
-            if (tt.targetCount > 0) {
-                for (int o = tt.targetCount; o > 0; o--) {
+        foreach (targetTypesList tType in targetType) {
+            if (tType.targetCount > 0) {
+                for (int i = tType.targetCount; i > 0; i--) {
                     targetTypeOrder[orderCounter] = new targetTypeOrderList();
                     targetTypeOrder[orderCounter].targetTypeID = counterID;
                     targetTypeOrder[orderCounter].targetTypeDirection = UnityEngine.Random.Range(0, 2);
