@@ -45,7 +45,7 @@ public class TargetScript : MonoBehaviour
                 if(tutorial.waitingForActionTotal <= 0)
                 {
                     tutorial.waitingForAction = false;
-                    StartCoroutine(tutorial.sequenceIndex(tutorial.nextSequence,false));
+                    StartCoroutine(tutorial.showSequence(tutorial.nextSequence,false));
                 }
 
             }

@@ -27,14 +27,14 @@ public class TutorialScript : MonoBehaviour
     void Start()
     {
         GameControl.control.startTime = Time.time;
-        StartCoroutine(sequenceIndex(0, true));
+        StartCoroutine(showSequence(0, true));
     }
 
     /// <summary>
     /// Shows step index and waits for its signs. Unless immediate, it first waits sequenceDelay so
     /// the last sign hit is seen falling.
     /// </summary>
-    public IEnumerator sequenceIndex(int index, bool immediate)
+    public IEnumerator showSequence(int index, bool immediate)
     {
         if (!immediate)
         {
