@@ -107,27 +107,26 @@ public class Level01Control : MonoBehaviour {
 		
 		//save the data..
 
-		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
-		//scenePtr
-		int scenePtr = 0;
+		int currentSceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+		int savedSceneIndex = 0;
 		SaveFile curSave = SaveFile.Load(false, false);
 		if (curSave.SaveDataList.Count > 0) {
-			scenePtr = curSave.getSceneIndex(currentSceneName);
-			if (scenePtr >= 0) {
+			savedSceneIndex = curSave.getSceneIndex(currentSceneName);
+			if (savedSceneIndex >= 0) {
 				//if exists just update it
-				curSave.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[sceneIndex];
+				curSave.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
 			} else {
 				//create new one on the list
-				curSave.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+				curSave.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
 			}
 		} else {
 			//create first data
-			curSave.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+			curSave.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
 		}
 
 		// This entry is the same object that was just placed into curSave, so the attempt
 		// increment is included by Save below.
-		GameControl.control.CurrentSessionData[sceneIndex].levelAttempts++;
+		GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts++;
 		curSave.Save();
 
 		GameControl.control.currentTrack = 1;

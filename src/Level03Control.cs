@@ -84,26 +84,26 @@ public class Level03Control : MonoBehaviour
             GameControl.control.CurrentSessionData.Add(data);
         }
 
-        int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
-        int scenePtr = 0;
+        int currentSceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+        int savedSceneIndex = 0;
         SaveFile save = SaveFile.Load(false, false);
 
         if (save.SaveDataList.Count > 0)
         {
-            scenePtr = save.getSceneIndex(currentSceneName);
+            savedSceneIndex = save.getSceneIndex(currentSceneName);
 
-            if (scenePtr >= 0)
-                save.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[sceneIndex];
+            if (savedSceneIndex >= 0)
+                save.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
             else
-                save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+                save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
         }
         else
         {
-            save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+            save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
         }
 
         // loading attempts
-        GameControl.control.CurrentSessionData[sceneIndex].levelAttempts += 1; 
+        GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts += 1; 
 
         save.Save();
 

@@ -115,12 +115,12 @@ public class Level04Control : MonoBehaviour
         }
         
         
-        int levelIndex = GameControl.control.currentLevel;
-        int scenePtr = 0;
+        int currentSceneIndex = GameControl.control.currentLevel;
+        int savedSceneIndex = 0;
 
         // A pending event for this level switches on event mode, and eventIndex is cleared so a
         // reload does not enter it again.
-        if (GameControl.control.eventIndex == levelIndex || eventFlag)
+        if (GameControl.control.eventIndex == currentSceneIndex || eventFlag)
         {
             GameControl.control.eventIndex = -1;
             eventFlag = true;
@@ -153,28 +153,28 @@ public class Level04Control : MonoBehaviour
 
             GameControl.control.CurrentSessionData.Add(data);
         }
-        levelIndex = GameControl.control.getSceneIndex(currentSceneName);
+        currentSceneIndex = GameControl.control.getSceneIndex(currentSceneName);
 
         SaveFile save = SaveFile.Load(false,false);
-        // eventIndex was reset to -1 above, so this save runs; levelIndex is now this level's session entry.
-        if (GameControl.control.eventIndex!=levelIndex ) { 
+        // eventIndex was reset to -1 above, so this save runs; currentSceneIndex is now this level's session entry.
+        if (GameControl.control.eventIndex!=currentSceneIndex ) { 
 
             if (save.SaveDataList.Count > 0)
             {
-                scenePtr = save.getSceneIndex(currentSceneName);
+                savedSceneIndex = save.getSceneIndex(currentSceneName);
 
-                if (scenePtr >= 0)
-                    save.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[levelIndex];
+                if (savedSceneIndex >= 0)
+                    save.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
                 else
-                    save.SaveDataList.Add(GameControl.control.CurrentSessionData[levelIndex]);
+                    save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
             }
             else
             {
-                save.SaveDataList.Add(GameControl.control.CurrentSessionData[levelIndex]);
+                save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
             }
 
             if (!eventFlag)
-                GameControl.control.CurrentSessionData[levelIndex].levelAttempts += 1; // loading attempts
+                GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts += 1; // loading attempts
 
             save.Save();
 

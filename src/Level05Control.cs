@@ -145,25 +145,25 @@ public class Level05Control : MonoBehaviour {
 		}
 
 		//SAVE PLAYER DATA OVER
-		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
-		int scenePtr = 0;
+		int currentSceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+		int savedSceneIndex = 0;
 		SaveFile save = SaveFile.Load(false, false);
 
 		//if there are levels in the save list, find the corresponding index
 		if (save.SaveDataList.Count > 0) {
-			scenePtr = save.getSceneIndex (currentSceneName);
-			if (scenePtr >= 0) {//Update scene save
-				save.SaveDataList [scenePtr] = GameControl.control.CurrentSessionData [sceneIndex];//sceneIndex
+			savedSceneIndex = save.getSceneIndex (currentSceneName);
+			if (savedSceneIndex >= 0) {//Update scene save
+				save.SaveDataList [savedSceneIndex] = GameControl.control.CurrentSessionData [currentSceneIndex];//currentSceneIndex
 			} else {//Scene not found, save to te list
-				save.SaveDataList.Add (GameControl.control.CurrentSessionData [sceneIndex]);
+				save.SaveDataList.Add (GameControl.control.CurrentSessionData [currentSceneIndex]);
 			}
 		} else {//No levels in list, create one
-			save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+			save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
 		}
 			
 		// The attempt count is raised after the entry is put in the save list and before Save, so
 		// the save includes this attempt.
-		GameControl.control.CurrentSessionData [sceneIndex].levelAttempts++;
+		GameControl.control.CurrentSessionData [currentSceneIndex].levelAttempts++;
 
 		save.Save();
 

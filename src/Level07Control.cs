@@ -136,23 +136,23 @@ public class Level07Control : MonoBehaviour
 			GameControl.control.CurrentSessionData.Add(dataHolder);
 		}
 
-		int sceneIndex = GameControl.control.getSceneIndex(currentSceneName);
-		int scenePtr = 0;
+		int currentSceneIndex = GameControl.control.getSceneIndex(currentSceneName);
+		int savedSceneIndex = 0;
 		SaveFile save = SaveFile.Load(false, false);
 		if(save.SaveDataList.Count > 0){
-			scenePtr = save.getSceneIndex(currentSceneName);
-			if(scenePtr >= 0){
-				save.SaveDataList[scenePtr] = GameControl.control.CurrentSessionData[sceneIndex];
+			savedSceneIndex = save.getSceneIndex(currentSceneName);
+			if(savedSceneIndex >= 0){
+				save.SaveDataList[savedSceneIndex] = GameControl.control.CurrentSessionData[currentSceneIndex];
 			} else {
-				save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+				save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
 			}
 		} else {
-			save.SaveDataList.Add(GameControl.control.CurrentSessionData[sceneIndex]);
+			save.SaveDataList.Add(GameControl.control.CurrentSessionData[currentSceneIndex]);
 		}
 
 		// Attempts are counted after the entry is copied into the save list, so this increment is
 		// on disk only if that list holds the same object as the session data.
-		GameControl.control.CurrentSessionData[sceneIndex].levelAttempts++;
+		GameControl.control.CurrentSessionData[currentSceneIndex].levelAttempts++;
 		save.Save();
 
         GameControl.control.currentTrack = 1;

@@ -128,7 +128,7 @@ public class Level08Control : MonoBehaviour
             eventFlag = true;
         }
 
-        bool sceneAlreadyPlayed = false;
+        bool exists = false;
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; ++i)
         {
             if (GameControl.control.CurrentSessionData[i].levelSceneName == levelName)
@@ -139,12 +139,12 @@ public class Level08Control : MonoBehaviour
                     GameControl.control.CurrentSessionData[i].Unlocked = true;
                 }
 
-                sceneAlreadyPlayed = true;
+                exists = true;
             }
         }
 
         // First visit this session: add a record so the save below has an entry to copy.
-        if (!sceneAlreadyPlayed)
+        if (!exists)
         {
             SaveData tempSaveData = new SaveData();
             tempSaveData.Level = GameControl.control.currentLevel;

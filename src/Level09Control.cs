@@ -39,7 +39,7 @@ public class Level09Control : MonoBehaviour
         // Let's see if we are playing the level for the first time and if so to save it as unlocked
         int savedSceneIndex = 0;
 
-        bool sceneAlreadyPlayed = false;
+        bool exists = false;
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; ++i)
         {
             if (GameControl.control.CurrentSessionData[i].levelSceneName == levelName)
@@ -47,11 +47,11 @@ public class Level09Control : MonoBehaviour
                 // Unlike Level08Control, this level always unlocks its record, since it has no
                 // event mode.
                 GameControl.control.CurrentSessionData[i].Unlocked = true;
-                sceneAlreadyPlayed = true;
+                exists = true;
             }
         }
 
-        if (!sceneAlreadyPlayed)
+        if (!exists)
         {
             SaveData tempSaveData = new SaveData();
             tempSaveData.Level = GameControl.control.currentLevel;

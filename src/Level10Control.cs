@@ -52,18 +52,18 @@ public class Level10Control : MonoBehaviour
             lvlName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
         }
 
-        bool sceneAlreadyPlayed = false;
+        bool exists = false;
 
         for (int i = 0; i < GameControl.control.CurrentSessionData.Count; i++)
         {
             if (GameControl.control.CurrentSessionData[i].levelSceneName == lvlName)
             {
                 GameControl.control.CurrentSessionData[i].Unlocked = true;
-                sceneAlreadyPlayed = true;
+                exists = true;
             }
         }
 
-        if (sceneAlreadyPlayed == false)
+        if (exists == false)
         {
             SaveData tempSaveData = new SaveData();
             tempSaveData.Level = GameControl.control.currentLevel;

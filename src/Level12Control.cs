@@ -106,17 +106,17 @@ public class Level12Control : MonoBehaviour
         GameControl.control.currentLevelName = levelName;
 
         // Check if we gave already created the GameControl data
-        bool sceneAlreadyPlayed = false;
-        // sceneAlreadyPlayed is true when session data for this scene already exists, and
+        bool exists = false;
+        // exists is true when session data for this scene already exists, and
         // the entry is unlocked again.
         for(int i = 0; i < GameControl.control.CurrentSessionData.Count; i++) {
             if(GameControl.control.CurrentSessionData[i].levelSceneName == levelName) {
                 GameControl.control.CurrentSessionData[i].Unlocked = true;
-                sceneAlreadyPlayed = true;
+                exists = true;
             }
         }
 
-        if(!sceneAlreadyPlayed) {
+        if(!exists) {
             SaveData savedata = new SaveData();
             savedata.Level = GameControl.control.currentLevel;
             savedata.levelSceneName = levelName;

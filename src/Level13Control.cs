@@ -84,7 +84,7 @@ public class Level13Control : MonoBehaviour
             levelName = ScreenManager.control.levelList[GameControl.control.currentLevel].levelSceneName;
         }
 
-        bool sceneAlreadyPlayed = false;
+        bool exists = false;
 
         // Every session entry with this scene name is marked unlocked, so duplicates are all
         // updated rather than only the first.
@@ -93,12 +93,12 @@ public class Level13Control : MonoBehaviour
             if (GameControl.control.CurrentSessionData[j].levelSceneName == levelName)
             {
                 GameControl.control.CurrentSessionData[j].Unlocked = true;
-                sceneAlreadyPlayed = true;
+                exists = true;
             }
         }
 
         // Adds an entry only when none matched, so replaying a level never appends a second one.
-        if (!sceneAlreadyPlayed)
+        if (!exists)
         {
             SaveData tempSaveData = new SaveData();
             tempSaveData.Level = GameControl.control.currentLevel;
