@@ -585,7 +585,7 @@ public class PepperPup_Lvl5 : MonoBehaviour
 	{
 		yield return new WaitForSeconds(0.1f); //wait for delayTime
 
-		Projectile.position = ProjectileStart.position + Vector3.zero;
+		Projectile.position = ProjectileStart.position;
 
 
 		// Calculate distance to target

@@ -489,7 +489,7 @@ public class PepperPup_Lvl8 : MonoBehaviour
     {
           yield return new WaitForSeconds(0.1f);
           // Move projectile to the position of throwing object + add some offset if needed.
-          Projectile.position = ProjectileStart.position + Vector3.zero;
+          Projectile.position = ProjectileStart.position;
 
         // Calculate distance to target
         float target_Distance = Vector3.Distance(Projectile.position, targetCoordinates);

@@ -142,7 +142,7 @@ public class RolliCauli_Bonus : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(time); 
 
-		// After the delay, a position outside z < 2.75 or 0.5 < y < 2.5 counts as lost and is
+		// After the delay, a position outside z < 2.75 or -0.5 < y < 2.5 counts as lost and is
 		// removed.
 		if (transform.position.z >= 2.75f || transform.position.y <= -0.5f || transform.position.y >= 2.5f) {
 
